@@ -1,0 +1,17 @@
+using System.Linq.Expressions;
+using Einvoince.DAL.Infrastructure;
+using System.Data.Entity;
+using System.Data.Objects;
+
+namespace Einvoince.DAL
+{
+    /// <summary>
+    /// Repository for deleted invoices; all data operations come from RepositoryBase.
+    /// </summary>
+    public class tblInvoiceDeletedDAL :  RepositoryBase<EinvoinceEntities,tblInvoiceDeleted>, ItblInvoiceDeletedDAL
+    {
+        public tblInvoiceDeletedDAL(IDatabaseFactory<EinvoinceEntities> databaseFactory) : base(databaseFactory)
+        {
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using System.Linq.Expressions;
+using Einvoince.DAL.Infrastructure;
+using System.Data.Entity;
+using System.Data.Objects;
+
+namespace Einvoince.DAL
+{
+    /// <summary>
+    /// Repository for utility-reading rows; behaviour comes from RepositoryBase.
+    /// </summary>
+    public class tblInvoiceElectricDAL :  RepositoryBase<EinvoinceEntities,tblInvoiceElectric>, ItblInvoiceElectricDAL
+    {
+        public tblInvoiceElectricDAL(IDatabaseFactory<EinvoinceEntities> databaseFactory) : base(databaseFactory)
+        {
+        }
+    }
+}

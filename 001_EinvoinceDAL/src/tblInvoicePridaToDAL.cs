@@ -1,0 +1,17 @@
+using System.Linq.Expressions;
+using Einvoince.DAL.Infrastructure;
+using System.Data.Entity;
+using System.Data.Objects;
+
+namespace Einvoince.DAL
+{
+    /// <summary>
+    /// Repository for the customer-specific invoice extension; behaviour comes from RepositoryBase.
+    /// </summary>
+    public class tblInvoicePridaToDAL :  RepositoryBase<EinvoinceEntities,tblInvoicePridaTo>, ItblInvoicePridaToDAL
+    {
+        public tblInvoicePridaToDAL(IDatabaseFactory<EinvoinceEntities> databaseFactory) : base(databaseFactory)
+        {
+        }
+    }
+}

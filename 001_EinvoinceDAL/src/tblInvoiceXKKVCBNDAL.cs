@@ -1,0 +1,17 @@
+using System.Linq.Expressions;
+using Einvoince.DAL.Infrastructure;
+using System.Data.Entity;
+using System.Data.Objects;
+
+namespace Einvoince.DAL
+{
+    /// <summary>
+    /// Repository for stock-transfer extension rows; behaviour comes from RepositoryBase.
+    /// </summary>
+    public class tblInvoiceXKKVCBNDAL :  RepositoryBase<EinvoinceEntities,tblInvoiceXKKVCBN>, ItblInvoiceXKKVCBNDAL
+    {
+        public tblInvoiceXKKVCBNDAL(IDatabaseFactory<EinvoinceEntities> databaseFactory) : base(databaseFactory)
+        {
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using System.Linq.Expressions;
+using Einvoince.DAL.Infrastructure;
+using System.Data.Entity;
+using System.Data.Objects;
+
+namespace Einvoince.DAL
+{
+    /// <summary>
+    /// Repository for invoices; all data operations come from RepositoryBase.
+    /// </summary>
+    public class tblIvoiceDAL :  RepositoryBase<EinvoinceEntities,tblIvoice>, ItblIvoiceDAL
+    {
+        public tblIvoiceDAL(IDatabaseFactory<EinvoinceEntities> databaseFactory) : base(databaseFactory)
+        {
+        }
+    }
+}

@@ -1,0 +1,28 @@
+using System;
+
+namespace Einvoince.Domain
+{
+    /// <summary>
+    /// Customer partner company; TotalResult and TotalPages repeat paging totals on each row.
+    /// </summary>
+    public class CompanyCusModel
+    {
+        public long Id { get; set; }
+        public string CompanyName { get; set; }
+        public string CompanyTaxcode { get; set; }
+        public string CompanyAdd { get; set; }
+        public string PhoneNumber { get; set; }
+        public string Fax { get; set; }
+        public string Email { get; set; }
+        public string ContractName { get; set; }
+        public string AccBank { get; set; }
+        public string Bank { get; set; }
+        public int? CustomerId { get; set; }
+        public int? CreateBy { get; set; }
+        public DateTime? CreateDate { get; set; }
+        public int? ModifiedBy { get; set; }
+        public DateTime? ModifiedDate { get; set; }
+        public int TotalResult { get; set; }
+        public int TotalPages { get; set; }
+    }
+}
