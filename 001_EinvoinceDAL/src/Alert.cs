@@ -30,4 +30,7 @@ namespace Einvoince.DAL
         {
         }
     }
+    public interface IAlertDAL : IRepositoryBase<Alert>
+    {
+    }
 }

@@ -20,4 +20,7 @@ namespace Einvoince.DAL
         {
         }
     }
+    public interface ICQThueDAL : IRepositoryBase<CQThue>
+    {
+    }
 }

@@ -21,4 +21,7 @@ namespace Einvoince.DAL
         {
         }
     }
+    public interface IConfigAdminDAL : IRepositoryBase<ConfigAdmin>
+    {
+    }
 }

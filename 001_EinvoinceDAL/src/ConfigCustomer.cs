@@ -23,4 +23,7 @@ namespace Einvoince.DAL
         {
         }
     }
+    public interface IConfigCustomerDAL : IRepositoryBase<ConfigCustomer>
+    {
+    }
 }

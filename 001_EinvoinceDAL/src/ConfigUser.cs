@@ -22,4 +22,7 @@ namespace Einvoince.DAL
         {
         }
     }
+    public interface IConfigUserDAL : IRepositoryBase<ConfigUser>
+    {
+    }
 }

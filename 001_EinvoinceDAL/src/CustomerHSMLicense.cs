@@ -48,4 +48,7 @@ namespace Einvoince.DAL
         {
         }
     }
+    public interface ICustomerHSMLicenseDAL : IRepositoryBase<CustomerHSMLicense>
+    {
+    }
 }

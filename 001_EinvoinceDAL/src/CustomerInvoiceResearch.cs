@@ -33,4 +33,7 @@ namespace Einvoince.DAL
         {
         }
     }
+    public interface ICustomerInvoiceResearchDAL : IRepositoryBase<CustomerInvoiceResearch>
+    {
+    }
 }

@@ -54,4 +54,7 @@ namespace Einvoince.DAL
         {
         }
     }
+    public interface ICustomerLicenseDAL : IRepositoryBase<CustomerLicense>
+    {
+    }
 }

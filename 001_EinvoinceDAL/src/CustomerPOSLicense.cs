@@ -39,4 +39,7 @@ namespace Einvoince.DAL
         {
         }
     }
+    public interface ICustomerPOSLicenseDAL : IRepositoryBase<CustomerPOSLicense>
+    {
+    }
 }

@@ -34,4 +34,7 @@ namespace Einvoince.DAL
         {
         }
     }
+    public interface ICustomerResearchDAL : IRepositoryBase<CustomerResearch>
+    {
+    }
 }

@@ -90,4 +90,7 @@ namespace Einvoince.DAL
         {
         }
     }
+    public interface IDeclarationDAL : IRepositoryBase<Declaration>
+    {
+    }
 }

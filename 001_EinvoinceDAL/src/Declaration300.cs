@@ -65,4 +65,7 @@ namespace Einvoince.DAL
         {
         }
     }
+    public interface IDeclaration300DAL : IRepositoryBase<Declaration300>
+    {
+    }
 }

@@ -49,4 +49,7 @@ namespace Einvoince.DAL
         {
         }
     }
+    public interface IDeclaration300DetailDAL : IRepositoryBase<Declaration300Detail>
+    {
+    }
 }

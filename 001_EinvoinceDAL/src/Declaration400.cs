@@ -76,4 +76,7 @@ namespace Einvoince.DAL
 		{
 		}
 	}
+    public interface IDeclaration400DAL : IRepositoryBase<Declaration400>
+    {
+    }
 }

@@ -72,4 +72,7 @@ namespace Einvoince.DAL
 		{
 		}
 	}
+    public interface IDeclaration400InvoiceDAL : IRepositoryBase<Declaration400Invoice>
+    {
+    }
 }

@@ -50,4 +50,7 @@ namespace Einvoince.DAL
 		{
 		}
 	}
+    public interface IDeclaration400ProductDAL : IRepositoryBase<Declaration400Product>
+    {
+    }
 }

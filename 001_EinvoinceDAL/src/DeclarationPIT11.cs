@@ -65,4 +65,7 @@ namespace Einvoince.DAL
         {
         }
     }
+    public interface IDeclarationPIT11DAL : IRepositoryBase<DeclarationPIT11>
+    {
+    }
 }

@@ -14,4 +14,7 @@ namespace Einvoince.DAL
 
         }
     }
+    public interface IDeclarationPIT11DetailDAL : IRepositoryBase<DeclarationPIT11Detail>
+    {
+    }
 }

@@ -86,4 +86,7 @@ namespace Einvoince.DAL
         {
         }
     }
+    public interface IDeclarationPersonalIncomeTaxDAL : IRepositoryBase<DeclarationPersonalIncomeTax>
+    {
+    }
 }

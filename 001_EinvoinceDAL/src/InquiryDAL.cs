@@ -13,4 +13,7 @@ namespace Einvoince.DAL
 
         }
     }
+    public interface IInquiryDAL : IRepositoryBase<Inquiry>
+    {
+    }
 }

@@ -12,4 +12,7 @@ namespace Einvoince.DAL
         public InvoiceDetailDraftDAL(IDatabaseFactory<EinvoinceEntities> databaseFactory)
             : base(databaseFactory) { }
     }
+    public interface IInvoiceDetailDraftDAL : IRepositoryBase<InvoiceDetailDraft>
+    {
+    }
 }

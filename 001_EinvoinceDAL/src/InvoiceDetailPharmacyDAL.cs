@@ -12,4 +12,7 @@ namespace Einvoince.DAL
         public InvoiceDetailPharmacyDAL(IDatabaseFactory<EinvoinceEntities> databaseFactory)
             : base(databaseFactory) { }
     }
+    public interface IInvoiceDetailPharmacyDAL : IRepositoryBase<InvoiceDetailPharmacy>
+    {
+    }
 }

@@ -11,4 +11,7 @@ namespace Einvoince.DAL
         public InvoiceDraftDAL(IDatabaseFactory<EinvoinceEntities> databaseFactory)
             : base(databaseFactory) { }
     }
+    public interface IInvoiceDraftDAL : IRepositoryBase<InvoiceDraft>
+    {
+    }
 }

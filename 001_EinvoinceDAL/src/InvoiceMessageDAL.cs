@@ -11,4 +11,7 @@ namespace Einvoince.DAL
         public InvoiceMessageDAL(IDatabaseFactory<EinvoinceEntities> databaseFactory)
             : base(databaseFactory) { }
     }
+    public interface IInvoiceMessageDAL : IRepositoryBase<InvoiceMessage>
+    {
+    }
 }

@@ -11,4 +11,7 @@ namespace Einvoince.DAL
         public InvoiceTaxFeeDAL(IDatabaseFactory<EinvoinceEntities> databaseFactory)
             : base(databaseFactory) { }
     }
+    public interface IInvoiceTaxFeeDAL : IRepositoryBase<InvoiceTaxFee>
+    {
+    }
 }

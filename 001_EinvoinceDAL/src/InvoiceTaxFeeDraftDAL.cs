@@ -11,4 +11,7 @@ namespace Einvoince.DAL
         public InvoiceTaxFeeDraftDAL(IDatabaseFactory<EinvoinceEntities> databaseFactory)
             : base(databaseFactory) { }
     }
+    public interface IInvoiceTaxFeeDraftDAL : IRepositoryBase<InvoiceTaxFeeDraft>
+    {
+    }
 }

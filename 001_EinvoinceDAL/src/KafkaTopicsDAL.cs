@@ -11,4 +11,7 @@ namespace Einvoince.DAL
         public KafkaTopicsDAL(IDatabaseFactory<EinvoinceEntities> databaseFactory)
             : base(databaseFactory) { }
     }
+    public interface IKafkaTopicsDAL : IRepositoryBase<KafkaTopics>
+    {
+    }
 }

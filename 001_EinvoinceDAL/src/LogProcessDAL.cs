@@ -11,4 +11,7 @@ namespace Einvoince.DAL
         public LogProcessDAL(IDatabaseFactory<EinvoinceEntities> databaseFactory)
             : base(databaseFactory) { }
     }
+    public interface ILogProcessDAL : IRepositoryBase<LogProcess>
+    {
+    }
 }

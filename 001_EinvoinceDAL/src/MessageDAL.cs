@@ -11,4 +11,7 @@ namespace Einvoince.DAL
         public MessageDAL(IDatabaseFactory<EinvoinceEntities> databaseFactory)
             : base(databaseFactory) { }
     }
+    public interface IMessageDAL : IRepositoryBase<Message>
+    {
+    }
 }

@@ -14,4 +14,7 @@ namespace Einvoince.DAL
         {
         }
     }
+    public interface IPubPropInvoiceDAL : IRepositoryBase<PubPropInvoice>
+    {
+    }
 }

@@ -12,4 +12,7 @@ namespace Einvoince.DAL
         {
         }
     }
+    public interface IRoleGroupDAL : IRepositoryBase<RoleGroup>
+    {
+    }
 }

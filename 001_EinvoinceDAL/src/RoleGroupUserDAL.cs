@@ -11,4 +11,7 @@ namespace Einvoince.DAL
         {
         }
     }
+    public interface IRoleGroupUserDAL : IRepositoryBase<RoleGroupUser>
+    {
+    }
 }

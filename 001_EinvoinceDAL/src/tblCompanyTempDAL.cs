@@ -41,4 +41,7 @@ namespace Einvoince.DAL
         {
         }
     }
+    public interface ItblCompanyTempDAL : IRepositoryBase<tblCompanyTemp>
+    {
+    }
 }

@@ -35,4 +35,7 @@ namespace Einvoince.DAL
         {
         }
     }
+    public interface ItblConfigDiscountDAL : IRepositoryBase<tblConfigDiscount>
+    {
+    }
 }

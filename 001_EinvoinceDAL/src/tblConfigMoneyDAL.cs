@@ -37,4 +37,7 @@ namespace Einvoince.DAL
         }
 
     }
+    public interface ItblConfigMoneyDAL : IRepositoryBase<tblConfigMoney>
+    {
+    }
 }

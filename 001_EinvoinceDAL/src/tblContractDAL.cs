@@ -55,4 +55,7 @@ namespace Einvoince.DAL
         {
         }
     }
+    public interface ItblContractDAL : IRepositoryBase<tblContract>
+    {
+    }
 }

@@ -28,4 +28,7 @@ namespace Einvoince.DAL
         {
         }
     }
+    public interface ItblContractIncomeTaxDAL : IRepositoryBase<tblContractIncomeTax>
+    {
+    }
 }

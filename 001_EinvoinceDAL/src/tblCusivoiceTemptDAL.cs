@@ -47,4 +47,7 @@ namespace Einvoince.DAL
         {
         }
     }
+    public interface ItblCusivoiceTemptDAL : IRepositoryBase<tblCusivoiceTempt>
+    {
+    }
 }

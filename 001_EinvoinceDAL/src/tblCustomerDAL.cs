@@ -96,4 +96,7 @@ namespace Einvoince.DAL
         {
         }
     }
+    public interface ItblCustomerDAL : IRepositoryBase<tblCustomer>
+    {
+    }
 }

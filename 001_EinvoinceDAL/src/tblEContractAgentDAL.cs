@@ -57,4 +57,7 @@ namespace Einvoince.DAL
         {
         }
     }
+    public interface ItblEContractAgentDAL : IRepositoryBase<tblEContractAgent>
+    {
+    }
 }

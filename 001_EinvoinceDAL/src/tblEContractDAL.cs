@@ -87,4 +87,7 @@ namespace Einvoince.DAL
         {
         }
     }
+    public interface ItblEContractDAL : IRepositoryBase<tblEContract>
+    {
+    }
 }

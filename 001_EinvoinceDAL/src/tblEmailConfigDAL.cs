@@ -43,4 +43,7 @@ namespace Einvoince.DAL
         {
         }
     }
+    public interface ItblEmailConfigDAL : IRepositoryBase<tblEmailConfig>
+    {
+    }
 }

@@ -31,4 +31,7 @@ namespace Einvoince.DAL
         {
         }
     }
+    public interface ItblExportReportDAL : IRepositoryBase<tblExportReport>
+    {
+    }
 }

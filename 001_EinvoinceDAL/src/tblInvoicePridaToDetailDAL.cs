@@ -1,7 +1,6 @@
 using System.Linq.Expressions;
 using Einvoince.DAL.Infrastructure;
 using System.Data.Entity;
-using System.Data.Objects;
 
 namespace Einvoince.DAL
 {
@@ -14,5 +13,8 @@ namespace Einvoince.DAL
         public tblInvoicePridaToDetailDAL(IDatabaseFactory<EinvoinceEntities> databaseFactory) : base(databaseFactory)
         {
         }
+    }
+    public interface ItblInvoicePridaToDetailDAL : IRepositoryBase<tblInvoicePridaToDetail>
+    {
     }
 }

@@ -1,7 +1,6 @@
 using System.Linq.Expressions;
 using Einvoince.DAL.Infrastructure;
 using System.Data.Entity;
-using System.Data.Objects;
 
 namespace Einvoince.DAL
 {
@@ -13,5 +12,8 @@ namespace Einvoince.DAL
         public tblInvoiceReplaceDAL(IDatabaseFactory<EinvoinceEntities> databaseFactory) : base(databaseFactory)
         {
         }
+    }
+    public interface ItblInvoiceReplaceDAL : IRepositoryBase<tblInvoiceReplace>
+    {
     }
 }

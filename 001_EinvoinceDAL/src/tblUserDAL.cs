@@ -1,12 +1,7 @@
 using System.Data.Entity;
 using System.Data.SqlClient;
-using Einvoince.DAL.DTO.EinvoinceEntitiesSys;
 using Einvoince.DAL.Infrastructure;
-using Einvoince.DAL.Repositories;
 using System.Linq.Expressions;
-using Einvoince.DAL.DTO.Store;
-using Ins.Libs.Utils;
-using Einvoince.DAL.Utils;
 namespace Einvoince.DAL
 {
     public class tblUserDAL : RepositoryBase<EinvoinceEntities, tblUser>, ItblUserDAL
@@ -24,4 +19,7 @@ namespace Einvoince.DAL
 
     }
 
+    public interface ItblUserDAL : IRepositoryBase<tblUser>
+    {
+    }
 }

@@ -5,7 +5,6 @@ using System.Data.Entity.Validation;
 using System.Data.SqlClient;
 using System.Linq;
 using Einvoince.DAL;
-using Ins.Libs.Utils;
 
 namespace Einvoince.DAL.Infrastructure
 {
