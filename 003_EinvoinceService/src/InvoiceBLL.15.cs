@@ -173,7 +173,7 @@ namespace Einvoince.Service
                 }
 
                 // tao moi hd lien he
-                var newInvoiceId = InsertInvoice(invoice, invoice.CustomerID, Library.CGlobal.ToInt(invoice.CreateBy), invoice.Details);
+                var newInvoiceId = InsertInvoice(invoice, invoice.CustomerID, CGlobal.ToInt(invoice.CreateBy), invoice.Details);
                 var newInvoice = GetInvoice(newInvoiceId, invoice.CustomerID);
 
                 bool isAdjusted = invoice.IsAdjusted == (int)IsAdjustedType.AdjustedInvoice;
