@@ -13,6 +13,7 @@ namespace Einvoince.Domain
             public Nullable<System.DateTime> InvoiceDate { get; set; }
             public Nullable<long> InvoiceID { get; set; }
             public string TaxID { get; set; }
+            public string Code { get; set; }
             public Nullable<int> InvoiceType { get; set; }
             /// <summary>
             /// InvoiceTypeType picks which list InvoiceType is read against, so the two must be set

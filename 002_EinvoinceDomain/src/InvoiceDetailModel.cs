@@ -23,6 +23,9 @@ namespace Einvoince.Domain
         public double? Number { get; set; }
         public decimal? Price { get; set; }
         public decimal TotalMoney { get; set; }
+        public double? Quantity { get; set; }
+        public decimal? ProductPrice { get; set; }
+        public decimal Amountv2 { get; set; }
         /// <summary>
         /// This is a bool, while the discount figures are DiscountRate, an int percent, and
         /// DiscountAmount, a decimal.

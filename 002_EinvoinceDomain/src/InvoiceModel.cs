@@ -42,6 +42,7 @@ namespace Einvoince.Domain
         public string PaymentTermXMLName { get; set; }
         public string PaymentType { get; set; }
         public decimal TotalMoneyNoTax { get; set; }
+        public decimal MoneyWithoutTax { get; set; }
         /// <summary>
         /// This holds the rate as a whole-number int. TaxValue beside it is a nullable decimal, so
         /// a caller must pick which one it reads and handle the null.

@@ -5,8 +5,6 @@ using Einvoince.DAL;
 using Einvoince.Domain;
 using AutoMapper;
 using System.Transactions;
-using Einvoince.Domain.Request;
-using Einvoince.Domain.Response;
 
 namespace Einvoince.Service
 {

@@ -1,7 +1,8 @@
 using AutoMapper;
 using Einvoince.Domain;
 using Einvoince.Domain.XML.TT78.TKhai300;
-using Einvoince.Util;
+using HDon = Einvoince.Domain.XML.TT78.TKhai300.HDon;
+using TBao = Einvoince.Domain.XML.TT78.TKhai300.TBao;
 using System;
 using System.Reflection;
 

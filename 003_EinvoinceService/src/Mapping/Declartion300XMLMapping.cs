@@ -1,7 +1,7 @@
 using AutoMapper;
 using Einvoince.Domain;
 using Einvoince.Domain.XML.TT78.TKhai300;
-using Library.Common;
+using TBao = Einvoince.Domain.XML.TT78.TKhai300.TBao;
 using System.Configuration;
 
 namespace Einvoince.Service.Mapping

@@ -2,7 +2,6 @@ using System;
 using System.Configuration;
 using AutoMapper;
 using Einvoince.Domain;
-using Einvoince.Domain.XML.ModelMapping;
 using Library;
 
 namespace Einvoince.Service.Mapping

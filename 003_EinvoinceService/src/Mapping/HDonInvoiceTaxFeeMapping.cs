@@ -2,6 +2,7 @@ using System.Linq;
 using AutoMapper;
 using Einvoince.Domain;
 using Einvoince.Domain.API;
+using HDon = Einvoince.Domain.API.HDon;
 
 namespace Einvoince.Service.Mapping
 {
@@ -13,7 +14,7 @@ namespace Einvoince.Service.Mapping
             // Builds at most one line per rate bucket, in a fixed order: KKKNT, KCT, 0%, 5%, 8%,
             // 10%. A bucket is skipped when its pre-tax total is zero, even if its other totals
             // are not, and an empty list comes back when every checked total is zero.
-            mapping.ConvertUsing(src =>
+            mapping.ConvertUsing((src, dest) =>
             {
                 var key_5 = 5;
                 var key_8 = 8;

@@ -2,6 +2,7 @@ using AutoMapper;
 using System;
 using Einvoince.Domain.API;
 using Einvoince.Domain;
+using HDon = Einvoince.Domain.API.HDon;
 
 namespace Einvoince.Service.Mapping
 {

@@ -2,6 +2,7 @@ using System.Configuration;
 using AutoMapper;
 using Einvoince.Domain;
 using Einvoince.Domain.XML.TT78.HDon;
+using HDon = Einvoince.Domain.XML.TT78.HDon.HDon;
 using Newtonsoft.Json;
 
 namespace Einvoince.Service.Mapping

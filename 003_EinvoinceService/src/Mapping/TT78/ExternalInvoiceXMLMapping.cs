@@ -1,6 +1,7 @@
 using AutoMapper;
 using Einvoince.Domain;
 using Einvoince.Domain.XML.TT78.HDon;
+using HDon = Einvoince.Domain.XML.TT78.HDon.HDon;
 using System;
 using System.Globalization;
 

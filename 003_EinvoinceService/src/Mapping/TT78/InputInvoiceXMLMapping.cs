@@ -3,6 +3,7 @@ using System.Web;
 using AutoMapper;
 using Einvoince.Domain;
 using Einvoince.Domain.XML.TT78.HDon;
+using HDon = Einvoince.Domain.XML.TT78.HDon.HDon;
 
 namespace Einvoince.Service.Mapping.TT78
 {

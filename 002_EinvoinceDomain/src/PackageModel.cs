@@ -1,0 +1,24 @@
+using System;
+
+namespace Einvoince.Domain
+{
+    /// <summary>
+    /// Invoice package for sale (tblPackage), with the full name of the user who
+    /// last changed it.
+    /// </summary>
+    public class PackageModel
+    {
+        public int Id { get; set; }
+        public string Name { get; set; }
+        public Nullable<int> Number { get; set; }
+        public Nullable<decimal> Moneys { get; set; }
+        public int Status { get; set; }
+        public Nullable<int> CreateBy { get; set; }
+        public Nullable<System.DateTime> CreateDate { get; set; }
+        public Nullable<int> ModifiedBy { get; set; }
+        public Nullable<System.DateTime> ModifiedDate { get; set; }
+        public Nullable<int> DisplayStatus { get; set; }
+        public string Unit { get; set; }
+        public string FullName { get; set; }
+    }
+}
