@@ -3,6 +3,7 @@ using System.Windows;
 using AutoMapper;
 using Einvoince.Domain;
 using Einvoince.Domain.KH;
+using HDon = Einvoince.Domain.KH.HDon;
 
 namespace BradaVio
 {

@@ -6,12 +6,7 @@ namespace BradaVio
 
     using Einvoince.Domain;
     using Einvoince.Domain.XML.TT78.HDon;
-    using Einvoince.Domain.XML.TT78.DSCKS;
-    using Einvoince.Service.Helpers;
-    using Einvoince.Service.TT78;
 
-    using global::BradaVio.Helper;
-    using global::BradaVio.ReportInvoice;
     
     using Library;
 
@@ -100,11 +95,11 @@ namespace BradaVio
                 .ForMember(e => e.DLHDon.NDHDon.NBan.Website, invoiceModel => invoiceModel.Ignore())
                 //Lệnh điều động nội bộ
                 .ForMember(e => e.DLHDon.NDHDon.NBan.LDDNBo,
-                invoiceModel => invoiceModel.Condition(s => s.InvoiceType == 4)
-                .MapFrom(invoice => invoice.ManeuverCommandNo))
+                invoiceModel => { invoiceModel.Condition(s => s.InvoiceType == 4);
+                invoiceModel.MapFrom(invoice => invoice.ManeuverCommandNo); })
                 //Phương tiện vận chuyển
-                .ForMember(e => e.DLHDon.NDHDon.NBan.PTVChuyen, invoiceModel => invoiceModel.Condition(s => s.InvoiceType == 4)
-                .MapFrom(invoice => invoice.ModesofTransport))
+                .ForMember(e => e.DLHDon.NDHDon.NBan.PTVChuyen, invoiceModel => { invoiceModel.Condition(s => s.InvoiceType == 4);
+                invoiceModel.MapFrom(invoice => invoice.ModesofTransport); })
 
 
                 // Thông tin người mua

@@ -1,10 +1,7 @@
 using AutoMapper;
 using AutoUpdaterDotNET;
 using Einvoince.Domain;
-using Einvoince.Domain.XML.TT32;
-using Einvoince.Domain.XML.TT32.InvoiceNew;
 using Einvoince.Domain.XML.TT78.HDon;
-using Einvoince.Service;
 using Library;
 using Library.Web;
 using log4net;

@@ -1,13 +1,11 @@
 using System.Windows;
 using Einvoince.Domain;
 using Einvoince.Domain.XML.TT78.HDon;
-using Einvoince.Service;
 using Library;
 using AutoMapper;
 using DevExpress.Xpf.PdfViewer;
 using Library.Web;
 using AutoUpdaterDotNET;
-using BradaVio.Common;
 using System.IO.Compression;
 using BradaVio.Models;
 

@@ -7,7 +7,7 @@ using System.Security.Cryptography.X509Certificates;
 using System.Windows;
 using Einvoince.Domain;
 using Einvoince.Domain.XML.TT78.HDon;
-using Einvoince.Service;
+using HDon = Einvoince.Domain.XML.TT78.HDon.HDon;
 using Library;
 using BradaVio;
 

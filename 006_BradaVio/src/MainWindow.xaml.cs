@@ -1,6 +1,5 @@
 using AutoUpdaterDotNET;
 using Einvoince.Domain;
-using Einvoince.Domain.BK.BangKe;
 using Einvoince.Domain.KH;
 using Einvoince.Domain.TCT;
 using BradaVio.Models;
@@ -32,8 +31,6 @@ using System.Windows.Input;
 using System.Xml;
 using System.Xml.Linq;
 using System.Xml.Serialization;
-using WPFCustomMessageBox;
-using Einvoince.Service;
 
 namespace BradaVio
 {

@@ -1,4 +1,3 @@
-using DevExpress.Xpf.DocumentViewer;
 using DevExpress.Xpf.PdfViewer;
 using System;
 using System.Windows;

@@ -17,19 +17,12 @@ using Microsoft.Win32;
 using System.Data.SqlClient;
 
 using log4net;
-using BradaVio.webRef_ca;
-using BradaVio.webRef;
 using System.Net.Security;
 using System.Security.Cryptography.X509Certificates;
 
-using Einvoince.Repository;
-using Einvoince.Service;
-using Einvoince.Service.Common;
-using Einvoince.Service.Common.Enumerations;
 
 using Library;
 
-using System.Windows.Forms;
 
 using System.IO.Compression;
 

@@ -1,4 +1,3 @@
-using EHD_Service;
 using System;
 using System.Data;
 using System.Linq;

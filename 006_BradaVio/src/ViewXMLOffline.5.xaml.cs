@@ -12,20 +12,6 @@ namespace BradaVio
 {
     public partial class ViewXMLOffline : Window
     {
-        private string img_check = @"https://invoice-portal.example/Images/checked.gif";
-
-        /// <summary>
-        /// Every value placed in the page goes through this helper, so text from the dataset cannot
-        /// open tags or break attributes in the generated HTML. Convert.ToString turns DBNull and
-        /// null into an empty string, so an empty cell prints as blank instead of failing.
-        /// </summary>
-        private static string HtmlText(object value)
-        {
-            // HtmlEncode escapes '<', '>', '&' and both quote characters. The single quote matters
-            // here because every attribute in the markup is delimited with single quotes. For
-            // example, "A & B's" becomes "A &amp; B&#39;s".
-            return WebUtility.HtmlEncode(Convert.ToString(value));
-        }
         #region BuildStandardInvoiceHtml2
         /// <summary>
         /// Builds the full HTML page for the standard layout: goods or services, then surcharge,

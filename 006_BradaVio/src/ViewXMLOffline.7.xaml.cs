@@ -1,23 +1,12 @@
-using DevExpress.Pdf;
-using DevExpress.Xpf.Docking;
-using DevExpress.Xpf.Editors;
-using EHD_Lib;
-using EHD_Lib.Helper;
-using EHD_Lib.Provider;
-using EHD_Lib.SendXMLToDI_Service;
-using EHD_Lib.Viettel_SInvoice_Service;
 using Einvoince.Domain;
-using Einvoince.Service;
 using PdfSharp.Pdf;
 using PdfSharp.Pdf.IO;
-using ZalsaLix.Object;
 using System;
 using System.Data;
 using System.Net;
 using System.Security.Cryptography;
 using System.Windows;
 using System.Windows.Controls;
-using Violet.MessageBoxCustom;
 
 namespace BradaVio
 {
@@ -815,14 +804,5 @@ namespace BradaVio
         }
         #endregion
 
-        /// <summary>
-        /// Converts any cell value to HTML-safe text. Convert.ToString turns null and DBNull into
-        /// an empty string, and HtmlEncode escapes &lt;, &gt;, &amp;, and quotes, so stored text is
-        /// displayed as text and never parsed as markup.
-        /// </summary>
-        private static string HtmlText(object value)
-        {
-            return WebUtility.HtmlEncode(Convert.ToString(value));
-        }
     }
 }

@@ -10,14 +10,8 @@ using System.Xml.Serialization;
 using Library;
 using Library.Extensions;
 using DevExpress.Xpf.PdfViewer;
-using Einvoice.Services;
-using Einvoince.Domain.Services;
-using Einvoince.Domain.EinvoiceApp;
-using Einvoice.Services.XuLyHoaDon78.Service;
 using System.Data;
 using Einvoince.Domain;
-using Library.Model;
-using Library.EntityService;
 
 namespace BradaVio
 {
