@@ -656,7 +656,7 @@ namespace Einvoince.Service
             {
                 cers = cers.Where(e => e.Id == id);
             }
-            var results = cers.Select(e => new CertificateModel
+            IQueryable<CertificateModel> results = cers.Select(e => new CertificateModel
             {
                 Id = e.Id,
                 BranchId = e.BranchId,
@@ -714,7 +714,7 @@ namespace Einvoince.Service
             {
                 cers = cers.Where(e => e.Id == id);
             }
-            var results = cers.Select(e => new CertificateModel
+            IQueryable<CertificateModel> results = cers.Select(e => new CertificateModel
             {
                 Id = e.Id,
                 AgencyId = e.AgencyId,

@@ -1,5 +1,4 @@
 using AutoMapper;
-using Library.Common;
 using System;
 using System.Collections.Generic;
 using System.Data.Entity;

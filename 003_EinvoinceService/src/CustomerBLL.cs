@@ -243,7 +243,7 @@ namespace Einvoince.Service
                 agencies = queryAgency.ToList();
                 if (agencies != null && agencies.Count > 0)
                 {
-                    var agencyIds = agencies.Select(e => e.Id).ToArray();
+                    var agencyIds = agencies.Select(e => (long)e.Id).ToArray();
                     query = query.Where(e => agencyIds.Contains(e.AgencyId ?? 0));
                 }
             }
@@ -328,7 +328,8 @@ namespace Einvoince.Service
         /// <returns></returns>
         public IQueryable<CustomerModel> GetCustomer(string UserName, string Password)
         {
-            IQueryable<tblUser> query = userDAL.GetAll().Where(e => e.UserName == UserName && e.Password ==  MD5.Encrypt(UserName+Password));
+            string passwordHashed = MD5.Encrypt(UserName+Password);
+            IQueryable<tblUser> query = userDAL.GetAll().Where(e => e.UserName == UserName && e.Password ==  passwordHashed);
             var user = query.FirstOrDefault();
             if (user != null)
             {

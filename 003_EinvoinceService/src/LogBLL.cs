@@ -4,7 +4,6 @@ using System.Linq;
 using System.Transactions;
 using Einvoince.DAL;
 using Einvoince.Domain;
-using Einvoince.Library;
 using Library;
 
 namespace Einvoince.Service

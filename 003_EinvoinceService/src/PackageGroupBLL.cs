@@ -1,7 +1,6 @@
 using AutoMapper;
 using Einvoince.DAL;
 using Einvoince.Domain;
-using Einvoince.Service.Mappings;
 using Library;
 using Library.Encryption;
 using System.Collections.Generic;

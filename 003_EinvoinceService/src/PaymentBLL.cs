@@ -1,7 +1,6 @@
 using AutoMapper;
 using Einvoince.DAL;
 using Einvoince.Domain;
-using Einvoince.Service.Mappings;
 using Library;
 using System;
 using System.Collections.Generic;

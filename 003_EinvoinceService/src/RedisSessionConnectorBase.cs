@@ -80,7 +80,7 @@ namespace Einvoince.Service
         {
             // Looks up the server by the same configured string used to connect, then lists keys
             // in this class's database with a trailing wildcard on the prefix.
-            var server = RedisConnectorBase.Connection.GetServer(ConnectionString);
+            var server = RedisSessionConnectorBase.Connection.GetServer(ConnectionString);
             return server != null ? server.Keys(cache.Database, pattern + "*") : Enumerable.Empty<RedisKey>();
         }
 

@@ -13,5 +13,13 @@ namespace Library
                 return default(T);
             return JsonConvert.DeserializeObject<T>(json);
         }
+
+        /// <summary>
+        /// The object as JSON text (Newtonsoft defaults); null gives "null".
+        /// </summary>
+        public static string SerializeObject(object value)
+        {
+            return JsonConvert.SerializeObject(value);
+        }
     }
 }

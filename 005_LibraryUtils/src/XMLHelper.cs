@@ -17,6 +17,25 @@ namespace Library
         }
 
         /// <summary>
+        /// Takes a generated document to hand out as text: removeDeclaration drops the
+        /// &lt;?xml ...?&gt; line; forSign keeps no insignificant white space, so the text is what
+        /// the signature is computed over.
+        /// </summary>
+        public XMLHelper(string xml, bool removeDeclaration, bool forSign)
+        {
+            document.PreserveWhitespace = !forSign;
+            document.LoadXml(xml);
+            if (removeDeclaration && document.FirstChild is XmlDeclaration)
+                document.RemoveChild(document.FirstChild);
+        }
+
+        /// <summary>The document as text.</summary>
+        public string Text
+        {
+            get { return document.OuterXml; }
+        }
+
+        /// <summary>
         /// Text of the first element found by path. The path is one or more element names
         /// separated by '|': the first name is searched anywhere in the document and each next
         /// name among the children of the element before it, so "NBan|MST" is the seller's tax

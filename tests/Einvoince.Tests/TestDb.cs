@@ -13,9 +13,73 @@ namespace Einvoince.Tests
     /// </summary>
     internal static class TestDb
     {
+        private static readonly object configuredLock = new object();
+        private static bool configuredMade;
+
+        /// <summary>
+        /// The configured database (App.config "EinvoinceEntities", einvoince-configured.db in the
+        /// bin folder) that BLLs built without a connection string use: made afresh on the first
+        /// call of a run and shared by all tests after it, so tests keep to their own customer ids.
+        /// </summary>
+        public static string Configured()
+        {
+            lock (configuredLock)
+            {
+                if (!configuredMade)
+                {
+                    TakeBinFolder();
+                    string file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "einvoince-configured.db");
+                    File.Delete(file);
+                    Make(file);
+                    configuredMade = true;
+                }
+            }
+            return Einvoince.Domain.CGlobal.ConnectionString;
+        }
+
+        /// <summary>
+        /// Test runs started at the same time from this bin folder would remake each other's
+        /// configured database: the first to call Configured() holds a lock file (with its process
+        /// id) until it exits, and the others wait for it. A lock left by a process that is gone is
+        /// taken over.
+        /// </summary>
+        private static void TakeBinFolder()
+        {
+            string lockFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "einvoince-configured.lock");
+            int me = System.Diagnostics.Process.GetCurrentProcess().Id;
+            for (DateTime until = DateTime.Now.AddMinutes(10); ; System.Threading.Thread.Sleep(500))
+            {
+                try
+                {
+                    using (var stream = new FileStream(lockFile, FileMode.CreateNew, FileAccess.Write))
+                    using (var writer = new StreamWriter(stream))
+                        writer.Write(me);
+                    AppDomain.CurrentDomain.ProcessExit += (s, e) => File.Delete(lockFile);
+                    return;
+                }
+                catch (IOException)
+                {
+                    int owner;
+                    int.TryParse(File.Exists(lockFile) ? File.ReadAllText(lockFile) : "", out owner);
+                    bool alive = true;
+                    try { System.Diagnostics.Process.GetProcessById(owner); }
+                    catch (ArgumentException) { alive = false; }
+                    if ((!alive && owner > 0) || DateTime.Now > until)
+                        File.Delete(lockFile);
+                }
+            }
+        }
+
         public static string Create()
         {
             string file = Path.Combine(Path.GetTempPath(), "einvoince-" + Guid.NewGuid().ToString("N") + ".db");
+            Make(file);
+            return "metadata=res://Einvoince.DAL/EinvoinceModel.csdl|res://Einvoince.DAL/EinvoinceModel.ssdl|res://Einvoince.DAL/EinvoinceModel.msl;"
+                + "provider=System.Data.SQLite.EF6;provider connection string=\"data source=" + file + "\"";
+        }
+
+        private static void Make(string file)
+        {
             string schema = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "EinvoinceModel.edmx.sql"));
             using (var connection = new SQLiteConnection("data source=" + file))
             {
@@ -26,8 +90,6 @@ namespace Einvoince.Tests
                     command.ExecuteNonQuery();
                 }
             }
-            return "metadata=res://Einvoince.DAL/EinvoinceModel.csdl|res://Einvoince.DAL/EinvoinceModel.ssdl|res://Einvoince.DAL/EinvoinceModel.msl;"
-                + "provider=System.Data.SQLite.EF6;provider connection string=\"data source=" + file + "\"";
         }
     }
 }
