@@ -10,5 +10,9 @@ namespace Einvoince.Service
         public BusinessException(string message) : base(message)
         {
         }
+
+        public BusinessException(string message, Exception innerException) : base(message, innerException)
+        {
+        }
     }
 }

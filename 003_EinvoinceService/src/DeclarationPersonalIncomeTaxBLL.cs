@@ -576,8 +576,8 @@ namespace Einvoince.Service
             for (int i = 0; i < model.Certs.Count; i++)
             {
                 byte[] bteArr = System.Text.Encoding.ASCII.GetBytes(model.Certs[i].Certificate);
-                X509Certificate2 cert = new X509Certificate2();
-                cert.Import(bteArr);
+                // Loaded by the constructor: Import throws PlatformNotSupportedException on Mono.
+                X509Certificate2 cert = new X509Certificate2(bteArr);
                 if (!cert.Subject.Contains(taxCode) || cert.Subject.Contains(taxCode + "-"))
                 {
                     if (!cert.Subject.Contains(model.MST))

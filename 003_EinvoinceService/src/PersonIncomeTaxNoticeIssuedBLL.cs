@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Einvoince.DAL;
 using Einvoince.Domain;
-using Einvoince.DAL.SQLObject;
 using AutoMapper;
 using Einvoince.DAL.Infrastructure;
 
@@ -461,6 +460,39 @@ namespace Einvoince.Service
                 });
 
             return queryResults.ToList();
+        }
+
+        /// <summary>
+        /// Every notice of the customer, whatever its status; the caller picks the one it needs.
+        /// </summary>
+        public List<PersonIncomeTaxNoticeIssuedModel> GetAllByCustomerId(int CustomerId)
+        {
+            return this.personIncomeTaxNoticeIssuedDAL.GetAll()
+                .Where(e => e.CustomerId == CustomerId)
+                .Select(e => new PersonIncomeTaxNoticeIssuedModel()
+                {
+                    Id = e.Id,
+                    PersonalIncomeTaxTemptId = e.PersonalIncomeTaxTemptId,
+                    Symbol = e.Symbol,
+                    Number = e.Number,
+                    FromNumber = e.FromNumber,
+                    ToNumber = e.ToNumber,
+                    OldNumber = e.OldNumber,
+                    NoticeissuedDate = e.NoticeissuedDate,
+                    CustomerId = e.CustomerId,
+                    Status = e.Status,
+                    FileUrl = e.FileUrl,
+                    NumberDelete = e.NumberDelete,
+                    CreateBy = e.CreateBy,
+                    CreateDate = e.CreateDate,
+                    ModifiedBy = e.ModifiedBy,
+                    ModifiedDate = e.ModifiedDate,
+                    CancelReasons = e.CancelReasons,
+                    CurrentNumber = e.CurrentNumber,
+                    BranchId = e.BranchId,
+                    DeclarationPersonalIncomeTaxId = e.DeclarationPersonalIncomeTaxId,
+                    ContractNumberId = e.ContractNumberId
+                }).ToList();
         }
         /// <summary>
         /// Get thông báo phát hành

@@ -9,16 +9,11 @@ using System.Data.Entity;
 using System.Transactions;
 using System.Security.Cryptography;
 using Einvoince.Service;
-using Einvoince.Domain.MessageModel;
 using System.Net.Security;
 using System.Security;
 using System.Security.Cryptography.X509Certificates;
-using Einvoince.Domain.Encrypts;
 using Newtonsoft.Json;
-using Library.SignXML;
-using Library.Validate;
 using Library;
-using Einvoince.Service.Address;
 
 namespace Einvoince.Service
 {

@@ -37,7 +37,7 @@ namespace Einvoince.Service
             PersonIncomeTaxNoticeIssuedModel currentNotice = noticeIssuedList.Where(f => f.CustomerId == customerId && f.Id == itemModel.NoticeissuedId).FirstOrDefault();
             int personalIncomeTaxTemptId = currentNotice.PersonalIncomeTaxTemptId;
 
-            if (currentNotice.Status == EnumHelper.NoticeIssued.Status.Using || currentNotice.ToNumber == currentNotice.CurrentNumber)
+            if (currentNotice.Status != EnumHelper.NoticeIssued.Status.Using || currentNotice.ToNumber == currentNotice.CurrentNumber)
             {
                 string[] sml = symbol.Split('/');
                 int k = 0;

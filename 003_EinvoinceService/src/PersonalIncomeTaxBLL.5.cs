@@ -82,8 +82,8 @@ namespace Einvoince.Service
                 pIT.IvoiceUrl = null;                        // IvoiceUrl
                 // Every imported row starts as a draft with StatusHD 0, so later issuing steps
                 // treat it as unissued.
-                pIT.Status = (short?)1;                      // Status
-                pIT.StatusHD = (short?)0;
+                pIT.Status = (short)1;                      // Status
+                pIT.StatusHD = (short)0;
                 pIT.DocumentCode = null;                    // DocumentCode
                 pIT.GChu = null;                                // GChu
                 // pIT is a fresh object here, so Notes ends with "|" followed by the row's STT.

@@ -17,9 +17,10 @@ namespace Einvoince.Tests
         private static bool configuredMade;
 
         /// <summary>
-        /// The configured database (App.config "EinvoinceEntities", einvoince-configured.db in the
-        /// bin folder) that BLLs built without a connection string use: made afresh on the first
-        /// call of a run and shared by all tests after it, so tests keep to their own customer ids.
+        /// The configured database (App.config "EinvoinceEntities", |DataDirectory|
+        /// einvoince-configured.db, normally the bin folder) that BLLs built without a connection
+        /// string use: made afresh on the first call of a run and shared by all tests after it, so
+        /// tests keep to their own customer ids.
         /// </summary>
         public static string Configured()
         {
@@ -27,8 +28,7 @@ namespace Einvoince.Tests
             {
                 if (!configuredMade)
                 {
-                    TakeBinFolder();
-                    string file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "einvoince-configured.db");
+                    string file = Path.Combine(ConfiguredFolder(), "einvoince-configured.db");
                     File.Delete(file);
                     Make(file);
                     configuredMade = true;
@@ -40,14 +40,16 @@ namespace Einvoince.Tests
         /// <summary>
         /// Test runs started at the same time from this bin folder would remake each other's
         /// configured database: the first to call Configured() holds a lock file (with its process
-        /// id) until it exits, and the others wait for it. A lock left by a process that is gone is
-        /// taken over.
+        /// id) until it exits and uses the bin folder; a run that finds the lock held by a live
+        /// process makes its configured database in a folder of its own instead (|DataDirectory|).
+        /// A lock left by a process that is gone is taken over.
         /// </summary>
-        private static void TakeBinFolder()
+        private static string ConfiguredFolder()
         {
-            string lockFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "einvoince-configured.lock");
+            string bin = AppDomain.CurrentDomain.BaseDirectory;
+            string lockFile = Path.Combine(bin, "einvoince-configured.lock");
             int me = System.Diagnostics.Process.GetCurrentProcess().Id;
-            for (DateTime until = DateTime.Now.AddMinutes(10); ; System.Threading.Thread.Sleep(500))
+            for (int attempt = 0; attempt < 20; attempt++, System.Threading.Thread.Sleep(100))
             {
                 try
                 {
@@ -55,19 +57,29 @@ namespace Einvoince.Tests
                     using (var writer = new StreamWriter(stream))
                         writer.Write(me);
                     AppDomain.CurrentDomain.ProcessExit += (s, e) => File.Delete(lockFile);
-                    return;
+                    return bin;
                 }
                 catch (IOException)
                 {
                     int owner;
                     int.TryParse(File.Exists(lockFile) ? File.ReadAllText(lockFile) : "", out owner);
-                    bool alive = true;
-                    try { System.Diagnostics.Process.GetProcessById(owner); }
-                    catch (ArgumentException) { alive = false; }
-                    if ((!alive && owner > 0) || DateTime.Now > until)
+                    if (owner <= 0)
+                        continue;
+                    try
+                    {
+                        System.Diagnostics.Process.GetProcessById(owner);
+                        break;
+                    }
+                    catch (ArgumentException)
+                    {
                         File.Delete(lockFile);
+                    }
                 }
             }
+            string own = Path.Combine(Path.GetTempPath(), "einvoince-run-" + me);
+            Directory.CreateDirectory(own);
+            AppDomain.CurrentDomain.SetData("DataDirectory", own + Path.DirectorySeparatorChar);
+            return own;
         }
 
         public static string Create()
