@@ -2,6 +2,7 @@ using Einvoince.DAL;
 using Einvoince.Domain;
 using Einvoince.Domain.XML.TT78.TDiep;
 using Einvoince.Domain.XML.TT78.TKhai400;
+using DLieu = Einvoince.Domain.XML.TT78.TKhai400.DLieu;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -8,20 +8,8 @@ using Einvoince.DAL.Infrastructure;
 using Einvoince.Domain;
 namespace Einvoince.Service
 {
-    public class DeclarationBLL : BLLBase
+    public partial class DeclarationBLL : BLLBase
     {
-        private IDeclarationDAL declarationDAL;
-        private IDeclaration300DAL _declaration300DAL;
-        private IDeclaration300DetailDAL _declaration300DetailDAL;
-        private IDeclaration400DAL _declaration400DAL;
-        private ItblIvoiceDAL invoiceDAL;
-        private ItblAdjustedInvoiceDAL adjustedInvoiceDAL;
-        private ItblInvoiceReplaceDAL replaceInvoiceDAL;
-        private IMessageDAL _messageDAL;
-        private ItblNoticeissuedDAL noticeDAL;
-        private ItblNoticeissuedDAL noticeissuedDAL;
-        private IDeclaration400InvoiceDAL _declaration400InvoiceDAL;
-
         /// <summary>
         /// Records the tax authority's answer for the declaration whose source message has MTDGoc
         /// equal to MTDTChieu. THop becomes the new status; the XML is kept only when it is not

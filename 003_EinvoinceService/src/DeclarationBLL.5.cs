@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Einvoince.Domain;
 using Einvoince.Service;
-using Einvoince.Config;
 using Einvoince.DAL;
 using System.Transactions;
 

@@ -570,6 +570,15 @@ namespace Einvoince.Service
             return listCredits;
         }
 
+        /// <summary>
+        /// One notice of the customer with its detail lines, built as GetDeclaration300ByIds
+        /// builds it; null when the customer has no notice with this id.
+        /// </summary>
+        public Declaration300Model GetDeclaration300(int id, int customerID)
+        {
+            return GetDeclaration300ByIds(new List<int> { id }, customerID).FirstOrDefault(e => e.ID == id);
+        }
+
         public void UpdateNoteDeclarationSS04(int id, string note, int customerId)
         {
             var declaration300Detail = _declaration300DetailDAL.GetAll().Where(detail => detail.ID == id).FirstOrDefault();

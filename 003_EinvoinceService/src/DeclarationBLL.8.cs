@@ -8,9 +8,6 @@ using Einvoince.Domain;
 using Einvoince.DAL;
 using Library;
 using Einvoince.DAL.Infrastructure;
-using Library.DateTimeHelpers;
-using Library.Dbutils;
-using Einvoince.DAL.Caching;
 
 namespace Einvoince.Service
 {

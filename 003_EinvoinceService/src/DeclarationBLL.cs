@@ -367,8 +367,8 @@ namespace Einvoince.Service
                     // Import throws on data it cannot parse, which aborts the insert or update
                     // before anything is saved.
                     byte[] cert_raw = Encoding.ASCII.GetBytes(model.Certs[i].Certificate);
-                    X509Certificate2 x509 = new X509Certificate2();
-                    x509.Import(cert_raw);
+                    // Loaded by the constructor: Import throws PlatformNotSupportedException on Mono.
+                    X509Certificate2 x509 = new X509Certificate2(cert_raw);
 
                     // The subject must contain the taxpayer's tax code but must not contain that
                     // code followed by "-", so a certificate issued to a dependent unit is
@@ -385,8 +385,7 @@ namespace Einvoince.Service
                 for (int i = 0; i < model.Certs.Count; i++)
                 {
                     byte[] cert_raw = Encoding.ASCII.GetBytes(model.Certs[i].Certificate);
-                    X509Certificate2 x509 = new X509Certificate2();
-                    x509.Import(cert_raw);
+                    X509Certificate2 x509 = new X509Certificate2(cert_raw);
 
                     // Here LDKUNhiem has a value, so a certificate that fails the tax-code check
                     // is still accepted if its subject contains model.MST. Only a certificate

@@ -5,32 +5,19 @@ using AutoMapper;
 using Einvoince.DAL;
 using Einvoince.Domain;
 using Einvoince.DAL.Infrastructure;
-using Einvoince.Service.CommonBusinessService;
-using Einvoince.Service.Logging;
 using System.Xml.Serialization;
-using Einvoice.Library;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
-using Einvoice.Library.WebServiceAccess;
-using Einvoice.Library.WindowstoreAccess;
 
-using common_upload;
 using Einvoince.Service;
 using Newtonsoft.Json;
 using System.Data.Entity;
-using Einvoince.Domain.ViewModel;
 
 namespace Einvoince.Service
 {
-    public class InvoiceBLL : BLLBase
+    public partial class InvoiceBLL : BLLBase
     {
         //#region Members
-        private ItblIvoiceDAL invoiceDAL;
-        private ItblIvoiceDetailDAL invoiceDetailDAL;
-        private ItblNoticeissuedDAL noticeissuedDAL;
-        private IPersonIncomeTaxNoticeIssuedDAL personIncomeTaxNoticeIssuedDAL;
-        private ICustomerLicenseDAL customerLicenseDAL;
-        private ItblPaymentTermsDAL paymentTermsDAL;
         //#endregion
 
         public IntroInfosModel GetIntroInfos(int customerId, int branchId = 0)

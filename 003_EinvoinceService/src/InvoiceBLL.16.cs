@@ -2,11 +2,9 @@ using Einvoince.DAL;
 using Einvoince.Domain;
 using System;
 using System.Linq;
-using Library.Extension;
 using System.Data.Entity;
 using Library.Encryption;
 using static Einvoince.Domain.Common;
-using Einvoince.Domain.Business.LogProcess;
 using System.Collections.Generic;
 
 namespace Einvoince.Service

@@ -15,15 +15,6 @@ namespace Einvoince.Service
     {
         #region Inject
 
-        private ItblIvoiceDAL invoiceDAL;
-        private ItblIvoiceTemptDAL invoiceTemptDAL;
-        private ItblCusivoiceTemptDAL cusInvoiceTemptDAL;
-        private ItblAdjustedInvoiceDAL adjustedInvoiceDAL;
-        private ItblInvoiceReplaceDAL replaceInvoiceDAL;
-        private ItblNoticeissuedDAL noticeissuedDAL;
-        private ItblUserDAL userDAL;
-        private ILogMovingDAL logMovingDAL;
-        private IProcessOldCircularDAL processOldCircularDAL;
         #endregion
         public void VoidInvoice(long Id, int CustomerId, int UserId, int BranchId = 0, int Status = 0, string Email = "",string Content="",string filename="")
         {

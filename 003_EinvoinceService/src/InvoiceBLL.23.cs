@@ -4,12 +4,8 @@ using System.Linq;
 using Einvoince.DAL;
 using Einvoince.Domain;
 using Library;
-using Einvoince.Common;
-using Library.Helper;
 using System.Data.SqlClient;
 using System.Data.Objects;
-using DALDe = Einvoince.DAL.Description;
-using DomainDe = Einvoince.Domain.Description;
 
 namespace Einvoince.Service
 {

@@ -5,7 +5,6 @@ using System.Transactions;
 using Einvoince.DAL;
 using System.Data.Entity;
 using Newtonsoft.Json;
-using Einvoince.Domain.ViewModel;
 using Newtonsoft.Json.Linq;
 using System.Data.Entity.Validation;
 using Einvoince.Domain;

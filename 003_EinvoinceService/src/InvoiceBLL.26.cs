@@ -9,7 +9,6 @@ using AutoMapper;
 using Library;
 using Newtonsoft.Json;
 using StackExchange.Redis;
-using Einvoince.DAL.CommonDAL;
 using System.Data.Entity;
 
 

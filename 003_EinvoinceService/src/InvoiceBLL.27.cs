@@ -3,23 +3,21 @@ using System.Collections.Generic;
 using System.Linq;
 using Library;
 using AutoMapper;
-using Einvoince.DAL.API;
 using Einvoince.DAL.Infrastructure;
 using Einvoince.Domain.Enums;
 using System.Data.Entity;
 using Einvoince.DAL;
 using Einvoince.Domain;
 using Einvoince.Service;
-using Library.Log;
 using Library.Encryption;
 using static System.Net.WebRequestMethods;
 using Einvoince.Domain.XML.TT78.HDon;
+using HDon = Einvoince.Domain.XML.TT78.HDon.HDon;
 using System.Data.Entity.Infrastructure;
 using System.Xml.Serialization;
 using System.Net;
 using Newtonsoft.Json;
 using System.Transactions;
-using Einvoince.Domain.XML.TT78.ThongDiep;
 
 namespace Einvoince.Service
 {

@@ -296,7 +296,7 @@ namespace Einvoince.Service
             invoice.CancleDate = isNewInvoice ? Now : (DateTime?)null;
             invoice.ContentInvoiceDelete = !isNewInvoice ? null : CGlobal.ToStringNull(content);
             log.Action = "Cập nhật trạng thái hủy/ mới hóa đơn";
-            log.Data = JsonConvert.SerializeObject(invoice);
+            log.Data = JsonConvert.SerializeObject(invoice, new JsonSerializerSettings { ReferenceLoopHandling = ReferenceLoopHandling.Ignore });
             // Milliseconds is only the 0–999 component of the elapsed time, not the total
             // duration.
             log.Time = (DateTime.Now - timeStartUpdate).Milliseconds;

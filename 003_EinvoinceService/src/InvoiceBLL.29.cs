@@ -7,8 +7,6 @@ using AutoMapper;
 using System.Security.Cryptography.X509Certificates;
 using System.Security.Cryptography;
 using System.Xml.Serialization;
-using Library.Helper;
-using Library.Tokens;
 
 namespace Einvoince.Service
 {

@@ -1,9 +1,7 @@
 using AutoMapper;
-using classDTO;
 using Einvoince.DAL;
 using Einvoince.DAL.Infrastructure;
 using Einvoince.Domain;
-using Einvoice.LookupEntity;
 using Library;
 using Library.Encryption;
 using log4net;

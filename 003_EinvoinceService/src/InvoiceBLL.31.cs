@@ -4,12 +4,10 @@ using System.Linq;
 using Einvoince.DAL;
 using Einvoince.Domain;
 using Einvoince.Service.Mapping;
-using Einvoince.Domain.InvoiceCanonicalData;
 using System.Transactions;
 using Einvoince.Domain.XML.TT78.HDon;
-using Einvoince.Domain.XML.TT78.ThongDiep;
+using HDon = Einvoince.Domain.XML.TT78.HDon.HDon;
 using System.Xml.Serialization;
-using Einvoince.Domain.XML.TT78.PhanHoi;
 
 namespace Einvoince.Service
 {

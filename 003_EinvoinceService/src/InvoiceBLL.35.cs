@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.IO;
-using Einvoince.DAL.Helper;
 using AutoMapper;
 using System.Transactions;
 

@@ -4,7 +4,7 @@ using System.Linq;
 using Einvoince.DAL;
 using Einvoince.DAL.Infrastructure;
 using Einvoince.Domain;
-using Einvoince.Util;
+using Library;
 using System.Data.Entity;
 
 namespace Einvoince.Service

@@ -6,27 +6,14 @@ using Einvoince.DAL;
 using Einvoince.Domain;
 using Einvoince.DAL.Infrastructure;
 using AutoMapper;
-using Einvoince.Service.Excel;
 using Library;
 using System.Xml.Serialization;
-using Einvoince.Service.Common;
-using Einvoince.Service.hsm;
 using StackExchange.Redis;
-using Library.XMLFactory;
 using Library.Encryption;
 using System.Data;
 using System.Data.SqlClient;
 using System.Transactions;
-using Library.WcfService;
-using Einvoince.Service.hsm.Model;
-using Einvoince.Domain.Model.Invoice;
-using Einvoince.Service.Redis;
-using Einvoince.Service.Excel.ExcelFactory;
-using Einvoince.Service.Excel.Supports;
-using Einvoince.Service.Excel.Model;
-using AccountantService;
 using Newtonsoft.Json;
-using Library.ExportFactory;
 
 namespace Einvoince.Service
 {

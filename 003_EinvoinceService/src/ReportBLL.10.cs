@@ -1,6 +1,5 @@
 using Einvoince.DAL.Infrastructure;
 using Einvoince.Domain;
-using Library.Exceptions;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -7,12 +7,9 @@ using System.Data.Entity;
 using Library;
 namespace Einvoince.Service
 {
-    public class ReportBLL : BLLBase
+    public partial class ReportBLL : BLLBase
     {
          #region DAL AND BUS
-        private ItblIvoiceDAL invoiceDAL;
-        private ItblIvoiceDetailDAL invoiceDetailDAL;
-        private ItblCustomerDAL customerDAL;
         #endregion
 
         /// <summary>

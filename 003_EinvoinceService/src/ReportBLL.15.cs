@@ -7,7 +7,6 @@ using AutoMapper;
 using System.Data.Entity.Core;
 using System.Data.Entity;
 using System.Linq.Expressions;
-using Einvoince.Domain.Params;
 
 namespace Einvoince.Service
 {

@@ -7,11 +7,8 @@ using System.Linq;
 
 namespace Einvoince.Service
 {
-    public class ReportBLL : BLLBase
+    public partial class ReportBLL : BLLBase
     {
-        private ItblIvoiceDAL invoiceDAL;
-        private ItblIvoiceDetailDAL invoiceDetailDAL;
-        private ItblCustomerDAL customerDAL;
 
         /// <summary>
         /// Returns the invoices of one customer. Empty TemptCode or symbol, null dates and a

@@ -1,7 +1,6 @@
 using Einvoince.DAL;
 using Einvoince.Domain;
 using Library;
-using Library.DataAccess;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -8,7 +8,7 @@ using System.Data.Entity;
 
 namespace Einvoince.Service
 {
-    public class ReportBLL : BLLBase
+    public partial class ReportBLL : BLLBase
     {
         
 

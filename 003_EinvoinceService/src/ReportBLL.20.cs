@@ -1,13 +1,9 @@
 using AutoMapper;
 using AutoMapper.QueryableExtensions;
 using Einvoince.DAL;
-using Einvoince.DAL.Object;
 using Einvoince.Domain;
-using Einvoince.Service.Queries;
 using Library;
-using Library.DateTimeExtension;
 using Library.Extensions;
-using Library.ObjectValues;
 using System.Data.SqlClient;
 using System;
 using System.Collections.Generic;

@@ -8,8 +8,6 @@ using Einvoince.DAL.Infrastructure;
 using System.Data.Entity;
 using System.Linq.Expressions;
 using System.Transactions;
-using Einvoince.CommonLibrary.Extensions;
-using Einvoince.Shared;
 
 
 namespace Einvoince.Service
@@ -30,7 +28,7 @@ namespace Einvoince.Service
         {
 
             IQueryable<tblNoticeissued> query = noticeissuedDAL.GetAll()
-                    .Where(e=> e.Status != (int)CommonLibrary.Constants.NoticeStatus.DA_HUY).AsNoTracking();
+                    .Where(e=> e.Status != (int)NoticeIssuedStatus.Delete).AsNoTracking();
             if (customerIdsParent != null && customerIdsParent.Count > 0)
             {
                 query = query.Where(e => customerIdsParent.Contains(e.CustomerId)).AsNoTracking();

@@ -1,6 +1,5 @@
 using Einvoince.DAL;
 using Library;
-using Library.Data;
 using StackExchange.Redis;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using Einvoice.Library;
 using Einvoince.DAL;
 using Einvoince.Domain;
 using Library.Encryption;

@@ -11,14 +11,8 @@ namespace Einvoince.Service
     /// Builds report rows at invoice-line level, adding header, payment-term, notice and template
     /// data.
     /// </summary>
-    public class ReportBLL : BLLBase
+    public partial class ReportBLL : BLLBase
     {
-        private ItblIvoiceDAL invoiceDAL;
-        private ItblAdjustedInvoiceDAL adjustedInvoiceDAL;
-        private ItblIvoiceTemptDAL invoiceTemptDAL;
-        private ItblIvoiceDetailDAL invoiceDetailDAL;
-        private ItblNoticeissuedDAL noticeissuedDAL;
-        private ItblPaymentTermsDAL paymentTermsDAL;
         /// <summary>
         /// baocao
         /// </summary>

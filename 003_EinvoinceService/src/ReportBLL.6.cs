@@ -4,7 +4,6 @@ using Einvoince.DAL;
 
 using AutoMapper;
 using Einvoince.Domain;
-using Einvoince.Service.Infrastructure;
 using System.Linq;
 
 namespace Einvoince.Service

@@ -11,7 +11,7 @@ using Einvoince.DAL.Infrastructure;
 
 namespace Einvoince.Service
 {
-    public class ReportBLL : BLLBase
+    public partial class ReportBLL : BLLBase
     {
         public List<RptInvoiceModel> ReportAdjustedInvoice(DateTime? fromdate, DateTime? todate, int customerid, int temptcodeid = 0, int symbolid = 0)
         {

@@ -5,10 +5,8 @@ using System.Linq;
 using Einvoince.DAL;
 using Einvoince.DAL.Infrastructure;
 using System.Data;
-using BsiEinvoiceWs;
 using AutoMapper;
 using Einvoince.Domain;
-using Einvoince.Domain.FPT;
 using Einvoince.Domain.PT;
 using PT = Einvoince.Domain.PT;
 

@@ -11,7 +11,7 @@ namespace Einvoince.Example
     /// Makes a fresh database file from the schema, runs a few jobs of the service library on it
     /// and prints what came back.
     /// </summary>
-    internal static class Program
+    internal static partial class Program
     {
         private static void Main()
         {
@@ -45,6 +45,11 @@ namespace Einvoince.Example
             alerts.InsertAlert(new AlertModel { TaxCode = "0101234567", Title = "Bảo trì", Content = "Hệ thống bảo trì", From = DateTime.Now.AddDays(-1), to = DateTime.Now.AddDays(1) });
             foreach (var alert in alerts.GetAlertWithDate("0101234567"))
                 Console.WriteLine("Alert for {0}: {1}", alert.TaxCode, alert.Title);
+
+            Invoices();
         }
+
+        /// <summary>A template, a notice and an invoice (Program.Invoices.cs, built with the invoice group).</summary>
+        static partial void Invoices();
     }
 }

@@ -1,0 +1,27 @@
+using Einvoince.DAL;
+using Einvoince.Domain;
+
+namespace Einvoince.Service.Mapping
+{
+    /// <summary>
+    /// Maps a stored invoice row to the warehouse-slip (PXK) model by member name. Only the forward
+    /// direction ignores unmatched source members, and the reverse is left at its defaults.
+    /// </summary>
+    public class InvoiceXKKVCBNMapping : MappingBase<tblIvoice, InvoiceXKKVCBNModel>
+    {
+        protected override void Map(AutoMapper.IMappingExpression<tblIvoice, InvoiceXKKVCBNModel> mapping,
+            AutoMapper.IMappingExpression<InvoiceXKKVCBNModel, tblIvoice> reserveMapping)
+        {
+            var sourceProperties = typeof(tblIvoice).GetProperties(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public);
+            var destProperties = typeof(InvoiceXKKVCBNModel).GetProperties(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public);
+
+            foreach (var sourceProperty in sourceProperties)
+            {
+                if (System.ComponentModel.TypeDescriptor.GetProperties(destProperties)[sourceProperty.Name] == null)
+                {
+                    mapping.ForSourceMember(sourceProperty.Name, opt => opt.Ignore());
+                }
+            }
+        }
+    }
+}
