@@ -212,7 +212,7 @@ namespace Einvoince.Service
 
             // Maps the whole query through AutoMapper rather than a Select, so it stays deferred
             // until enumerated.
-            return mapper.Map<IQueryable<ExternalInvoiceRelatedProcess>, IQueryable<ExternalInvoiceRelatedProcessModel>>(result);
+            return mapper.ProjectTo<ExternalInvoiceRelatedProcessModel>(result);
         }
         /// <summary>
         /// Returns the first document of the process whose Status is not 5, optionally narrowed to

@@ -40,7 +40,7 @@ namespace Einvoince.Service.Mapping.TT78
                 .ForPath(e => e.DLHDon.TTChung.DVTTe, act => act.MapFrom(invoice => invoice.MoneyCode))
                 .ForPath(e => e.DLHDon.TTChung.TGia, act => act.MapFrom(invoice => invoice.ExchangeRate))
                 .ForPath(e => e.DLHDon.TTChung.SBKe, act => act.MapFrom(invoice => invoice.SBKe))
-                .ForPath(e => e.DLHDon.TTChung.NBKe, act => act.MapFrom(invoice => invoice.NBKe))
+                .ForPath(e => e.DLHDon.TTChung.NBKe, act => act.MapFrom(invoice => invoice.NBKe.HasValue ? invoice.NBKe.Value.ToString("yyyy-MM-dd") : null))
                 .ForPath(e => e.DLHDon.NDHDon.TToan.TgTThue, act => act.MapFrom(invoice => invoice.MoneyTax))
                 .ForPath(e => e.DLHDon.NDHDon.TToan.TgTCThue, act => act.MapFrom(invoice => invoice.TotalMoneyAfterDiscount > 0 ? invoice.TotalMoneyAfterDiscount : invoice.TotalMoneyNoTax))
                 .ForPath(e => e.DLHDon.NDHDon.TToan.TgTTTBSo, act => act.MapFrom(invoice => invoice.TotalMoney))
