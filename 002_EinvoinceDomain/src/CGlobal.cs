@@ -7,7 +7,8 @@ namespace Einvoince.Domain
 {
     /// <summary>
     /// Settings and value converters shared by the service library and the viewer. The converters
-    /// never throw: a value that cannot be read gives the type's default.
+    /// never throw: a value that cannot be read gives the type's default. ToStringNull, ToInt,
+    /// ToDouble and ToBoolean are also called as extension methods (value.ToInt()).
     /// </summary>
     public static partial class CGlobal
     {
@@ -53,13 +54,13 @@ namespace Einvoince.Domain
             return value == null || value == DBNull.Value ? "" : value.ToString();
         }
 
-        public static string ToStringNull(object value)
+        public static string ToStringNull(this object value)
         {
             var text = ToStringEmpty(value);
             return text == "" ? null : text;
         }
 
-        public static int ToInt(object value)
+        public static int ToInt(this object value)
         {
             int result;
             return int.TryParse(ToStringEmpty(value), NumberStyles.Any, CultureInfo.InvariantCulture, out result) ? result : (int)ToDecimal(value);
@@ -77,14 +78,14 @@ namespace Einvoince.Domain
             return decimal.TryParse(ToStringEmpty(value), NumberStyles.Any, CultureInfo.InvariantCulture, out result) ? result : 0;
         }
 
-        public static double ToDouble(object value)
+        public static double ToDouble(this object value)
         {
             double result;
             return double.TryParse(ToStringEmpty(value), NumberStyles.Any, CultureInfo.InvariantCulture, out result) ? result : 0;
         }
 
         /// <summary>True for "true" (any case) and for a non-zero number.</summary>
-        public static bool ToBoolean(object value)
+        public static bool ToBoolean(this object value)
         {
             bool result;
             var text = ToStringEmpty(value).Trim();

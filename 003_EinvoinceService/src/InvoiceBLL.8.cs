@@ -4,7 +4,6 @@ using System.Linq;
 using Einvoince.DAL;
 using Einvoince.DAL.Infrastructure;
 using Einvoince.Domain;
-using Library;
 using System.Data.Entity;
 
 namespace Einvoince.Service
