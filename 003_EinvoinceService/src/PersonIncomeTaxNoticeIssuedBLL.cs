@@ -467,32 +467,7 @@ namespace Einvoince.Service
         /// </summary>
         public List<PersonIncomeTaxNoticeIssuedModel> GetAllByCustomerId(int CustomerId)
         {
-            return this.personIncomeTaxNoticeIssuedDAL.GetAll()
-                .Where(e => e.CustomerId == CustomerId)
-                .Select(e => new PersonIncomeTaxNoticeIssuedModel()
-                {
-                    Id = e.Id,
-                    PersonalIncomeTaxTemptId = e.PersonalIncomeTaxTemptId,
-                    Symbol = e.Symbol,
-                    Number = e.Number,
-                    FromNumber = e.FromNumber,
-                    ToNumber = e.ToNumber,
-                    OldNumber = e.OldNumber,
-                    NoticeissuedDate = e.NoticeissuedDate,
-                    CustomerId = e.CustomerId,
-                    Status = e.Status,
-                    FileUrl = e.FileUrl,
-                    NumberDelete = e.NumberDelete,
-                    CreateBy = e.CreateBy,
-                    CreateDate = e.CreateDate,
-                    ModifiedBy = e.ModifiedBy,
-                    ModifiedDate = e.ModifiedDate,
-                    CancelReasons = e.CancelReasons,
-                    CurrentNumber = e.CurrentNumber,
-                    BranchId = e.BranchId,
-                    DeclarationPersonalIncomeTaxId = e.DeclarationPersonalIncomeTaxId,
-                    ContractNumberId = e.ContractNumberId
-                }).ToList();
+            return GetPITNoticeByInfo(CustomerId).ToList();
         }
         /// <summary>
         /// Get thông báo phát hành
