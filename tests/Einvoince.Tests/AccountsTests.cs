@@ -29,15 +29,6 @@ namespace Einvoince.Tests
             return user;
         }
 
-        private static void Seed(string cs, params object[] rows)
-        {
-            using (var db = new EinvoinceEntities(cs))
-            {
-                foreach (var row in rows) db.Set(row.GetType()).Add(row);
-                db.SaveChanges();
-            }
-        }
-
         [Fact]
         public void ConfigReadsWritesAndMergesSettings()
         {
@@ -89,7 +80,7 @@ namespace Einvoince.Tests
             bll.DeleteCompanyCus((int)buyer);
             Assert.Equal("Other", bll.GetListBuyers(id).Single().CompanyName);
 
-            Seed(cs, new CQThue { Id = "101", Name = "HN" }, new CQThue { Id = "10101", ParentId = "101", Name = "BD" });
+            TestDb.Seed(cs, new CQThue { Id = "101", Name = "HN" }, new CQThue { Id = "10101", ParentId = "101", Name = "BD" });
             Assert.Equal("HN", bll.GetParentCQT(bll.GetCQT("10101").ParentId).Name);
             Assert.Equal(2, bll.GetListCoQuanThue().Count);
 
@@ -97,7 +88,7 @@ namespace Einvoince.Tests
             bll.UpdateProcessedInquiry(bll.GetAllInquiryByTaxCode(Tax).Single().Id, Tax);
             Assert.Equal(2, bll.GetAllInquiry().Single().Status);
 
-            Seed(cs, new tblAgency { Name = "Agency", Taxcode = "0200000001", Status = 1 });
+            TestDb.Seed(cs, new tblAgency { Name = "Agency", Taxcode = "0200000001", Status = 1 });
             bll.InsertSeller(new CustomerModel { Name = "Agent's seller", Taxcode = "0109999999", AgencyId = 1, Status = 1 }, 1);
             int total;
             Assert.Equal("Agent's seller", bll.GetListSeller(1, 10, out total, "", "", "", 0, 1, 0, 0).Single().Name);
@@ -218,11 +209,11 @@ namespace Einvoince.Tests
             bll.UpdatePackage(package, package.Id);
             Assert.Equal(120000m, bll.GetPackageById(package.Id).Moneys);
 
-            Seed(cs, new PackageGroup { PackageGroupName = "Store", Status = 1, Active = 1, Priority = 1 }, new PackageGroup { PackageGroupName = "Old", Status = 1, Active = 0 });
+            TestDb.Seed(cs, new PackageGroup { PackageGroupName = "Store", Status = 1, Active = 1, Priority = 1 }, new PackageGroup { PackageGroupName = "Old", Status = 1, Active = 0 });
             Assert.Equal("Store", new PackageGroupBLL(cs).GetPackageGroup().Single().PackageGroupName);
             Assert.Equal("P300", new PackageGroupBLL(cs).GetPackageStore().Single().Package.Single().Name);
 
-            Seed(cs, new tblContract { PackageId = package.Id, Status = 1, ContactNumber = "HD01" });
+            TestDb.Seed(cs, new tblContract { PackageId = package.Id, Status = 1, ContactNumber = "HD01" });
             Assert.Throws<BusinessException>(() => bll.DeletePackage(package.Id));
             int free = list.Single(e => e.Name == "Free").Id;
             bll.DeletePackage(free);
@@ -233,7 +224,7 @@ namespace Einvoince.Tests
         public void PaymentsIncomingAndRecords()
         {
             string cs = TestDb.Create();
-            Seed(cs, new PaymentMethod { PaymentMethodID = "BANK", MethodName = "Transfer", IsActive = true },
+            TestDb.Seed(cs, new PaymentMethod { PaymentMethodID = "BANK", MethodName = "Transfer", IsActive = true },
                 new PaymentRecords { PaymentID = 11, ReceivedAmount = 0, PaymentStatus = 0, TransactionID = "T1" });
             var bll = new PaymentBLL(cs);
             Assert.Equal("Transfer", bll.GetListPaymentMethod().Single().MethodName);
@@ -269,7 +260,7 @@ namespace Einvoince.Tests
             bll.UpdateProduct(new LogMovingModel { Id = move, OldId = 5, NewId = 51, Taxcode = Tax, Type = 1 });
             Assert.Equal(51, bll.GetMovings(Tax, 1).Single().NewId);
 
-            Seed(cs, new LogProcess { Action = 6, Date = DateTime.Now, UserId = user.Id, TaxCode = Tax },
+            TestDb.Seed(cs, new LogProcess { Action = 6, Date = DateTime.Now, UserId = user.Id, TaxCode = Tax },
                 new LogError { Date = DateTime.Now, Level = "ERROR", Message = "boom" });
             Assert.Equal("Liên kết điều chỉnh", bll.GetLogProcessByTaxCode(Tax).Single().strAction);
             Assert.Equal("boom", bll.GetLogError(out total, DateTime.Now.AddHours(-1), DateTime.Now.AddHours(1)).Single().Message);

@@ -39,12 +39,8 @@ namespace Einvoince.Tests
 
         private static T Add<T>(string db, T row) where T : class
         {
-            using (var ctx = new EinvoinceEntities(db))
-            {
-                ctx.Set<T>().Add(row);
-                ctx.SaveChanges();
-                return row;
-            }
+            TestDb.Seed(db, row);
+            return row;
         }
 
         private static tblIvoice Invoice(string db, int cid, int noticeId, int number)

@@ -224,11 +224,7 @@ namespace Einvoince.Tests
 
         private static string OldDb(string name)
         {
-            string cs = TestDb.Create();
-            string temp = cs.Substring(cs.IndexOf("data source=") + 12).TrimEnd('"');
-            string file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, name);
-            File.Copy(temp, file, true);
-            return cs.Replace(temp, file);
+            return TestDb.Create(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, name));
         }
 
         [Fact]

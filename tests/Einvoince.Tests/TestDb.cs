@@ -1,6 +1,7 @@
 using System;
 using System.Data.SQLite;
 using System.IO;
+using Einvoince.DAL;
 
 namespace Einvoince.Tests
 {
@@ -18,9 +19,9 @@ namespace Einvoince.Tests
 
         /// <summary>
         /// The configured database (App.config "EinvoinceEntities", |DataDirectory|
-        /// einvoince-configured.db, normally the bin folder) that BLLs built without a connection
-        /// string use: made afresh on the first call of a run and shared by all tests after it, so
-        /// tests keep to their own customer ids.
+        /// einvoince-configured.db, the bin folder) that BLLs built without a connection string
+        /// use: made afresh on the first call of a run and shared by all tests after it, so tests
+        /// keep to their own customer ids.
         /// </summary>
         public static string Configured()
         {
@@ -28,66 +29,36 @@ namespace Einvoince.Tests
             {
                 if (!configuredMade)
                 {
-                    string file = Path.Combine(ConfiguredFolder(), "einvoince-configured.db");
-                    File.Delete(file);
-                    Make(file);
+                    Create(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "einvoince-configured.db"));
                     configuredMade = true;
                 }
             }
             return Einvoince.Domain.CGlobal.ConnectionString;
         }
 
-        /// <summary>
-        /// Test runs started at the same time from this bin folder would remake each other's
-        /// configured database: the first to call Configured() holds a lock file (with its process
-        /// id) until it exits and uses the bin folder; a run that finds the lock held by a live
-        /// process makes its configured database in a folder of its own instead (|DataDirectory|).
-        /// A lock left by a process that is gone is taken over.
-        /// </summary>
-        private static string ConfiguredFolder()
-        {
-            string bin = AppDomain.CurrentDomain.BaseDirectory;
-            string lockFile = Path.Combine(bin, "einvoince-configured.lock");
-            int me = System.Diagnostics.Process.GetCurrentProcess().Id;
-            for (int attempt = 0; attempt < 20; attempt++, System.Threading.Thread.Sleep(100))
-            {
-                try
-                {
-                    using (var stream = new FileStream(lockFile, FileMode.CreateNew, FileAccess.Write))
-                    using (var writer = new StreamWriter(stream))
-                        writer.Write(me);
-                    AppDomain.CurrentDomain.ProcessExit += (s, e) => File.Delete(lockFile);
-                    return bin;
-                }
-                catch (IOException)
-                {
-                    int owner;
-                    int.TryParse(File.Exists(lockFile) ? File.ReadAllText(lockFile) : "", out owner);
-                    if (owner <= 0)
-                        continue;
-                    try
-                    {
-                        System.Diagnostics.Process.GetProcessById(owner);
-                        break;
-                    }
-                    catch (ArgumentException)
-                    {
-                        File.Delete(lockFile);
-                    }
-                }
-            }
-            string own = Path.Combine(Path.GetTempPath(), "einvoince-run-" + me);
-            Directory.CreateDirectory(own);
-            AppDomain.CurrentDomain.SetData("DataDirectory", own + Path.DirectorySeparatorChar);
-            return own;
-        }
-
+        /// <summary>A new database file in the temp folder.</summary>
         public static string Create()
         {
-            string file = Path.Combine(Path.GetTempPath(), "einvoince-" + Guid.NewGuid().ToString("N") + ".db");
+            return Create(Path.Combine(Path.GetTempPath(), "einvoince-" + Guid.NewGuid().ToString("N") + ".db"));
+        }
+
+        /// <summary>The database file made afresh at this path.</summary>
+        public static string Create(string file)
+        {
+            File.Delete(file);
             Make(file);
             return "metadata=res://Einvoince.DAL/EinvoinceModel.csdl|res://Einvoince.DAL/EinvoinceModel.ssdl|res://Einvoince.DAL/EinvoinceModel.msl;"
                 + "provider=System.Data.SQLite.EF6;provider connection string=\"data source=" + file + "\"";
+        }
+
+        /// <summary>Stores rows that no job writes, straight through the context.</summary>
+        public static void Seed(string cs, params object[] rows)
+        {
+            using (var db = new EinvoinceEntities(cs))
+            {
+                foreach (var row in rows) db.Set(row.GetType()).Add(row);
+                db.SaveChanges();
+            }
         }
 
         private static void Make(string file)
