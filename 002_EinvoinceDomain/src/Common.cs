@@ -50,11 +50,11 @@ namespace Einvoince.Domain
             ChangingForWarning = 6
         }
 
-        /// <summary>ProcessOldCircular.Type: 0 adjustment, 4 replacement, 5 cancellation.</summary>
+        /// <summary>ProcessOldCircular.Type: 0 Cancel (listed as adjustment; signed straight to Sent), 4 replacement.</summary>
         public enum EnumProcess
         {
             Replace = 4,
-            Cancel = 5
+            Cancel = 0
         }
     }
 }

@@ -234,9 +234,7 @@ namespace Einvoince.Service
                 }
                 var joint = string.Join(",", params2);
                 string sql = $"{invoiceDetailDAL.GetAll().ToString()}";
-                // The clause starts with "and", so it depends on the query text from GetAll
-                // already ending in a WHERE condition.
-                sql = $"{sql}" + " and ivoiceid in (" + joint + ")";
+                sql = $"{sql}" + " where ivoiceid in (" + joint + ")";
                 List<tblIvoiceDetail> tblInvoiceDetail = DatabaseFactory.Get().Database.SqlQuery<tblIvoiceDetail>(sql).ToList();
                 List<InvoiceDetailModel> detail = mapper.Map<List<tblIvoiceDetail>, List<InvoiceDetailModel>>(tblInvoiceDetail);
                 details.AddRange(detail);

@@ -107,6 +107,7 @@ namespace Einvoince.Service
                     a.AdjustedDate = adjust.AdjustedDate;
 
                     adjustedInvoiceDAL.Add(a);
+                    SaveChanges();
                     var m = new LogMoving();
                     m.Type = 3;
                     m.OldId = adjust.Id;
@@ -142,6 +143,7 @@ namespace Einvoince.Service
                     r.ReplaceDate = replace.ReplaceDate;
 
                     replaceInvoiceDAL.Add(r);
+                    SaveChanges();
                     var m = new LogMoving();
                     m.Type = 4;
                     m.OldId = replace.Id;

@@ -134,7 +134,7 @@ namespace Einvoince.Service
                     InvoiceNumber = model.InvoiceNumber,
                     TotalMoney = model.TotalMoney,
                     TotalMoneyNoTax = model.TotalMoneyNoTax,
-                    ContractName = model.ContractNo,
+                    ContractName = model.ContractName,
                     CreateBy = userId,
                     CreateDate = Now,
                     Status = 1,
@@ -219,7 +219,7 @@ namespace Einvoince.Service
                 invoice.CustomerID = customerId;
                 invoice.TotalMoney = model.TotalMoney;
                 invoice.TotalMoneyNoTax = model.TotalMoneyNoTax;
-                invoice.ContractName = model.ContractNo;
+                invoice.ContractName = model.ContractName;
                 invoice.Status = 1;
                 invoice.ExchangeRate = model.ExchangeRate;
                 invoice.DateofInvoice = model.DateofInvoice;

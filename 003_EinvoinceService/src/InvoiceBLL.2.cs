@@ -360,7 +360,7 @@ namespace Einvoince.Service
                 foreach (var n in noticeissuedDAL.GetAll().Where(e => e.CustomerId == customerId
             && e.IvoiceTemptId==model.Id).ToList())
                 {
-                    n.Symbol = model.Symbol;
+                    n.Symbol = model.Symbol.ToUpper();
                     noticeissuedDAL.Update(n);
                 }
             }

@@ -289,6 +289,10 @@ namespace Einvoince.Service
                         ProductName=item.ProductName,
                         Unit=item.Unit,
                         Discount=item.Discount,                       
+                        Price=item.Price,
+                        Number=(item.QuantityExport.ToDouble()) != 0 && (item.QuantityImport.ToDouble()) == 0 ? item.QuantityExport.ToDouble() :
+                            item.QuantityExport.ToDouble() == 0 && item.QuantityImport.ToDouble() != 0 ? item.QuantityImport.ToDouble() :
+                            item.QuantityExport.ToDouble() == 0 && item.QuantityImport.ToDouble() == 0 ? item.Number == 0 ? 0 : item.Number : item.QuantityExport.ToDouble(),
                         tblInvoiceDetailXKKVCBN=new tblInvoiceDetailXKKVCBN() {
                             QuantityExport =item.QuantityExport,
                             QuantityImport = item.QuantityImport,
@@ -317,6 +321,10 @@ namespace Einvoince.Service
                         ProductName = item.ProductName,
                         Unit = item.Unit,
                         Discount = item.Discount,
+                        Price = item.Price,
+                        Number = (item.QuantityExport.ToDouble()) != 0 && (item.QuantityImport.ToDouble()) == 0 ? item.QuantityExport.ToDouble() :
+                            item.QuantityExport.ToDouble() == 0 && item.QuantityImport.ToDouble() != 0 ? item.QuantityImport.ToDouble() :
+                            item.QuantityExport.ToDouble() == 0 && item.QuantityImport.ToDouble() == 0 ? item.Number == 0 ? 0 : item.Number : item.QuantityExport.ToDouble(),
                         tblInvoiceDetailXKKVCBN = new tblInvoiceDetailXKKVCBN()
                         {
                             QuantityExport = item.QuantityExport,

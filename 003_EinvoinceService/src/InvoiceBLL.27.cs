@@ -182,7 +182,7 @@ namespace Einvoince.Service
                 {
                     throw new BusinessException("Không tìm thấy hóa đơn");
                 }
-                var p = revision.Include(e => e.tblIvoiceDetail).FirstOrDefault();
+                var p = revision.Include(e => e.tblIvoiceDetail).Include(e => e.tblInvoiceXKKVCBN).FirstOrDefault();
                 Domain.InvoiceXKKVCBNModel pp = mapper.Map<tblIvoice, Domain.InvoiceXKKVCBNModel>(p);
                 invoice = mapper.Map<Domain.API.HDon, Domain.InvoiceXKKVCBNModel>(model, pp);
                 // Stored lines are ordered by Id so DetailsJson keeps insertion order; they are

@@ -259,11 +259,10 @@ namespace Einvoince.Service
             if (!rigthDoc.Any())
                 return Enumerable.Empty<ExternalInvoiceRelatedProcessDocModel>().AsQueryable();
 
-            // Projected inside the query so only these columns are read; Id is not copied, so
-            // every returned model has the default Id.
+            // Projected inside the query so only these columns are read.
             return result.Select(_externalInvoiceRelatedProcessDoc => new ExternalInvoiceRelatedProcessDocModel
             {
-
+                Id = _externalInvoiceRelatedProcessDoc.Id,
                 ProcessID = _externalInvoiceRelatedProcessDoc.ProcessID,
                 Title = _externalInvoiceRelatedProcessDoc.Title,
                 DocumentNo = _externalInvoiceRelatedProcessDoc.DocumentNo,

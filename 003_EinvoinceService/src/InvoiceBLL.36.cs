@@ -16,7 +16,7 @@ namespace Einvoince.Service
         public void ValidateInvoice(InvoiceModel invoice, int companyId, bool checkNotice = true, bool IsCheckHHdv = false,
             bool CodeInvoiceCheck = true, bool Type = false, bool IsDemo = false)
         {
-            ValidateInvoice(invoice, companyId, checkNotice, CodeInvoiceCheck, false);
+            ValidateInvoice(invoice, companyId, checkNotice, CodeInvoiceCheck, invoice.Id > 0);
         }
 
         /// <summary>

@@ -82,7 +82,7 @@ namespace Einvoince.Service
                 TotalMoneyAfterDiscount = e.TotalMoneyAfterDiscount,
                 TemptCode = e.TemptCode,
                 SellerAccBank = e.SellerAccBank,
-                SellerBranchAdd = e.SellerBranchName,
+                SellerBranchAdd = e.SellerBranchAdd,
                 SellerBranchTaxcode = e.SellerBranchTaxcode,
                 SellerBank = e.SellerBank,
                 SellerBranchName = e.SellerBranchName,

@@ -154,6 +154,18 @@ namespace Einvoince.Service
             }
             // validate data
             ValidateInvoicePXK(model, companyId, checkDuplicateInvoiceNumber);
+            if (details != null && model.IsAdjusted != (int)Constant.TypeIsAdjusted.Delete)
+            {
+                // Rows with a blank product name are dropped. ProductName must not be null here,
+                // or Trim throws.
+                details = details
+                    .Where(x => x.ProductName.Trim() != "")
+                    .ToList();
+            }
+            if ((details == null || details.Count == 0) && model.IsAdjusted != (int)Constant.TypeIsAdjusted.Delete)
+            {
+                throw new BusinessException(" Vui lòng nhập thông tin hàng hóa");
+            }
             #endregion
             tblIvoice entity = new tblIvoice();
             entity.CreateBy = userId;
@@ -284,16 +296,6 @@ namespace Einvoince.Service
             // Saving first gives the invoice its Id, which the line items reference below.
             SaveChanges();
 
-            if (details != null && model.IsAdjusted != (int)Constant.TypeIsAdjusted.Delete)
-            {
-                // Rows with a blank product name are dropped. ProductName must not be null here,
-                // or Trim throws.
-                details = details
-                    .Where(x => x.ProductName.Trim() != "")
-                    .ToList();
-            }
-            // If filtering removes every row, the slip is already saved but an error is still
-            // thrown for a non-deletion slip.
             if (details != null && details.Count > 0)
             {
                 foreach (var d in details)
@@ -332,13 +334,6 @@ namespace Einvoince.Service
                     invoiceDetailDAL.Add(detailEntity);
                 }
                 SaveChanges();
-            }
-            else
-            {
-                if(model.IsAdjusted != (int)Constant.TypeIsAdjusted.Delete)
-                {
-                    throw new BusinessException(" Vui lòng nhập thông tin hàng hóa");
-                }
             }
 
             return entity.Id;

@@ -112,7 +112,7 @@ namespace Einvoince.Tests
                 new List<ReplacedInvoiceModel> { new ReplacedInvoiceModel { Id = 80, InvoiceId = a, ReplaceInvoiceId = c, NoticeissuedId = s.notice, ReplaceNoticeissuedId = s.notice, CustomerID = s.cus, CreateDate = DateTime.Now.AddMinutes(1) } },
                 "0101234567");
             using (var db = new EinvoinceEntities(cs))
-                Assert.Equal(2, db.LogMoving.Count());
+                Assert.Equal(2, db.LogMoving.Count(e => e.NewId > 0)); // each with its new link's id
             var all = bll.GetListProcessInvoices(s.cus, -1, -1);
             Assert.Equal(new[] { "Thay thế", "Điều chỉnh" }, all.Select(e => e.txtStatus));
             Assert.Equal(c, all[0].ProcessedInvoiceId);
@@ -152,14 +152,19 @@ namespace Einvoince.Tests
             slip.NoticeissuedId = s.notice;
             slip.TransporterName = "Xe 29C";
             var lines = new List<InvoiceXKKVCBNDetailModel> { new InvoiceXKKVCBNDetailModel { ProductName = "Thép", ProductCode = "T1" } };
+            var tempt = bll.GetSample(bll.GetInvoiceTemptByInfo(customerId: s.cus).Single().Id, s.cus);
+            tempt.BranchAdd = "Số 2 Kho B"; // the slip takes its seller branch from the template
+            bll.UpdateInvoiceTempt(tempt, 0, s.cus, s.user);
             long id = bll.InsertInvoiceXKKVCNNB(slip, s.cus, s.user, lines);
             var got = bll.GetXKKVCBNInvoice(s.cus, 0, "PX1").Single();
             Assert.Equal(new[] { "Xe 29C", "T1" }, new[] { got.TransporterName, bll.GetXKKVCBNInvoiceDetail(id).Single().ProductCode });
             got.TemptCode = "6"; got.Symbol = Symbol; got.Status = 1; got.TransporterName = "Xe 30A";
             bll.UpdateInvoiceXKKVBNB(got, s.cus, s.user, lines);
-            Assert.Equal("Xe 30A", bll.GetInvoiceXKKVCNBByCustomer(s.cus).Single().TransporterName);
-            bll.UpdateXKKVCBNInvoiceDetail(id, s.user, new List<InvoiceXKKVCBNDetailModel> { new InvoiceXKKVCBNDetailModel { ProductName = "Tôn" } });
-            Assert.Equal("Tôn", bll.GetXKKVCBNInvoiceDetail(id).Single().ProductName);
+            var listed = bll.GetInvoiceXKKVCNBByCustomer(s.cus).Single();
+            Assert.Equal(new[] { "Xe 30A", "Số 2 Kho B" }, new[] { listed.TransporterName, listed.SellerBranchAdd });
+            bll.UpdateXKKVCBNInvoiceDetail(id, s.user, new List<InvoiceXKKVCBNDetailModel> { new InvoiceXKKVCBNDetailModel { ProductName = "Tôn", Price = 5, QuantityExport = 2 } });
+            var line = bll.GetXKKVCBNInvoiceDetail(id).Single();
+            Assert.Equal(new object[] { "Tôn", 2.0, 5m }, new object[] { line.ProductName, line.Number, line.Price });
             // Replacing and adjusting by GuideId make new slips through the API upsert, numbered after the highest.
             bll.VoidInvoice(id, s.cus, s.user, 0, 2);
             bll.ReplaceXKKVCBNInvoice(Slip("PX2"), s.cus, s.user, "PX1");
@@ -172,8 +177,15 @@ namespace Einvoince.Tests
             Assert.Equal("Đã tạo hóa đơn điều chỉnh thành công", bll.AdjustXKKVCBNInvoice(adj, s.cus, s.user, "PX2").APIResult);
             bll.ApporveAdjustInvoice(bll.GetAdjustedInvoice(s.cus, repl.Id).Single().Id, s.cus, s.user);
             Assert.Equal(3, St(repl.Id));
-            Assert.Equal(3, bll.UpdateXKKVCBNInvoice(Slip("PX4"), s.cus, s.user).InvoiceNumber);
+            var px4 = Slip("PX4");
+            px4.ContractName = "Nguyễn Văn C";
+            Assert.Equal(3, bll.UpdateXKKVCBNInvoice(px4, s.cus, s.user).InvoiceNumber);
+            Assert.Equal("Nguyễn Văn C", bll.GetXKKVCBNInvoice(s.cus, 0, "PX4").Single().ContractName);
             bll.DeleteXKInvoice("PX4", Symbol, s.cus, s.user); // the last unsigned slip goes
+            var empty = Slip("PX5");
+            empty.NoticeissuedId = s.notice;
+            Assert.Throws<BusinessException>(() => bll.InsertInvoiceXKKVCNNB(empty, s.cus, s.user, new List<InvoiceXKKVCBNDetailModel>()));
+            Assert.Empty(bll.GetXKKVCBNInvoice(s.cus, 0, "PX5")); // refused before the slip is saved
             int total;
             Assert.Equal(3, bll.GetListInvoicesPXK(out total, 0, 10, s.cus).Count);
         }
@@ -307,6 +319,7 @@ namespace Einvoince.Tests
             bll.UpdateExternalInvoiceRelatedProcessDoc(doc, (int)process.Id, s.cus);
             Assert.Equal("Biên bản sửa", bll.GetUsingExternalInvoiceRelatedProcessDoc((int)process.Id, 0, s.cus).Title);
             Assert.Equal(2, bll.GetExternalInvoiceRelatedProcessDocs((int)process.Id, 0, -1, s.cus).Count());
+            Assert.DoesNotContain(0L, bll.GetExternalInvoiceRelatedProcessDocs((int)process.Id, 0, -1, s.cus).Select(e => e.Id));
             Assert.Empty(bll.GetExternalInvoiceRelatedProcessDocs((int)process.Id, 0, -1, s.cus + 1));
         }
 
@@ -322,7 +335,9 @@ namespace Einvoince.Tests
             Assert.Equal("Kho B", bll.RevertInvoiceXKKVCBNModel(slip).NMua.Ten);
             Assert.Throws<BusinessException>(() => bll.ConvertInvoiceXKKVCBNModel(api, s.cus, "none"));
             slip.GuideId = "PX9"; // a stored slip: the request is mapped over it
+            slip.PlaceofExport = "Kho A";
             Assert.Equal(bll.UpdateXKKVCBNInvoice(slip, s.cus, s.user).Id, bll.ConvertInvoiceXKKVCBNModel(api, s.cus, "PX9").Id);
+            Assert.Equal("Kho A", bll.ConvertInvoiceXKKVCBNModel(api, s.cus, "PX9").PlaceofExport);
             var hdon = bll.RevertInvoiceModel(Invoice());
             Assert.Equal(new object[] { 110000m, "Khách B", "Bút bi" }, new object[] { hdon.TToan.TgTTTBSo, hdon.NMua.Ten, hdon.DSHHDVu.HHDVu.Single().THHDVu });
         }

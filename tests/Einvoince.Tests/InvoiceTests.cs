@@ -126,9 +126,9 @@ namespace Einvoince.Tests
             Assert.Single(bll.GetInvoiceTemptByInfo(0, s.Customer, 0, "C24TAB", "1"));
             Assert.Single(bll.GetSampleForAdmin(s.Lib));
             var tempt = bll.GetSample(s.Tempt, s.Customer);
-            tempt.Symbol = "C24TAD";
+            tempt.Symbol = "c24tad";
             bll.UpdateInvoiceTempt(tempt, 0, s.Customer, s.User);
-            Assert.Equal("C24TAD", new NoticeBLL(cs).GetNotice(s.Notice, s.Customer, 0).Symbol); // copied onto its notices
+            Assert.Equal("C24TAD", new NoticeBLL(cs).GetNotice(s.Notice, s.Customer, 0).Symbol); // copied upper-cased onto its notices
             Assert.Equal(s.Tempt + "|2 -> 3", bll.ChangeInvoiceTemptStatus(Tax, "1C24TAD", 2, 3, s.User, "khóa"));
             new InvoiceBLL(cs).DeleteSample(s.Customer);
             Assert.Null(bll.GetSample(s.Tempt, s.Customer));
@@ -184,6 +184,8 @@ namespace Einvoince.Tests
             var updated = Get(id, s.Customer);
             Assert.Equal("Người mua mới", updated.CompanyName);
             Assert.Equal(200000, updated.Details.Single().TotalMoney);
+            new NoticeBLL(cs).UpdateStatusNotice(s.Notice, s.User, 5); // numbered out: an edit still passes
+            new InvoiceBLL(cs).ValidateInvoice(updated, s.Customer, IsCheckHHdv: true);
         }
 
         [Fact]
@@ -252,6 +254,9 @@ namespace Einvoince.Tests
             bll.UpdateInvoiceCode(id, s.Customer, "TRACUU8");
             Assert.Equal(id, bll.GetInvoice("G-8", s.Customer).Id);
             Assert.Equal("Bút bi", bll.GetInvoiceByGuideId(s.Customer, "G-8", null).Details.Single().ProductName);
+            List<InvoiceDetailModel> lines;
+            Assert.Equal(id, bll.GetListInvoiceByGuideId(s.Customer, new[] { "G-8" }, out lines).Single().Id);
+            Assert.Equal("Bút bi", lines.Single().ProductName);
             Assert.Equal(id, bll.GetInvoiceByCode("TRACUU8").Id);
             Assert.Equal(id, bll.InvoiceByNumber(1, "C24TAB", "1", Tax).Id);
             Assert.Equal(id, bll.GetInvoiceByDomSymNo("1", "C24TAB", s.Customer, 1));
@@ -345,7 +350,10 @@ namespace Einvoince.Tests
                 return m;
             };
             Assert.Equal("Hóa đơn trước chưa ký", Assert.Throws<BusinessException>(() => bll.SellerSignInvoice(signed(b), s.Customer, s.User)).Message);
-            bll.SellerSignInvoice(signed(a), s.Customer, s.User);
+            var first = signed(a);
+            first.Process = new ProcessOldCircularModel(); // Type 0 (Cancel): Sent, as in a batch
+            bll.SellerSignInvoice(first, s.Customer, s.User);
+            Assert.Equal(3, Get(a, s.Customer).Status);
             Assert.False(string.IsNullOrEmpty(Get(a, s.Customer).IvoiceCode)); // signing sets the lookup code
             var toSign = bll.GetListSignInvoiceByGuideIds(s.Customer, new List<string> { "G-B", "G-C" });
             List<InvoiceModel> done;

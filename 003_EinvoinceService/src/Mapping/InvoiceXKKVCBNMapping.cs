@@ -4,8 +4,9 @@ using Einvoince.Domain;
 namespace Einvoince.Service.Mapping
 {
     /// <summary>
-    /// Maps a stored invoice row to the warehouse-slip (PXK) model by member name. Only the forward
-    /// direction ignores unmatched source members, and the reverse is left at its defaults.
+    /// Maps a stored invoice row to the warehouse-slip (PXK) model by member name, the transport
+    /// members from its tblInvoiceXKKVCBN. Only the forward direction ignores unmatched source
+    /// members, and the reverse is left at its defaults.
     /// </summary>
     public class InvoiceXKKVCBNMapping : MappingBase<tblIvoice, InvoiceXKKVCBNModel>
     {
@@ -22,6 +23,11 @@ namespace Einvoince.Service.Mapping
                     mapping.ForSourceMember(sourceProperty.Name, opt => opt.Ignore());
                 }
             }
+            mapping.ForMember(o => o.PlaceofExport, opt => opt.MapFrom(s => s.tblInvoiceXKKVCBN.PlaceofExport))
+                .ForMember(o => o.PlaceofImport, opt => opt.MapFrom(s => s.tblInvoiceXKKVCBN.PlaceofImport))
+                .ForMember(o => o.ManeuverAbout, opt => opt.MapFrom(s => s.tblInvoiceXKKVCBN.ManeuverAbout))
+                .ForMember(o => o.ContractName1, opt => opt.MapFrom(s => s.tblInvoiceXKKVCBN.ContractName1))
+                .ForMember(o => o.ContractName2, opt => opt.MapFrom(s => s.tblInvoiceXKKVCBN.ContractName2));
         }
     }
 }
