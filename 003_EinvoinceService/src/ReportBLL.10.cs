@@ -27,7 +27,7 @@ namespace Einvoince.Service
         {
             var resultquery = invoiceDAL.GetAll().
                 Where(e =>e.CustomerID == customerid && (fromdate==null || fromdate <= e.DateofInvoice)
-                && (todate == null || e.DateofInvoice <= todate) && (e.Status == 2 || e.Status == 4) && e.Status == 7);
+                && (todate == null || e.DateofInvoice <= todate) && (e.Status == 5 || e.Status == 7));
             //lọc theo mẫu số
             if (temptcodeid > 0)
             {

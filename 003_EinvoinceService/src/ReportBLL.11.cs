@@ -158,7 +158,7 @@ namespace Einvoince.Service
                 var lstFilterInvoice = (from i in invoices
                                         join itn in dataNotice
                                         on i.NoticeissuedId equals itn.Id
-                                        where i.CompanyTaxcode.StartsWith(customer.Taxcode)
+                                        where i.CompanyTaxcode != null && i.CompanyTaxcode.StartsWith(customer.Taxcode)
                                         select new ReportTaxMaster()
                                         {
                                             InvoiceNumber = i.InvoiceNumber,

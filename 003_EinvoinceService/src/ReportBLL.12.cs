@@ -136,8 +136,8 @@ namespace Einvoince.Service
 
          /// <summary>
          /// Returns the tax codes of customers in an area who have an invoice with any tracked date
-         /// inside the period. Customers are queried only when more than 1000 distinct customer IDs
-         /// match; otherwise the list returned is empty.
+         /// inside the period. Past 1000 distinct customer IDs the customers are queried 500 at a
+         /// time.
          /// </summary>
          public List<string> GetListTaxCodeForTaxReport(DateTime fd, DateTime td, String AreaCode, bool isKeepInvoice=false)
         {
@@ -185,6 +185,11 @@ namespace Einvoince.Service
                     ListTaxCodeisNotcustomer.AddRange(ListTaxcodeComponent);
                 }
 
+            }
+            else
+            {
+                ListTaxCodeisNotcustomer = customerDAL.GetAll().Where(e => customerIDs.Contains(e.Id) && e.ProvinceId == (AreaCode ?? string.Empty)
+                    && e.Status != 2 && e.Status != 3 && (!isKeepInvoice || e.IsKeepInvocie == 1)).Select(e => e.Taxcode).ToList();
             }
 
             return ListTaxCodeisNotcustomer;

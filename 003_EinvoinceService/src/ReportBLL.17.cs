@@ -31,7 +31,7 @@ namespace Einvoince.Service
             return invoices.Join(customers,
                 invoice => invoice.CustomerID,
                 customer => customer.Id,
-                (invoice, customer) => new ReportCountInvoiceModel()
+                (invoice, customer) => customer).Distinct().Select(customer => new ReportCountInvoiceModel()
                 {
                     countInvoice = invoices.Where(e => e.CustomerID == customer.Id).Count(),
                     Name = customer.Name,

@@ -98,12 +98,11 @@ namespace Einvoince.Service
                 }).ToList();
 
             var invoiceids = list.Select(e => e.Id).ToList();
-            var adjustedInvoiceIds = list.Select(e => e.IvoiceAdjustedId).Distinct().ToArray();
 
             // Matches either side of an adjustment pair. A row with IsAdjusted 1 is found by
             // InvoiceId, and a row with IsAdjusted 2 is found by AdjustedInvoiceId. The results
             // are limited to this customer.
-            var adjustedInvoices = adjustedInvoiceDAL.GetAll().Where(e => (adjustedInvoiceIds.Contains(e.AdjustedInvoiceId) || invoiceids.Contains(e.InvoiceId)) && e.CustomerID == customerid)
+            var adjustedInvoices = adjustedInvoiceDAL.GetAll().Where(e => (invoiceids.Contains(e.AdjustedInvoiceId) || invoiceids.Contains(e.InvoiceId)) && e.CustomerID == customerid)
            .Select(e => new
            {
                e.InvoiceId,

@@ -136,8 +136,10 @@ namespace Einvoince.Tests
             var s = Seed(cs);
             var bll = new ReportBLL(cs);
             Assert.Equal(2, bll.ReportAdjustedInvoice(Mar, Apr, s.Customer).Count);
+            // Adjusting invoice 4 is labelled even when its original 3 is outside the range.
+            Assert.Equal("Điều chỉnh tăng", bll.ReportAdjustedInvoice(Mar.AddDays(4), Apr, s.Customer).Single().TinhTrang);
             Assert.Empty(bll.ReportReplacedInvoice(Mar, Apr, s.Customer));
-            bll.ReportDeletedInvoice(Mar, Apr, s.Customer);
+            Assert.Equal("Sai giá", bll.ReportDeletedInvoice(Mar, Apr, s.Customer).Single().ContentInvoiceDelete);
             var cancelled = bll.GetListCancelInvoices(s.Customer, Mar, Apr);
             Assert.Equal(2, cancelled.Single().InvoiceNumber);
             int total;
@@ -159,7 +161,7 @@ namespace Einvoince.Tests
             Assert.Equal("2024-3", month.Thang);
             Assert.Equal(new[] { 2, 1, 1 }, new[] { month.DaPhatHanh, month.DieuChinh, month.DaXoa });
             Assert.Equal(4, bll.GetCountInvoiceReport(Mar, Apr).Single().countInvoice);
-            Assert.Equal(4, bll.GetcountIvoiceReportByAgency(Mar, Apr, s.Agency).First().countInvoice);
+            Assert.Equal(4, bll.GetcountIvoiceReportByAgency(Mar, Apr, s.Agency).Single().countInvoice);
         }
 
         [Fact]
@@ -194,6 +196,14 @@ namespace Einvoince.Tests
             Assert.Single(bll.ReportInternal(Mar, Apr, "01"));
             Assert.Throws<BusinessException>(() => bll.ReportTaxMaster(Mar, Mar.AddMonths(4), "0101234567", "01"));
             Assert.Throws<BusinessException>(() => bll.ReportTaxMaster(Mar, Apr, "0101234567", "79"));
+            Assert.Equal(new[] { "0101234567" }, bll.GetListTaxCodeForTaxReport(Mar, Apr, "01", true));
+            // An invoice without a buyer tax code is dropped, not a NullReferenceException.
+            using (var db = new EinvoinceEntities(cs))
+            {
+                db.tblIvoice.Find(s.Inv[0]).CompanyTaxcode = null;
+                db.SaveChanges();
+            }
+            Assert.Equal(3, bll.ReportTaxMaster(Mar, Apr, "0101234567", "01").Count);
         }
 
         [Fact]
