@@ -69,7 +69,7 @@ namespace Einvoince.Service
             try
             {
                 var declare300BLL = new DeclarationBLL("");
-                var declare300 = declare300BLL.GetDeclaration300(DeclarationId, customerId);
+                var declare300 = declare300BLL.GetDeclaration300(DeclarationId);
 
                 InvoiceBLL invoiceBLL = new InvoiceBLL("");
 
@@ -571,12 +571,13 @@ namespace Einvoince.Service
         }
 
         /// <summary>
-        /// One notice of the customer with its detail lines, built as GetDeclaration300ByIds
-        /// builds it; null when the customer has no notice with this id.
+        /// One notice, looked up by id only, with its detail lines, built as GetDeclaration300ByIds
+        /// builds it; null when there is no notice with this id. The caller checks the owner.
         /// </summary>
-        public Declaration300Model GetDeclaration300(int id, int customerID)
+        public Declaration300Model GetDeclaration300(int id)
         {
-            return GetDeclaration300ByIds(new List<int> { id }, customerID).FirstOrDefault(e => e.ID == id);
+            var customerID = _declaration300DAL.GetAll().Where(e => e.ID == id).Select(e => e.CustomerID).FirstOrDefault() ?? 0;
+            return customerID > 0 ? GetDeclaration300ByIds(new List<int> { id }, customerID).FirstOrDefault(e => e.ID == id) : null;
         }
 
         public void UpdateNoteDeclarationSS04(int id, string note, int customerId)

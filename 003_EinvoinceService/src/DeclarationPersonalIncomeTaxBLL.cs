@@ -378,23 +378,23 @@ namespace Einvoince.Service
                 xmlTKhaiTNCN.DLTKhai.TTChung.DCTDTu = declareINdb.DCTDTu;
                 xmlTKhaiTNCN.DLTKhai.TTChung.DTLHe = declareINdb.DTLHe;
                 xmlTKhaiTNCN.DLTKhai.TTChung.DCTDTu = declareINdb.DCTDTu;
-                xmlTKhaiTNCN.DLTKhai.TTChung.CCu = "CCu";
-                xmlTKhaiTNCN.DLTKhai.TTChung.DDanh = "DDanh";
+                xmlTKhaiTNCN.DLTKhai.TTChung.CCu = declareINdb.CCu;
+                xmlTKhaiTNCN.DLTKhai.TTChung.DDanh = declareINdb.DDanh;
                 xmlTKhaiTNCN.DLTKhai.TTChung.NLap = declareINdb.NLap.Value.ToString("dd-MM-yyyy");
                 xmlTKhaiTNCN.DLTKhai.NDTKhai = new NDTKhaiTNCN();
 
                 xmlTKhaiTNCN.DLTKhai.NDTKhai.HTCTKTru = new HTCTKTruTNCN();
-                xmlTKhaiTNCN.DLTKhai.NDTKhai.HTCTKTru.TCCNPHanh = "0";
+                xmlTKhaiTNCN.DLTKhai.NDTKhai.HTCTKTru.TCCNPHanh = declareINdb.TCCNPHanh.ToString();
                 xmlTKhaiTNCN.DLTKhai.NDTKhai.HTGui = new HTGuiTNCN();
 
-                xmlTKhaiTNCN.DLTKhai.NDTKhai.HTGui.CTTDTu = "0";
-                xmlTKhaiTNCN.DLTKhai.NDTKhai.HTGui.CDVCong = "0";
-                xmlTKhaiTNCN.DLTKhai.NDTKhai.HTGui.HTUDTToan = "0";
-                xmlTKhaiTNCN.DLTKhai.NDTKhai.HTGui.TCCCDVu = "1";
+                xmlTKhaiTNCN.DLTKhai.NDTKhai.HTGui.CTTDTu = declareINdb.CTTDTu.ToString();
+                xmlTKhaiTNCN.DLTKhai.NDTKhai.HTGui.CDVCong = declareINdb.CDVCong.ToString();
+                xmlTKhaiTNCN.DLTKhai.NDTKhai.HTGui.HTUDTToan = declareINdb.HTUDTToan.ToString();
+                xmlTKhaiTNCN.DLTKhai.NDTKhai.HTGui.TCCCDVu = declareINdb.TCCCDVu.ToString();
 
                 xmlTKhaiTNCN.DLTKhai.NDTKhai.LHSDung = new LHSDungTNCN();
-                xmlTKhaiTNCN.DLTKhai.NDTKhai.LHSDung.TPHanh = "0";
-                xmlTKhaiTNCN.DLTKhai.NDTKhai.LHSDung.TQTCCCap = "1";
+                xmlTKhaiTNCN.DLTKhai.NDTKhai.LHSDung.TPHanh = declareINdb.TPHanh.ToString();
+                xmlTKhaiTNCN.DLTKhai.NDTKhai.LHSDung.TQTCCCap = declareINdb.TQTCCCap.ToString();
                 xmlTKhaiTNCN.DLTKhai.NDTKhai.DSCTSSDung = new DSCTSSDungTNCN();
                 var i = 1;
                 foreach (var cer in declareINdb.Certs)

@@ -20,17 +20,16 @@ namespace Einvoince.Service
         }
         public List<InputInvoiceSyncActionModel> GetInputInvoiceSyncAction(out int total, int pageIndex, int pageSize, string obj)
         {
-            // The filter is a JSON object; any of Id, Taxcode and CreateBy left out keeps its
-            // template value (0 or empty), and that filter is then skipped.
+            // The filter is a JSON object; any of Id, Taxcode and CreateBy left out or null
+            // comes back 0 or null (not the template's ""), and that filter is then skipped.
             var search = JsonConvert.DeserializeAnonymousType(obj, new { Id = 0, Taxcode = "", CreateBy = 0});
             var listAllregistrationInvoiceLogic = inputInvoiceSyncActionDAL.GetAll();
             if (search.Id > 0)
             {
                 listAllregistrationInvoiceLogic = listAllregistrationInvoiceLogic.Where(x => x.Id == search.Id);
             }
-            // A Taxcode sent as JSON null makes Length throw here, because the empty template
-            // default applies only when the key is missing.
-            if (search.Taxcode.Length > 0)
+            // A Taxcode that is missing, null or empty filters nothing.
+            if (!string.IsNullOrEmpty(search.Taxcode))
             {
                 listAllregistrationInvoiceLogic = listAllregistrationInvoiceLogic.Where(x => x.Taxcode == search.Taxcode);
             }

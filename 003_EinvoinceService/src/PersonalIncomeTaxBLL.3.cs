@@ -100,9 +100,9 @@ namespace Einvoince.Service
             {
                 var obj = personalIncomeDAL.GetAll().Where(x => x.CustomerId == customerId && x.Id == model.Id).FirstOrDefault();
                 var noticeIssued = personIncomeTaxNoticeIssuedDAL.GetAll().Where(e => e.Id == model.NoticeissuedId && e.CustomerId == obj.CustomerId).FirstOrDefault();
-                // A certificate already stored with the same employer tax code, template, symbol
-                // and number is skipped and counted as a duplicate instead of being saved twice.
-                if (personalIncomeDAL.GetAll().Where(x => x.CustomerId == customerId && x.TCMST == model.TCMST && x.MSCTu == model.MSCTu && x.KHCTu == model.KHCTu && x.SCTu == model.SCTu).Count() > 0)
+                // Another certificate already stored with the same employer tax code, template,
+                // symbol and number makes this one skipped and counted as a duplicate instead of being saved twice.
+                if (personalIncomeDAL.GetAll().Where(x => x.CustomerId == customerId && x.Id != model.Id && x.TCMST == model.TCMST && x.MSCTu == model.MSCTu && x.KHCTu == model.KHCTu && x.SCTu == model.SCTu).Count() > 0)
                 {
                     count++;
                     continue;

@@ -241,7 +241,8 @@ namespace Einvoince.Service
             // own empty connection string, so its writes happen apart from the certificate save
             // above. The certificate is already stored if they fail.
             EmployeeBLL employee = new EmployeeBLL("");
-            if (employee.GetEmployeeByTaxCode(o.NNTMST, o.TCMST) == null)
+            var found = employee.GetEmployeeByTaxCode(o.NNTMST, o.TCMST);
+            if (found == null)
             {
                 employee.InsertEmployee(new EmployeeModel()
                 {
@@ -260,9 +261,10 @@ namespace Einvoince.Service
             }
             else
             {
-                // The update model carries no TCMST, unlike the insert model.
+                // The found employee is updated and keeps its own TCMST.
                 employee.UpdateEmployee(new EmployeeModel()
                 {
+                    Id = found.Id,
                     NNTTen = o.NNTTen,
                     NNTMST = o.NNTMST,
                     NNTDChi = o.NNTDChi,
@@ -272,6 +274,7 @@ namespace Einvoince.Service
                     NNTNgCCMND = o.NNTNgCCMND,
                     NNTNCCMND = o.NNTNCCMND,
                     NNTSDThoai = o.NNTSDThoai,
+                    TCMST = found.TCMST,
                     NNTDCTDTu = o.NNTDCTDTu
                 });
             }

@@ -183,14 +183,14 @@ namespace Einvoince.Service
             }
             else
             {
-                // Only the first group row is read, so with several ranges the result reflects
-                // just one of them. Ranges with no invoices do not appear because of the inner
-                // join.
+                // Sums the group rows of every range. Ranges with no invoices do not appear
+                // because of the inner join.
                 var dt = sql1.ExecuteDataset(false, $"select ToNumber, NoticeissuedId, max(invoiceNumber) as 'CurrentNumber', ToNumber - max(invoiceNumber) from tblIvoice i join tblNoticeissued n on n.Id = i.NoticeissuedId where n.customerId = {oldCustomerId} group by NoticeissuedId, ToNumber").Tables[0];
-                if (dt.Rows.Count > 0)
+                foreach (DataRow item in dt.Rows)
                 {
-                    // An empty or null value makes TryParse fail, and the result stays 0.
-                    int.TryParse(dt.Rows[0][3].ToString(), out result);
+                    // An empty or null value makes TryParse fail, and that row adds 0.
+                    int.TryParse(item[3].ToString(), out int left);
+                    result += left;
                 }
             }
 

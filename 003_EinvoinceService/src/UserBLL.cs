@@ -674,7 +674,7 @@ namespace Einvoince.Service
             //by nhom
             var rollUser = userDAL.GetAll().Where(e => e.UserName == userName).Select(e => e.Roles).FirstOrDefault();
             var rollGroup = roleGroupUserDAL.GetAll().Where(e => e.tblUser.UserName == userName).Select(e => e.RoleGroup.Roles).FirstOrDefault();
-            var _rollUserAll = rollUser + rollGroup;
+            var _rollUserAll = rollUser + "," + rollGroup;
             IEnumerable<string> listRole = (from item in _rollUserAll.Split(',') where !string.IsNullOrEmpty(item) select item).Distinct();
             listRoleByUserGroup = (listRoleByUserGroup).Where(e => listRole.Contains(e.ID));
             return listRoleByUserGroup ;
@@ -690,7 +690,7 @@ namespace Einvoince.Service
                 });
             var rollUser = userDAL.GetAll().Where(e => e.Id == userId).Select(e => e.Roles).FirstOrDefault();
             var rollGroup = roleGroupUserDAL.GetAll().Where(e => e.UserId == userId).Select(e => e.RoleGroup.Roles).FirstOrDefault();
-            var _rollUserAll = rollUser + rollGroup;
+            var _rollUserAll = rollUser + "," + rollGroup;
             List<string> listRole = (from item in _rollUserAll.Split(',') where !string.IsNullOrEmpty(item) select item).Distinct().ToList();
             resutl = (resutl).Where(e => listRole.Contains(e.ID));
             return resutl;
@@ -779,7 +779,7 @@ namespace Einvoince.Service
             var role = roleDAL.GetAll().OrderBy(e => e.Order).Select(e => e.RoleId).ToList();
             role.Add(rollUser);
             role = role.Distinct().ToList();
-            string _role = string.Join("|", role);
+            string _role = string.Join(",", role);
             var adminUser = userDAL.GetAll().Where(e => e.UserName == userName).FirstOrDefault();
             adminUser.Roles = _role;
             userDAL.Update(adminUser);

@@ -148,8 +148,12 @@ namespace Einvoince.Tests
             bll.UpdateGroup(new RoleGroupModel { ID = group, Name = "Staff", Roles = "R1,R2" });
             Assert.Equal(2, bll.GetAllRoleByUserName(Tax).Count());
             bll.UpdateRoleAccount(user.Id, "R2");
+            // Own "R2" and the group's "R1,R2" together give both.
+            Assert.Equal(2, bll.GetAllRoleByUserId(user.Id).Count());
             bll.RemoveUserFromGroup(user.Id);
             Assert.Equal("R2", bll.GetAllRoleByUserId(user.Id).Single().ID);
+            bll.UpdateFullRoleForAdmin(Tax);
+            Assert.Equal(bll.GetAllRole().Count(), bll.GetAllRoleByUserId(user.Id).Count());
 
             bll.AddUserReport(new List<UserReportTaxcodeModel> { new UserReportTaxcodeModel { UserId = user.Id, Taxcode = Tax, CustomerID = cid } }, user.Id);
             var report = bll.GetListUserReportTaxcode(user.Id).Single();

@@ -233,6 +233,8 @@ namespace Einvoince.Tests
             var bll = new DeclarationBLL(db);
             int id = bll.InsertDeclaration300TT32(new Declaration300Model { TNNT = "Công ty A", MST = Taxcode, CustomerID = cid });
             bll.InsertDeclaration300DetailTT32(new Declaration300DetailModel { ParentID = id, InvoiceNumber = 42, InvoiceID = invoice.Id });
+            // Another customer's notice is refused as such.
+            Assert.Equal("Hóa đơn không thuộc công ty", Assert.Throws<BusinessException>(() => bll.SendDeclaration(id, cid + 1, "B", "b@example.com")).InnerException.Message);
             using (var receiver = new SmtpReceiver())
             {
                 using (var ctx = new EinvoinceEntities(db))

@@ -125,6 +125,7 @@ namespace Einvoince.Tests
             Assert.Equal("0202", bll.GetInputInvoiceSyncAction(out total, 1, 1, "{\"Id\":0,\"Taxcode\":\"\",\"CreateBy\":0}").Single().Taxcode);
             Assert.Equal(2, total);
             Assert.Equal(run.Id, bll.GetInputInvoiceSyncAction(out total, 1, 10, "{\"Id\":0,\"Taxcode\":\"0101\",\"CreateBy\":7}").Single().Id);
+            Assert.Equal(run.Id, bll.GetInputInvoiceSyncAction(out total, 1, 10, "{\"CreateBy\":7}").Single().Id);
 
             run.Status = 1;
             run.NumberOfInvoices = 15;
@@ -209,8 +210,10 @@ namespace Einvoince.Tests
                 using (var db = new EinvoinceEntities(ehd))
                 {
                     var range = db.tblNoticeissued.Add(new tblNoticeissued { CustomerId = old1, FromNumber = 1, ToNumber = 100, Status = 2 });
+                    var second = db.tblNoticeissued.Add(new tblNoticeissued { CustomerId = old1, FromNumber = 1, ToNumber = 50, Status = 2 });
                     db.SaveChanges();
                     db.tblIvoice.Add(new tblIvoice { CustomerID = old1, NoticeissuedId = range.Id, InvoiceNumber = 57 });
+                    db.tblIvoice.Add(new tblIvoice { CustomerID = old1, NoticeissuedId = second.Id, InvoiceNumber = 20 });
                     db.SaveChanges();
                 }
                 oldMade = true;
@@ -235,8 +238,9 @@ namespace Einvoince.Tests
             Assert.Equal("Cty HDDT", bll.GetOldCustomer("0399000002").Name);
             Assert.Equal("Cty EHD", bll.GetOldCustomer("0399000001").Name);
             Assert.Null(bll.GetOldCustomer("0399' or ''='"));
-            // System 1 has no CurrentNumber column: numbers left = ToNumber - highest invoice number.
-            Assert.Equal(43, bll.GetSoConLai(1, bll.GetOldCustomer("0399000001").Id));
+            // System 1 has no CurrentNumber column: numbers left = ToNumber - highest invoice number,
+            // summed over the ranges (43 + 30).
+            Assert.Equal(73, bll.GetSoConLai(1, bll.GetOldCustomer("0399000001").Id));
         }
 
         [Fact]

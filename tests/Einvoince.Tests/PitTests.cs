@@ -154,6 +154,10 @@ namespace Einvoince.Tests
             employee.NNTDChi = "Hue";
             employees.UpdateEmployee(employee);
             Assert.Equal("Hue", employees.GetEmployeeByCustomerId("0109103").Single().NNTDChi);
+            // A new address given on a later document reaches the employee.
+            long other;
+            bll.InsertPersonalIncomeTax(new PersonalIncomeTaxModel { CustomerId = 9103, NoticeissuedId = notice.Id, Status = 1, TCMST = "0109103", NNTTen = "Nguyen B", NNTMST = "8000000001", NNTDChi = "Hoi An" }, 1, out other);
+            Assert.Equal("Hoi An", employees.GetEmployeeByCustomerId("0109103").Single().NNTDChi);
 
             var doc = bll.GetPersonalIncomeTax(id, 9103);
             doc.NNTDChi = "Da Nang";
@@ -171,7 +175,7 @@ namespace Einvoince.Tests
             doc.Status = 2;
             doc.DateOfSign = DateTime.Now;
             doc.SignXmlFile = "<CTu/>";
-            doc.SCTu = 2;
+            // Signed with the number UpdateVoucherNumber gave it: no duplicate of itself.
             bll.EmployerSignedMultiPersonalIncomeTax(new List<PersonalIncomeTaxModel> { doc }, 9103, out done);
             Assert.Equal(1, done);
             Assert.Equal(0, bll.CountVoucherBySymbol("CT/25E", 9103, "03/TNCN"));
@@ -181,7 +185,7 @@ namespace Einvoince.Tests
             Assert.NotEqual(code.Substring(8, 10), bll.GetDocumentCode().Substring(8, 10));
             bll.UpdateDocumentCode(id, 9103, 1, code);
             Assert.Equal(id, bll.GetPersonIncomeTaxByDocumentCode(code).Id);
-            Assert.Equal(id, bll.GetPersonIncomeTaxByDocNumber("03/TNCN", "CT/25E", "2", "0109103").Id);
+            Assert.Equal(id, bll.GetPersonIncomeTaxByDocNumber("03/TNCN", "CT/25E", "1", "0109103").Id);
             bll.UpdateSentEmail(id, 9103, 1, " b@mail.vn ");
             bll.UpdateTaxResponseStatus(new PersonalIncomeTaxModel { Id = id, CustomerId = 9103, StatusHD = 2 });
             doc = bll.GetListPersonIncomeTaxByIds(9103, new List<long> { id }).Single();
@@ -291,7 +295,7 @@ namespace Einvoince.Tests
             Add(new tblSignCer { CustomerId = cid, SerialNumber = "1BEE", Certificate = Pem, Status = 1, ExpireDate = DateTime.Now.AddYears(1) });
             var bll = new DeclarationPersonalIncomeTaxBLL(cs);
             Assert.Single(bll.GetListCertificate(cid));
-            var model = new DeclarationPersonalIncomeTaxModel { CustomerId = cid, MSo = "01/DK", Ten = "TK", HThuc = 1, TNNT = "Cty", MST = "0109105", NLap = DateTime.Today };
+            var model = new DeclarationPersonalIncomeTaxModel { CustomerId = cid, MSo = "01/DK", Ten = "TK", HThuc = 1, TNNT = "Cty", MST = "0109105", NLap = DateTime.Today, CCu = "TT78", CDVCong = 1 };
             model.Certs = new List<CertificateModel> { new CertificateModel { SerialNumber = "1BEE", Certificate = Pem, IssuedType = 1 } };
             int id = bll.InsertDeclaration(model, 1);
             model.Id = id;
@@ -305,6 +309,7 @@ namespace Einvoince.Tests
 
             var xml = XElement.Parse(bll.GenerateDeclarationXML(id, cid));
             Assert.Equal("1BEE", xml.Descendants("Seri").Single().Value);
+            Assert.Equal("TT78 HN 1", xml.Descendants("CCu").Single().Value + " " + xml.Descendants("DDanh").Single().Value + " " + xml.Descendants("CDVCong").Single().Value);
             bll.UpdateDeclaration(id, xml.ToString());
             Assert.Equal(2, bll.GetDeclarationPersonIncomeTaxById(id, cid).Status);
             Assert.Throws<BusinessException>(() => bll.DeleteDeclaration(id, cid));
