@@ -214,11 +214,16 @@ namespace BradaVio
                                     ViewXMLOnline online = new ViewXMLOnline(x509, null, i.IvoiceCode, i.SellerTaxCode, status);
                                     online.Show();
                                 }
+                                else
+                                    retry = true;
                             }
+                            else
+                                retry = true;
                         }
                         catch (Exception ex)
                         {
                             writeErrorLog(ex);
+                            retry = true;
                         }
                     }
                     else
@@ -440,7 +445,7 @@ namespace BradaVio
                     }
                     DataSet dt = new DataSet();
                     XmlNodeList nodeListSignature = doc.GetElementsByTagName("Signature");
-                    doc.FirstChild.RemoveChild(nodeListSignature[0]);
+                    nodeListSignature[0].ParentNode.RemoveChild(nodeListSignature[0]);
                     StringReader theReader = new StringReader(doc.InnerXml);
 
                     dt.ReadXml(theReader);

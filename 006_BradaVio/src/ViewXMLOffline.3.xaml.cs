@@ -14,6 +14,7 @@ namespace BradaVio
         public ViewXMLOffline(DataSet dataset,bool buyer, System.Security.Cryptography.X509Certificates.X509Certificate2 cert)
         {
             InitializeComponent();
+            lblCer.Text = "Ký điện tử bởi: " + cert.GetNameInfo(System.Security.Cryptography.X509Certificates.X509NameType.SimpleName, false);
             _cert = cert;
             var body = string.Empty;
 

@@ -138,7 +138,7 @@ namespace BradaVio
                     sAppend = BuildInternalTransferSlipHtml(dsInvoice, buyer);
                     break;
             }
-            // The certificate is only stored here; nothing in this constructor reads it.
+            lblCer.Text = "Ký điện tử bởi: " + cert.GetNameInfo(X509NameType.SimpleName, false);
             _cert = cert;
             // NavigateToString renders the HTML built above in the embedded browser.
             webBrowser.NavigateToString(sAppend);
