@@ -290,9 +290,7 @@ namespace Einvoince.Service
                         Unit=item.Unit,
                         Discount=item.Discount,                       
                         Price=item.Price,
-                        Number=(item.QuantityExport.ToDouble()) != 0 && (item.QuantityImport.ToDouble()) == 0 ? item.QuantityExport.ToDouble() :
-                            item.QuantityExport.ToDouble() == 0 && item.QuantityImport.ToDouble() != 0 ? item.QuantityImport.ToDouble() :
-                            item.QuantityExport.ToDouble() == 0 && item.QuantityImport.ToDouble() == 0 ? item.Number == 0 ? 0 : item.Number : item.QuantityExport.ToDouble(),
+                        Number=SlipLineNumber(item),
                         tblInvoiceDetailXKKVCBN=new tblInvoiceDetailXKKVCBN() {
                             QuantityExport =item.QuantityExport,
                             QuantityImport = item.QuantityImport,
@@ -322,9 +320,7 @@ namespace Einvoince.Service
                         Unit = item.Unit,
                         Discount = item.Discount,
                         Price = item.Price,
-                        Number = (item.QuantityExport.ToDouble()) != 0 && (item.QuantityImport.ToDouble()) == 0 ? item.QuantityExport.ToDouble() :
-                            item.QuantityExport.ToDouble() == 0 && item.QuantityImport.ToDouble() != 0 ? item.QuantityImport.ToDouble() :
-                            item.QuantityExport.ToDouble() == 0 && item.QuantityImport.ToDouble() == 0 ? item.Number == 0 ? 0 : item.Number : item.QuantityExport.ToDouble(),
+                        Number = SlipLineNumber(item),
                         tblInvoiceDetailXKKVCBN = new tblInvoiceDetailXKKVCBN()
                         {
                             QuantityExport = item.QuantityExport,

@@ -322,14 +322,7 @@ namespace Einvoince.Service
                         BatchNo = d.BatchNo,
                         ExpiryDate = d.ExpiryDate
                     };
-                    // Number is taken from QuantityExport when only export is non-zero, from
-                    // QuantityImport when only import is non-zero, and from d.Number when both are
-                    // zero. When both are non-zero, export wins. For example, export 5 with import
-                    // 0 gives 5, export 0 with import 3 gives 3, and export 5 with import 3 gives
-                    // 5.
-                    detailEntity.Number = (d.QuantityExport.ToDouble()) != 0 && (d.QuantityImport.ToDouble()) == 0 ? d.QuantityExport.ToDouble() :
-                            d.QuantityExport.ToDouble() == 0 && d.QuantityImport.ToDouble() != 0 ? d.QuantityImport.ToDouble() :
-                            d.QuantityExport.ToDouble() == 0 && d.QuantityImport.ToDouble() == 0 ? d.Number == 0 ? 0 : d.Number : d.QuantityExport.ToDouble();
+                    detailEntity.Number = SlipLineNumber(d);
 
                     invoiceDetailDAL.Add(detailEntity);
                 }
@@ -337,6 +330,18 @@ namespace Einvoince.Service
             }
 
             return entity.Id;
+        }
+
+        // Number is taken from QuantityExport when only export is non-zero, from
+        // QuantityImport when only import is non-zero, and from d.Number when both are
+        // zero. When both are non-zero, export wins. For example, export 5 with import
+        // 0 gives 5, export 0 with import 3 gives 3, and export 5 with import 3 gives
+        // 5.
+        private static double? SlipLineNumber(InvoiceXKKVCBNDetailModel d)
+        {
+            return (d.QuantityExport.ToDouble()) != 0 && (d.QuantityImport.ToDouble()) == 0 ? d.QuantityExport.ToDouble() :
+                    d.QuantityExport.ToDouble() == 0 && d.QuantityImport.ToDouble() != 0 ? d.QuantityImport.ToDouble() :
+                    d.QuantityExport.ToDouble() == 0 && d.QuantityImport.ToDouble() == 0 ? d.Number == 0 ? 0 : d.Number : d.QuantityExport.ToDouble();
         }
 
         /// <summary>
