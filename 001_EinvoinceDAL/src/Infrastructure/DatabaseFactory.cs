@@ -15,7 +15,8 @@ namespace Einvoince.DAL.Infrastructure
         /// </summary>
         protected override void DisposeCore()
         {
-            _dataContext.Dispose();
+            if (_dataContext != null)
+                _dataContext.Dispose();
             base.DisposeCore();
         }
         public DatabaseFactory(string connectionString)
