@@ -143,7 +143,7 @@ namespace Einvoince.DAL.Infrastructure
             string keyPropertyName = "Id", params string[] updateColumns)
         {
             // An empty table name or no columns means nothing is updated and nothing is reported.
-            if (tableName == "" || string.IsNullOrEmpty(keyPropertyName) || updateColumns == null || updateColumns.Length == 0)
+            if (tableName == "" || string.IsNullOrEmpty(keyPropertyName) || updateColumns == null || updateColumns.Length == 0 || !entities.Any())
                 return;
 
             // This runs on its own connection and transaction, outside the context's pending
@@ -187,7 +187,7 @@ namespace Einvoince.DAL.Infrastructure
                             foreach (var updateColumn in updateColumns)
                             {
                                 var updateValue = firstEntity.GetType().GetProperty(updateColumn).GetValue(firstEntity);
-                                command.Parameters.AddWithValue(string.Format("@{0}", updateColumn), updateValue);
+                                command.Parameters.AddWithValue(string.Format("@{0}", updateColumn), updateValue ?? DBNull.Value);
                             }
 
                             for (int i = 0; i < keyValues.Length; i++)
