@@ -89,9 +89,9 @@ namespace Einvoince.Domain
         [DataField(ColumnName = "IsKeepInvocie", DefaultValue = "", DbType = "", Comment = "")]
         public int IsKeepInvocie { get; set; }
         /// <summary>
-        /// IsReport is a string, yet it is also mapped to the IsKeepInvocie column.
+        /// IsReport is a string mapped to its own IsReport column.
         /// </summary>
-        [DataField(ColumnName = "IsKeepInvocie", DefaultValue = "", DbType = "", Comment = "")]
+        [DataField(ColumnName = "IsReport", DefaultValue = "", DbType = "", Comment = "")]
         public string IsReport { get; set; }
         /// <summary>
         /// IsDateOfInvoice and IsSMS are stored as strings, not flags.
