@@ -232,6 +232,8 @@ namespace Einvoince.Service
         public void ActivationCerts(int[] activeIds = null, int[] deactiveIds = null, int customerId = 0, int userId = 0)
         {
             int[] statusActive = new int[] { 1, 5 };
+            activeIds = activeIds ?? new int[0];
+            deactiveIds = deactiveIds ?? new int[0];
             var lstModel = SignCerDAL.GetAll().Where(e => (activeIds.Contains((int)e.Id) || deactiveIds.Contains((int)e.Id)) && e.CustomerId == customerId && statusActive.Contains(e.Status));
             if (lstModel.Any())
             {
@@ -271,6 +273,8 @@ namespace Einvoince.Service
         public void ActivationCertsAgency(int[] activeIds = null, int[] deactiveIds = null, int agencyId = 0, int userId = 0)
         {
             int[] statusActive = new int[] { 1, 5 };
+            activeIds = activeIds ?? new int[0];
+            deactiveIds = deactiveIds ?? new int[0];
             var lstModel = SignCerAgencyDAL.GetAll().Where(e => (activeIds.Contains((int)e.Id) || deactiveIds.Contains((int)e.Id)) && e.AgencyId == agencyId && statusActive.Contains(e.Status));
             if (lstModel.Any())
             {
@@ -482,6 +486,8 @@ namespace Einvoince.Service
 
         public void ActDeactAgencyCers(List<int> actIds, List<int> deactIds, int AgencyId, int UserId)
         {
+            actIds = actIds ?? new List<int>();
+            deactIds = deactIds ?? new List<int>();
             List<tblSignCerAgency> model = SignCerAgencyDAL.GetAll().Where(e => (actIds.Contains((int)e.Id) || deactIds.Contains((int)e.Id)) && e.AgencyId == AgencyId).ToList();
             if (actIds != null && actIds.Count > 0)
             {
