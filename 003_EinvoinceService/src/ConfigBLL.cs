@@ -86,6 +86,7 @@ namespace Einvoince.Service
                 throw new BusinessException("");
             this.configCustomerDAL.Delete(e=> e.Id.StartsWith(Code) && e.CustomerId == CustomerId);
             SaveChanges();
+            ConfigCachingProvider.Instance.DeleteCustomerConfig(CustomerId);
         }
 
         public string GetConfigValue(string key)
@@ -426,6 +427,7 @@ namespace Einvoince.Service
             cg.Value = model.Value;
             this.configCustomerDAL.Add(cg);
             SaveChanges();
+            ConfigCachingProvider.Instance.DeleteCustomerConfig(cg.CustomerId);
         }
         /// <summary>
         /// Returns one source only, never a merge: customer rows when customerId is positive,
