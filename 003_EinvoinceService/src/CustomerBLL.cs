@@ -241,7 +241,7 @@ namespace Einvoince.Service
                     queryAgency = queryAgency.Where(e => e.ParentAdminId == ParentAdminId2);
                 }
                 agencies = queryAgency.ToList();
-                if (agencies != null && agencies.Count > 0)
+                if (agencies != null)
                 {
                     var agencyIds = agencies.Select(e => (long)e.Id).ToArray();
                     query = query.Where(e => agencyIds.Contains(e.AgencyId ?? 0));
@@ -1259,7 +1259,7 @@ namespace Einvoince.Service
         }
         public BranchModel GetBrachByTaxCode(string taxcode)
         {
-            return customerDAL.GetAll().Where(info => info.Taxcode == taxcode).Select(e => new BranchModel
+            return BranchDAL.GetAll().Where(info => info.Taxcode == taxcode).Select(e => new BranchModel
             {
                 Id = e.Id,
                 Name = e.Name,
