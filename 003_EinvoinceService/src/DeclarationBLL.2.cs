@@ -58,7 +58,7 @@ namespace Einvoince.Service
                             // text that has "DLieu[n]" gives the key n and the line with "[n]"
                             // removed; a line like "DLieu[2] bad tax" becomes ("2", "DLieu bad
                             // tax"). Lines without both brackets are skipped.
-                            var arrStt400 = stt400.Split('\n');
+                            var arrStt400 = (stt400 ?? string.Empty).Split('\n');
 
                             foreach (var item in arrStt400)
                             {
