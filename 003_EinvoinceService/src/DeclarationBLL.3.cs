@@ -147,7 +147,7 @@ namespace Einvoince.Service
             }
             var arrId = q.Select(e => e.ID).ToArray();
             var qDetail = _declaration400ProductDAL.GetAll().Where(e => arrId.Contains(e.Declaration400Id));
-            if (q == null)
+            if (arrId.Length == 0)
             {
                 throw new BusinessException("Không tìm thấy dữ liệu.");
             }
@@ -170,7 +170,7 @@ namespace Einvoince.Service
                 Status = e.Status,
                 LTH = e.LTH
             }).FirstOrDefault();
-            var lstDetails = qDetail.Select(item => new Declaration400DetailModel
+            var lstDetails = qDetail.Where(e => e.Declaration400Id == data.ID).Select(item => new Declaration400DetailModel
             {
                 ID = item.ID,
                 Declaration400Id = item.Declaration400Id,
@@ -186,9 +186,8 @@ namespace Einvoince.Service
                 LKDLDChinh = item.LKDLDChinh,
                 strInvoiceId = item.InvoiceId
             }).ToList();
-            // When no header matches, data is null and this assignment throws
-            // NullReferenceException; the null check on q above never fires because a query is
-            // never null.
+            // When no header matches, the check on arrId above raises a business error before
+            // data is used here.
             data.Details = lstDetails;
             return data;
         }
