@@ -189,12 +189,10 @@ namespace Einvoince.Service
                         }
                         else
                         {
-                            // This branch replaces the whole result with every collected invoice,
-                            // not just this notice's, and discards items added for earlier
-                            // notices; a later notice taking the per-item path appends to that
-                            // full list, so which path runs for which notice decides the output.
-                            _Declarations =
-                                _itblIvoices.Select(invoice => new Declaration400DetailModel
+                            // This branch appends this notice's invoices, taking the rate and tax
+                            // from Tax and MoneyTax.
+                            _Declarations.AddRange(
+                                invFollowNotice.Select(invoice => new Declaration400DetailModel
                                 {
                                     TemptCode = invoice.TemptCode,
                                     Symbol = invoice.Symbol,
@@ -214,7 +212,7 @@ namespace Einvoince.Service
                                     ExchangeRate = invoice.ExchangeRate
 
                                 })
-                                .ToList();
+                                .ToList());
                         }
                     }
                 }
@@ -224,9 +222,9 @@ namespace Einvoince.Service
                     if (invoice.TThai == (int)TStatus.Adjust)
                     {
                         // An adjusting invoice is expected to have an adjustment record; without
-                        // one, reading invoiceRelated.InvoiceId below throws.
+                        // one, no related invoice is set.
                         var invoiceRelated = adjustQuery.Where(e => e.AdjustedInvoiceId == invoice.InvoiceID).FirstOrDefault();
-                        var relate = invoiceDAL.GetAll().Where(e => e.CustomerID == CustomerId && e.Id == invoiceRelated.InvoiceId).FirstOrDefault();
+                        var relate = invoiceRelated == null ? null : invoiceDAL.GetAll().Where(e => e.CustomerID == CustomerId && e.Id == invoiceRelated.InvoiceId).FirstOrDefault();
                         if (relate != null)
                         {
                             invoice.LHDCLQuan = 1;
