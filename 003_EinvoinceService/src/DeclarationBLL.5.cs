@@ -94,11 +94,11 @@ namespace Einvoince.Service
                            }).ToList();
             var data = new List<Declaration400DetailModel>();
             var editData = new List<Declaration400DetailModel>();
-            // Grouping by ProductCode starts as soon as one line has a code, so all lines without
-            // a code then fall into one shared group.
+            // Grouping by ProductCode starts as soon as one line has a code; lines without a code
+            // are then grouped by name.
             if (details.Any(e => !String.IsNullOrEmpty(e.ProductCode)))
             {
-                editData = details.Where(e => e.Status == 2).GroupBy(e => e.ProductCode)
+                editData = details.Where(e => e.Status == 2).GroupBy(e => new { e.ProductCode, ProductName = String.IsNullOrEmpty(e.ProductCode) ? e.ProductName : null, e.Tax })
                         .Select(ee => new Declaration400DetailModel
                         {
                             ProductCode = ee.First().ProductCode,
@@ -114,7 +114,7 @@ namespace Einvoince.Service
             }
             else
             {
-                editData = details.Where(e => e.Status == 2).GroupBy(e => e.ProductName)
+                editData = details.Where(e => e.Status == 2).GroupBy(e => new { e.ProductName, e.Tax })
                         .Select(ee => new Declaration400DetailModel
                         {
                             ProductCode = ee.First().ProductCode,
@@ -133,9 +133,9 @@ namespace Einvoince.Service
             {
                 foreach (var obj in adjDetail)
                 {
-                    // Contains is a text match on the stored id list, so id 12 also matches a list
-                    // holding 112 or 123; the first row found decides the original period.
-                    var dec400ProductAdj = _declaration400ProductDAL.GetAll().FirstOrDefault(e => e.InvoiceId.Contains(obj.IvoiceAdjustedId.ToString()));
+                    // The adjusted id is matched as a whole entry of the stored comma-separated id
+                    // list; the first row found decides the original period.
+                    var dec400ProductAdj = _declaration400ProductDAL.GetAll().FirstOrDefault(e => obj.IvoiceAdjustedId != null && ("," + e.InvoiceId + ",").Contains("," + obj.IvoiceAdjustedId.ToString() + ","));
                     if (dec400ProductAdj != null)
                     {
                         var dec400Id = dec400ProductAdj.Declaration400Id;
@@ -185,7 +185,7 @@ namespace Einvoince.Service
 
                 // Adjustment lines are grouped by name and original period, so the same product
                 // adjusted for two different periods stays on two rows.
-                var newData = adjDetail.GroupBy(e => new { e.ProductName, e.KDLDChinh })
+                var newData = adjDetail.GroupBy(e => new { e.ProductName, e.KDLDChinh, e.Tax })
                         .Select(ee => new Declaration400DetailModel
                         {
                             ProductCode = ee.First().ProductCode,
