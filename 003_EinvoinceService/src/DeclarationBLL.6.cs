@@ -497,9 +497,10 @@ namespace Einvoince.Service
         {
             IQueryable<Declaration300> lstCredit = _declaration300DAL.GetAll();
 
+            lstCredit = lstCredit.Where(e => ids.Contains(e.ID));
             if (customerID > 0)
             {
-                lstCredit = lstCredit.Where(e => e.CustomerID == customerID && ids.Contains(e.ID));
+                lstCredit = lstCredit.Where(e => e.CustomerID == customerID);
             }
 
             var listCredits = lstCredit.Select(e => new Declaration300Model
