@@ -66,7 +66,7 @@ namespace Einvoince.Service
             {
                 throw new BusinessException("Không tìm thấy dữ liệu để cập nhật");
             }
-            if (model.Details.Count == detailOld.Count)
+            if (model.Details.Count == detailOld.Count && model.Details.All(d => detailOld.Any(o => o.PersonalIncomeTaxID == d.PersonalIncomeTaxID)))
             {
                 foreach (var upditem in detailOld)
                 {
