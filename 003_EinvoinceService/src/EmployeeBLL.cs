@@ -49,8 +49,7 @@ namespace Einvoince.Service
             }
 
             // The query is translated by Entity Framework and the projection runs in the database,
-            // so only the listed columns are read. NNTDCTDTu is not copied into the returned
-            // model.
+            // so only the listed columns are read.
             var data = emp.Where(e => e.NNTMST == taxCode)
                 .Select(o => new EmployeeModel()
                 {
@@ -64,7 +63,8 @@ namespace Einvoince.Service
                     NNTNgCCMND = o.NNTNgCCMND,
                     NNTNCCMND = o.NNTNCCMND,
                     NNTSDThoai = o.NNTSDThoai,
-                    TCMST = o.TCMST
+                    TCMST = o.TCMST,
+                    NNTDCTDTu = o.NNTDCTDTu
                 }).FirstOrDefault();
 
             if (data != null)
@@ -117,8 +117,8 @@ namespace Einvoince.Service
 
         }
         /// <summary>
-        /// The employee is found by Id and every field except NNTTen is overwritten from the model.
-        /// Any exception, including a missing Id, is swallowed and nothing is reported.
+        /// The employee is found by Id and every field is overwritten from the model.
+        /// Any exception, including a missing Id, is passed on to the caller.
         /// </summary>
         public void UpdateEmployee(EmployeeModel emp)
         {
@@ -126,6 +126,7 @@ namespace Einvoince.Service
             {
                 var data = employeeDAL.GetAll().Where(e => e.Id == emp.Id);
                 Employee employee = data.FirstOrDefault();
+                employee.NNTTen = emp.NNTTen;
                 employee.NNTMST = emp.NNTMST;
                 employee.NNTCMND = emp.NNTCMND;
                 employee.NNTCNCTru = emp.NNTCNCTru;
@@ -141,7 +142,7 @@ namespace Einvoince.Service
             }
             catch(Exception ex)
             {
-
+                throw;
             }
         }
 
@@ -164,7 +165,8 @@ namespace Einvoince.Service
                     NNTNgCCMND = o.NNTNgCCMND,
                     NNTNCCMND = o.NNTNCCMND,
                     NNTSDThoai = o.NNTSDThoai,
-                    TCMST = o.TCMST
+                    TCMST = o.TCMST,
+                    NNTDCTDTu = o.NNTDCTDTu
                 }).ToList();
 
             // The date is formatted in memory after ToList, because string.Format cannot be
