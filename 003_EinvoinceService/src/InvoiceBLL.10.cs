@@ -42,6 +42,14 @@ namespace Einvoince.Service
             {
                 invoices = invoices.Where(e => e.InvoiceNumber == invoiceNumber);
             }
+            if (!string.IsNullOrEmpty(symbol))
+            {
+                invoices = invoices.Where(e => e.Symbol == symbol);
+            }
+            if (!string.IsNullOrEmpty(temptCode))
+            {
+                invoices = invoices.Where(e => e.TemptCode == temptCode);
+            }
             if (IsDeleted)
             {
                 invoices = invoices.Where(e => (e.UrlInvoiceDelete != null && e.UrlInvoiceDelete.Trim() != "") || (e.ContentInvoiceDelete != null && e.ContentInvoiceDelete.Trim() != ""));
@@ -142,7 +150,7 @@ namespace Einvoince.Service
                         noticeissuedDAL.Update(noticeissued);
                     }
                 }
-                var details = invoiceDetailDAL.GetAll().Where(e => e.IvoiceId == id).Select(e => e.IvoiceId).ToArray();
+                var details = invoiceDetailDAL.GetAll().Where(e => e.IvoiceId == id).Select(e => e.Id).ToArray();
                 invoiceDetailXKKVCBNDAL.Delete(e => details.Contains(e.Id));
                 invoiceDetailDAL.Delete(e => e.IvoiceId == id);
                 invoiceTaxFeeDAL.Delete(e => e.InvoiceId == id);
