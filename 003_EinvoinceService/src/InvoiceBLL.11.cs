@@ -45,7 +45,7 @@ namespace Einvoince.Service
             {
                 invoiceQuery = invoiceQuery.Include(e => e.tblIvoiceDetail.Select(d => d.InvoiceDetailPharmacy));
             }
-            else if (invoice.InvoiceType == (int)InvoiceTypes.hoadonphatsinhtrongquatrinhtauxuathang && invoice.InvoiceTypeType == (int)InvoiceTypeTypes.bandochobacxi)
+            else if (invoiceQuery.Any(e => e.PubPropInvoice != null))
             {
                 invoiceQuery = invoiceQuery.Include(e => e.PubPropInvoice).Include(e => e.tblIvoiceDetail);
             }
