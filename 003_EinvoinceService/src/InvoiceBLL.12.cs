@@ -47,7 +47,7 @@ namespace Einvoince.Service
             DateTime Sunday = Monday.AddDays(7).AddTicks(-1);
 
             DateTime firstDayOfMonth = new DateTime(currentDate.Year, currentDate.Month, 1);
-            DateTime lastDayOfMonth = firstDayOfMonth.AddMonths(1).AddDays(-1);
+            DateTime lastDayOfMonth = firstDayOfMonth.AddMonths(1).AddTicks(-1);
 
             var licenseType = new[] { (int?)Domain.Common.EnumLicenseType.ProtectionLicenceType,
                 (int?) Domain.Common.EnumLicenseType.BuyLicenceType,(int?) Domain.Common.EnumLicenseType.ExpansionLicensing,(int?) Domain.Common.EnumLicenseType.AddTaxLicense};
@@ -221,9 +221,9 @@ namespace Einvoince.Service
 
             var ids = result.Select(e => e.Id).ToArray();
             details = new List<InvoiceDetailModel>();
-            // The detail batches reuse the batch count from the guide ids, and empty batches are
+            // The detail batches run until every invoice id is covered, and empty batches are
             // skipped.
-            for (int i = 0; i < number; i++)
+            for (int i = 0; i * 500 < ids.Length; i++)
             {
                 int skip = i * 500;
                 int take = 500;
