@@ -18,7 +18,7 @@ namespace Einvoince.Service
             var mgrsg = string.Empty;
             var ids = models.Select(e => e.Id).ToArray();
             var lstInvoice = invoiceDAL.GetAll().Where(e => ids.Contains(e.Id) && e.CustomerID == CustomerId).ToList();
-            var lstInvoiceDetail = invoiceDetailDAL.GetAll().Where(e => ids.Contains(e.IvoiceId));
+            var lstInvoiceDetail = invoiceDetailDAL.GetAll().Where(e => ids.Contains(e.IvoiceId)).Select(e => e.IvoiceId).Distinct().ToList();
             if (!IsKeepInvoice)
             {
                 if (models.Count > 1)
@@ -46,7 +46,7 @@ namespace Einvoince.Service
                     var item = lstInvoice.Where(e => e.Id == model.Id && e.CustomerID == CustomerId).FirstOrDefault();
                     if (item == null) throw new BusinessException("Không tìm thấy hóa đơn cần ký");
 
-                    if ((item.InvoiceType != 1 && item.InvoiceTypeType != 9) && lstInvoiceDetail.Count() < 1) throw new BusinessException($"Không tìm thấy chi tiết hóa đơn số{item.InvoiceNumber}");
+                    if ((item.InvoiceType != 1 && item.InvoiceTypeType != 9) && !lstInvoiceDetail.Any(d => d == item.Id)) throw new BusinessException($"Không tìm thấy chi tiết hóa đơn số{item.InvoiceNumber}");
 
                     item.Status = model.Process?.Type == 0 ? 3 : (model.Process?.Type == 4 ? 6 : 2);
                     model.StatusHD = item.StatusHD = 1;
