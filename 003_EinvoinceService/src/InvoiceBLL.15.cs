@@ -171,6 +171,10 @@ namespace Einvoince.Service
                     tblext.Status = externalInvoice.Status;
                     externalInvoiceDAL.Update(tblext);
                 }
+                else
+                {
+                    throw new BusinessException("Hóa đơn không hợp lệ");
+                }
 
                 // tao moi hd lien he
                 var newInvoiceId = InsertInvoice(invoice, invoice.CustomerID, CGlobal.ToInt(invoice.CreateBy), invoice.Details);
@@ -390,10 +394,9 @@ namespace Einvoince.Service
             replacedInvoice.CancleDate = Now;
             var orgInvoice = invoiceDAL.GetAll().Where(e=>e.Id == adjustedInvoice.InvoiceId).FirstOrDefault();
             orgInvoice.Status = (int)InvoiceStatus.Issued;
-            // The Any query runs against the database and sees the cancelled link still stored as
-            // active, since its status change is not yet saved; an original that has this link
-            // therefore keeps its IsAdjusted value.
-            orgInvoice.IsAdjusted = !adjustedInvoices.Any(e => e.InvoiceId == orgInvoice.Id) ? null : orgInvoice.IsAdjusted;
+            // The Any query runs against the database, so the link being cancelled here and links
+            // already cancelled are excluded; the flag is kept only while another active link remains.
+            orgInvoice.IsAdjusted = !adjustedInvoices.Any(e => e.InvoiceId == orgInvoice.Id && e.Id != adjustedInvoice.Id && e.Status != (int)Einvoince.Domain.AdjustedInvoiceStatus.CancelUse) ? null : orgInvoice.IsAdjusted;
             adjustedInvoiceDAL.Update(adjustedInvoice);
             invoiceDAL.Update(replacedInvoice);
             invoiceDAL.Update(orgInvoice);
