@@ -276,7 +276,7 @@ namespace Einvoince.Service
                         IsProcessOld = a.process.IsProcessOld,
                         IsReplace = a.process.IsReplace,
                         IsAdjusted = a.process.IsAdjusted,
-                        InvoiceStatus = a.process.InvoiceStatus
+                        InvoiceStatus = a.invoice.Status
                     });
             if (Type > -1)
             {
