@@ -278,9 +278,9 @@ namespace Einvoince.Service
             {
                 throw new BusinessException("Mẫu số hoặc ký hiệu không đúng");
             }
-            var noticeid = notices.FirstOrDefault().Id;
+            var noticeid = apimodel.FirstOrDefault().NoticeissuedId;
             var invoice = invoiceDAL.GetAll().Where(e => e.GuideId == model.GuideId && e.NoticeissuedId == noticeid).FirstOrDefault();
-            if (invoice.Status == 1)
+            if (invoice != null && invoice.Status == 1)
             {
                 invoice.Status = 2;
                 invoice.tblInvoiceXKKVCBN = invoiceXKKVCBNDAL.GetAll().Where(e => e.Id == invoice.Id).FirstOrDefault();
