@@ -161,11 +161,11 @@ namespace Einvoince.Service
                     oldInvoice.IsChange = 1;
                     invoiceDAL.Update(oldInvoice);
 
-                    re.Status = 6;
-                    re.ModifiedBy = userId;
-                    re.ChangeDate = Now;
-                    re.IsChange = 2;
-                    invoiceDAL.Update(oldInvoice);
+                    var newInvoice = invoiceDAL.GetAll().Where(e => e.Id == re.Id && e.CustomerID == customerId).FirstOrDefault();
+                    newInvoice.ModifiedBy = userId;
+                    newInvoice.ChangeDate = Now;
+                    newInvoice.IsChange = 2;
+                    invoiceDAL.Update(newInvoice);
                     SaveChanges();
                 }
                 else
@@ -192,8 +192,8 @@ namespace Einvoince.Service
                 var notice = noticeissuedDAL.GetAll().Where(e => e.CustomerId == CustomerId && e.Symbol == symbol
                     && e.Status == 2).FirstOrDefault();
 
-                var lastInvoice = invoiceDAL.GetAll().Where(e => e.CustomerID == CustomerId && e.NoticeissuedId == notice.Id).OrderByDescending(e => e.InvoiceNumber).FirstOrDefault();
-                if (invoice.Status == 1 && invoice.InvoiceNumber >= lastInvoice.InvoiceNumber)
+                var lastInvoice = notice == null ? null : invoiceDAL.GetAll().Where(e => e.CustomerID == CustomerId && e.NoticeissuedId == notice.Id).OrderByDescending(e => e.InvoiceNumber).FirstOrDefault();
+                if (invoice.Status == 1 && lastInvoice != null && invoice.InvoiceNumber >= lastInvoice.InvoiceNumber)
                 {
                     invoiceDAL.Delete(invoice);
                     var invoiceDetails = invoiceDetailDAL.GetAll().Where(e => e.IvoiceId == invoice.Id).ToList();
