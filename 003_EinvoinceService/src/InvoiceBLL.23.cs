@@ -342,12 +342,12 @@ namespace Einvoince.Service
             // Xóa phí thuế của hóa đơn nháp nếu tồn tại
             if (invoiceTaxFeeDraft.Any())
             {
-                invoiceTaxFeeDraftDAL.Delete(e => ids.Contains(e.InvoiceId ?? 0));
+                invoiceTaxFeeDraftDAL.Delete(e => draftIds.Contains(e.InvoiceId ?? 0));
             }
             // Xóa chi tiết hóa hóa đơn nháp nếu tồn tại
             if (detailDrafts.Any())
             {
-                InvoiceDetailDraftDAL.Delete(e => ids.Contains(e.InvoiceDraftId));
+                InvoiceDetailDraftDAL.Delete(e => draftIds.Contains(e.InvoiceDraftId));
             }
 
             SaveChanges();
