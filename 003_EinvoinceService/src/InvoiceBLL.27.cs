@@ -136,15 +136,20 @@ namespace Einvoince.Service
                 lPhi.TPhi = model.TotalServiceAmount.ToString();
                 hdon.DLHDon.NDHDon.TToan.DSLPhi.LPhi.Add(lPhi);
             }
-            // The related-invoice block is filled from this invoice's own template code, symbol
-            // and number, not from the invoice that RelatedInvoiceId points to.
+            // The related-invoice block is filled from the template code, symbol and number of
+            // the invoice that RelatedInvoiceId points to.
             if (model.RelatedInvoiceId.HasValue && model.RelatedInvoiceId != 0)
             {
+                var relatedId = model.RelatedInvoiceId.Value;
+                var related = inputInvoiceDAL.GetAll().Where(e => e.Id == relatedId).FirstOrDefault();
+                if (related != null)
+                {
                 TTHDLQuan tTHDLQuan = new TTHDLQuan();
-                tTHDLQuan.KHMSHDCLQuan = model.TemptCode;
-                tTHDLQuan.KHHDHDCLQuan = model.Symbol;
-                tTHDLQuan.SHDCLQuan = model.InvoiceNumber.ToString();
+                tTHDLQuan.KHMSHDCLQuan = related.TemptCode;
+                tTHDLQuan.KHHDHDCLQuan = related.Symbol;
+                tTHDLQuan.SHDCLQuan = related.InvoiceNumber.ToString();
                 hdon.DLHDon.TTChung.TTHDLQuan = tTHDLQuan;
+                }
             }
             return hdon;
         }
@@ -228,9 +233,9 @@ namespace Einvoince.Service
             {
                 var lstTblIvoice = mapper.Map<List<InvoiceDraft>, List<tblIvoice>>(invoices.ToList());
                 var invoicemodels = mapper.Map<List<tblIvoice>, List<InvoiceModel>>(lstTblIvoice);
-                // Lines are loaded for every requested id, not only for drafts that passed the
-                // customer and branch checks.
-                var detailsDraft = InvoiceDetailDraftDAL.GetAll().Where(e => ids.Contains(e.InvoiceDraftId)).ToList();
+                // Lines are loaded only for drafts that passed the customer and branch checks.
+                var draftIds = invoices.Select(e => e.Id).ToList();
+                var detailsDraft = InvoiceDetailDraftDAL.GetAll().Where(e => draftIds.Contains(e.InvoiceDraftId)).ToList();
                 if (detailsDraft.Count > 0)
                 {
                     var listDetails = mapper.Map<List<InvoiceDetailDraft>, List<tblIvoiceDetail>>(detailsDraft);
