@@ -28,7 +28,7 @@ namespace Einvoince.Service
             // A lower-numbered invoice in the same series dated after this one breaks the rule
             // that numbers and dates rise together. Time of day is ignored on both sides, so the
             // same calendar date passes.
-            var existInvalid = invoiceDAL.GetAll().Any(e => e.CustomerID == companyId && e.Symbol == invoice.Symbol && e.TemptCode == invoice.TemptCode && e.InvoiceNumber < invoice.InvoiceNumber && DbFunctions.TruncateTime(e.DateofInvoice) > invoice.DateofInvoice.Date);
+            var existInvalid = invoiceDAL.GetAll().Any(e => e.CustomerID == companyId && e.Symbol == invoice.Symbol && e.TemptCode == invoice.TemptCode && e.InvoiceNumber > 0 && e.InvoiceNumber < invoice.InvoiceNumber && DbFunctions.TruncateTime(e.DateofInvoice) > invoice.DateofInvoice.Date);
             var notice = noticeissuedDAL.GetAll().FirstOrDefault(e => e.Id == invoice.NoticeissuedId && e.CustomerId == companyId && e.Status == (int)TBPHStatus.EFFECTED);
             if (cus == null)
             {
@@ -51,19 +51,6 @@ namespace Einvoince.Service
                     throw new BusinessException("Số tiền xuất kho không hợp lệ");
                 }
             }
-            // The notice is looked up by the incoming NoticeissuedId, so an id of 0 fails here,
-            // before the template and symbol fallback below can run.
-            if (notice == null)
-            {
-                throw new BusinessException("Không tồn tại thông báo phát hành");
-            }
-            // CurrentNumber past ToNumber means the range is used up, e.g. ToNumber 500 with
-            // CurrentNumber 501. Only new invoices (Id 0) are stopped; edits to existing ones
-            // still pass.
-            if (invoice.Id == 0 && notice.CurrentNumber == notice.ToNumber + 1)
-            {
-                throw new BusinessException("Số phiếu xuất kho đã hết");
-            }
             // Resolves the notice from template code and symbol when no id was given, then writes
             // the found id back onto the model so the caller saves it.
             if (invoice.NoticeissuedId == 0 && !String.IsNullOrEmpty(invoice.TemptCode) && !String.IsNullOrEmpty(invoice.Symbol))
@@ -82,6 +69,19 @@ namespace Einvoince.Service
                     throw new BusinessException("Ký hiệu không tồn tại");
                 }
                 invoice.NoticeissuedId = notice.Id;
+            }
+            // The notice comes from the incoming NoticeissuedId or, when that is 0, from the
+            // template and symbol fallback above.
+            if (notice == null)
+            {
+                throw new BusinessException("Không tồn tại thông báo phát hành");
+            }
+            // CurrentNumber past ToNumber means the range is used up, e.g. ToNumber 500 with
+            // CurrentNumber 501. Only new invoices (Id 0) are stopped; edits to existing ones
+            // still pass.
+            if (invoice.Id == 0 && notice.CurrentNumber == notice.ToNumber + 1)
+            {
+                throw new BusinessException("Số phiếu xuất kho đã hết");
             }
 
             // The date-order checks apply only to existing invoices (Id > 0), only when the
