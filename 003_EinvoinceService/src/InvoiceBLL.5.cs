@@ -38,7 +38,7 @@ namespace Einvoince.Service
             var IS_XKK = query.Any(e => e.tblInvoiceXKKVCBN != null);
             query = query.Include(e => e.InvoiceMessage).Include(e => e.ProcessOldCircular);
 
-            tblIvoice tmpIv = new tblIvoice();
+            tblIvoice tmpIv = query.FirstOrDefault() ?? new tblIvoice();
 
             // The branches are checked in order, so if an invoice has more than one kind-specific
             // part, only the first match here is loaded.
@@ -71,7 +71,7 @@ namespace Einvoince.Service
                 query = query
                     .Include(e => e.tblIvoiceDetail.Select(d => d.InvoiceDetailPharmacy));
             }
-            else if (tmpIv.InvoiceType == 1 && tmpIv.InvoiceTypeType == (int)EInvoiceTypeTypePharmacy.Pharmacy)
+            else if (tmpIv.InvoiceType == (int)Domain.Common.EnumInvoiceType.TravelTicket && tmpIv.InvoiceTypeType == (int)Domain.Common.EnumInvoiceTypeTypeExtension.GiltCardInvoice)
             {
                 query = query
                     .Include(e => e.PubPropInvoice)
