@@ -102,7 +102,7 @@ namespace Einvoince.Service
 
             if (invoice.IsAdjusted != (int)EnumType.IsAdjusted.TangTien)
             {
-                details = details?.Where(x => x.ProductName.Trim() != "").OrderBy(e => e.Id).ToList();
+                details = details?.Where(x => !string.IsNullOrWhiteSpace(x.ProductName)).OrderBy(e => e.Id).ToList();
             }
             if (details != null && details.Count > 0)
             {
@@ -264,6 +264,8 @@ namespace Einvoince.Service
 
             SaveChanges();
 
+            if (details != null)
+            {
             var ids = this.invoiceDetailDAL.GetAll().Where(e => e.IvoiceId == pxk.Id).Select(e=>e.Id).ToArray();
            
             this.invoiceDetailDAL.Delete(e => e.IvoiceId == pxk.Id);
@@ -293,6 +295,7 @@ namespace Einvoince.Service
                     invoiceDetail.Number = (CGlobal.ToDouble(item.QuantityExport) == 0 || CGlobal.ToDouble(item.QuantityImport) == 0) && (CGlobal.ToDouble(item.QuantityExport) == 0 || CGlobal.ToDouble(item.QuantityImport) != 0) && (CGlobal.ToDouble(item.QuantityExport) != 0 || CGlobal.ToDouble(item.QuantityImport) == 0)? (item.Number != 0 ? item.Number : 0) : CGlobal.ToDouble(item.QuantityExport) == 0 ? CGlobal.ToDouble(item.QuantityImport) : CGlobal.ToDouble(item.QuantityExport);
                     this.invoiceDetailDAL.Add(invoiceDetail);
                 }
+            }
             SaveChanges();
         }
 
