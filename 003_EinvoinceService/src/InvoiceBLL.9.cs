@@ -440,6 +440,10 @@ namespace Einvoince.Service
             {
                 query = query.Where(e => e.Symbol == symbol);
             }
+            if (StatusHD > -1)
+            {
+                query = query.Where(e => (e.InvoiceMessage != null && e.InvoiceMessage.StatusHD == StatusHD) || (e.InvoiceMessage == null && e.StatusHD == StatusHD));
+            }
             // This list is oldest first and never paged, so every matching row is loaded.
             query = query.OrderBy(e => e.DateofInvoice);
 
