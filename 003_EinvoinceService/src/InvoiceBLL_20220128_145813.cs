@@ -267,8 +267,8 @@ namespace Einvoince.Service
                                      // InvoiceNumber takes the replacement number and
                                      // NoticeissuedId takes the replacement notice, while the
                                      // Processed* fields take the original's. TemptCode and Symbol
-                                     // still come from the unswapped NoticeissuedId through
-                                     // notice1.
+                                     // follow the swap and come from the replacement notice through
+                                     // notice2.
                                      Id = process.Id,
                                      ProcessedContent = process.ProcessedContent,
                                      ProcessedDate = process.ProcessedDate,
@@ -289,10 +289,10 @@ namespace Einvoince.Service
                                      ProcessedInvoiceDate = invoice2.processedDate,
                                      AfterAdjust = process.AfterAdjust,
                                      BeforeAdjust = process.BeforeAdjust,
-                                     TemptCode = notice1.TemptCode,
-                                     Symbol = notice1.Symbol,
-                                     ProcessedSymbol = notice2.Symbol,
-                                     ProcessedTemptCode = notice2.TemptCode,
+                                     TemptCode = notice2.TemptCode,
+                                     Symbol = notice2.Symbol,
+                                     ProcessedSymbol = notice1.Symbol,
+                                     ProcessedTemptCode = notice1.TemptCode,
                                      ProcessedTotalAmount = invoice2.TotalMoney + invoice2.AuthorisedCollection,
                                      Type = process.Type,
                                      InvoiceType = invoice2.InvoiceType ?? 0,
