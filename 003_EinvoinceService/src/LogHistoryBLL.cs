@@ -31,7 +31,7 @@ namespace Einvoince.Service
             contractDAL = new tblContractDAL(DatabaseFactory);
             EcontractDAL = new tblEContractDAL(DatabaseFactory);
             userDAL = new tblUserDAL(DatabaseFactory);
-            sql = new SQLSupport(strCon);
+            sql = new SQLSupport(string.IsNullOrEmpty(connectionString) ? strCon : connectionString);
         }
 
         public List<LogHistoryModel> GetListContractHistory(string module, int Id, int LoadType = 0)
