@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using AutoMapper;
 using Einvoince.Domain;
 using Einvoince.Domain.XML.TT78.HDon;
@@ -16,8 +17,8 @@ namespace Einvoince.Service.Mapping
                 .ForPath(d => d.THHDVu, act => act.MapFrom(s => s.ProductName.Trim().Replace('\n', ' ')))
                 .ForPath(d => d.TChat, act => act.MapFrom(s => s.Type))
                 .ForPath(d => d.DVTinh, act => act.MapFrom(s => s.Unit))
-                .ForPath(d => d.SLuong, act => act.MapFrom(s => s.Number != null ? s.Number.Value.ToString("0.######") : null))
-                .ForPath(d => d.DGia, act => act.MapFrom(s => s.Price != null ? s.Price.Value.ToString("0.######") : null))
+                .ForPath(d => d.SLuong, act => act.MapFrom(s => s.Number != null ? s.Number.Value.ToString("0.######", CultureInfo.InvariantCulture) : null))
+                .ForPath(d => d.DGia, act => act.MapFrom(s => s.Price != null ? s.Price.Value.ToString("0.######", CultureInfo.InvariantCulture) : null))
                 .ForPath(d => d.STCKhau, act => act.MapFrom(s => s.Discount))
                 .ForPath(d => d.ThTien, act => act.MapFrom(s => s.TotalMoney))
                 .ForPath(d => d.TSuat, act => act.MapFrom(s => s.Tax))
@@ -37,7 +38,7 @@ namespace Einvoince.Service.Mapping
                 .ForPath(d => d.Price, act => act.MapFrom(s => s.DGia == null || s.DGia.Trim() == "" ? null : s.DGia))
                 .ForPath(d => d.Discount, act => act.MapFrom(s => s.STCKhau == null || s.STCKhau.Trim() == "" ? null : s.STCKhau))
                 .ForPath(d => d.TotalMoney, act => act.MapFrom(s => s.ThTien == null || s.ThTien.Trim() == "" ? null : s.ThTien))
-                .ForPath(d => d.Tax, opt => opt.MapFrom(s => string.IsNullOrEmpty(s.TSuat.Trim()) ? default(decimal?) : (s.TSuat == "KCT" ? -1m : (s.TSuat == "KKKNT" ? -2m : (s.TSuat == "KHAC" ? 0m : Convert.ToDecimal(s.TSuat.Trim('%').Replace("KHAC:", "").Replace(" ", "")))))))
+                .ForPath(d => d.Tax, opt => opt.MapFrom(s => string.IsNullOrEmpty(s.TSuat.Trim()) ? default(decimal?) : (s.TSuat == "KCT" ? -1m : (s.TSuat == "KKKNT" ? -2m : (s.TSuat == "KHAC" ? 0m : Convert.ToDecimal(s.TSuat.Trim('%').Replace("KHAC:", "").Replace(" ", ""), CultureInfo.InvariantCulture))))))
                 .ForAllOtherMembers(act => act.Ignore());
         }
     }
