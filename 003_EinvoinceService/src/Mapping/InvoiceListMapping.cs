@@ -67,7 +67,7 @@ namespace Einvoince.Service.Mapping
                 act.MapFrom(s => s.InvoiceMessage != null ? (s.InvoiceMessage.StatusHD > 0 ? (int?)s.InvoiceMessage.StatusHD : s.StatusHD) : s.StatusHD);
             }).ForMember(e => e.DateStatusHDString, act =>
             {
-                act.MapFrom(e => string.Format("{0:dd/MM/yyyy}", e.InvoiceMessage != null && e.InvoiceMessage.DateStatusHD != null ? e.InvoiceMessage.DateStatusHD : null));
+                act.MapFrom(e => e.InvoiceMessage != null && e.InvoiceMessage.DateStatusHD != null ? string.Format("{0:dd/MM/yyyy}", e.InvoiceMessage.DateStatusHD) : (e.DateStatusHD != null ? string.Format("{0:dd/MM/yyyy hh:mm:ss tt}", e.DateStatusHD) : null));
             }).ForMember(e => e.MTLoi, act =>
             {
                 act.MapFrom(s => s.InvoiceMessage != null ? s.InvoiceMessage.MTLoi.Replace("<", string.Empty).Replace(">", string.Empty) : s.MTLoi.Replace("<", string.Empty).Replace(">", string.Empty));
