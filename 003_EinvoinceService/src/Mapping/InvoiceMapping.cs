@@ -502,8 +502,7 @@ namespace Einvoince.Service.Mapping
             });
 
             // The reverse transfer fields go back only into an existing tblInvoiceXKKVCBN row.
-            // This list covers fewer members than the forward one above, so any member not named
-            // here is not copied back by these rules.
+            // This list covers the same members as the forward one above.
             reserveMapping.ForPath(i => i.tblInvoiceXKKVCBN.ManeuverCommandNo, e =>
             {
                 e.Condition(s => s.Destination.tblInvoiceXKKVCBN != null);
@@ -548,6 +547,26 @@ namespace Einvoince.Service.Mapping
             {
                 e.Condition(s => s.Destination.tblInvoiceXKKVCBN != null);
                 e.MapFrom(s => s.DateofImport);
+            }).ForPath(i => i.tblInvoiceXKKVCBN.Supplier, e =>
+            {
+                e.Condition(s => s.Destination.tblInvoiceXKKVCBN != null);
+                e.MapFrom(s => s.Supplier);
+            }).ForPath(i => i.tblInvoiceXKKVCBN.ContractName1, e =>
+            {
+                e.Condition(s => s.Destination.tblInvoiceXKKVCBN != null);
+                e.MapFrom(s => s.ContractName1);
+            }).ForPath(i => i.tblInvoiceXKKVCBN.ContractName2, e =>
+            {
+                e.Condition(s => s.Destination.tblInvoiceXKKVCBN != null);
+                e.MapFrom(s => s.ContractName2);
+            }).ForPath(i => i.tblInvoiceXKKVCBN.ContractName11, e =>
+            {
+                e.Condition(s => s.Destination.tblInvoiceXKKVCBN != null);
+                e.MapFrom(s => s.ContractName11);
+            }).ForPath(i => i.tblInvoiceXKKVCBN.ContractName21, e =>
+            {
+                e.Condition(s => s.Destination.tblInvoiceXKKVCBN != null);
+                e.MapFrom(s => s.ContractName21);
             });
             // The message's TaxID is used only when a message exists and its TaxID is neither null
             // nor empty. Otherwise the record's own TaxID is kept, so an empty string on the
