@@ -34,13 +34,15 @@ namespace Einvoince.Service
             var noticeissureds = temp.Select(e => new { e.Id, e.FromNumber, e.IvoiceTemptId, e.Number ,e.ToNumber, e.Symbol, e.CurrentNumber, e.NoticeissuedDate, e.BranchId, e.DeclarationId }).ToList();
             var sampleCusIds = noticeissureds.Select(e => e.IvoiceTemptId).Distinct().ToArray();
             // Templates are loaded once by id set instead of per notice; a notice whose template
-            // is missing makes the TemptCode lookup below throw.
+            // is missing is skipped.
             var sampleCuss = invoicetemptDAL.GetAll().Where(e => sampleCusIds.Contains(e.Id)).ToArray();
             var sampleSyssIds = sampleCuss.Select(e => e.CusivoiceTemptId).ToArray();
             var sampleSyss = sampleDAL.GetAll().Where(e => sampleSyssIds.Contains(e.Id)).ToArray();
             IList<NoticeUsingModel> model = new List<NoticeUsingModel>();
             foreach (var notice in noticeissureds)
             {
+                var tempt = sampleCuss.FirstOrDefault(cil => cil.Id == notice.IvoiceTemptId);
+                if (tempt == null) continue;
                 NoticeUsingModel item = new NoticeUsingModel()
                 {
                     Id = notice.Id,
