@@ -35,7 +35,7 @@ namespace Einvoince.Service
         #region methods
         /// <summary>
         /// Creates a notice and returns its new Id. Returns 0 when the model already has an Id, and
-        /// -1 when the requested range lies inside the span already covered by other notices.
+        /// -1 when the requested range overlaps the range of another notice.
         /// </summary>
         public int InsertPersonIncomeTaxNoticeIssued(PersonIncomeTaxNoticeIssuedModel model)
         {
@@ -65,15 +65,14 @@ namespace Einvoince.Service
                     && personIncomeTax.Symbol == serialNo
                     && personIncomeTax.CustomerId == customerId && personIncomeTax.Status != 3
                     select personIncomeTax;
-            // The count includes status 6 rows, but those rows are filtered out before the span is
-            // built. If only status 6 rows exist, DefaultIfEmpty(0) makes the span 0..0.
+            // The count includes status 6 rows, but those rows are filtered out before the overlap
+            // check below, so status 6 rows alone never block a range.
             if (query.Count() > 0)
             {
                 query = query.Where(e => e.Status != 6);
-                // The check uses one span from the lowest FromNumber to the highest ToNumber, not
-                // each notice's own range. With notices 1-50 and 101-150 the span is 1..150. A new
-                // 60-90 is rejected with -1, even though nothing covers 51-100. A new 140-200
-                // passes, because it only partly overlaps.
+                // The check compares against each notice's own range. With notices 1-50 and
+                // 101-150, a new 60-90 passes because nothing covers 51-100. A new 140-200 is
+                // rejected with -1, because it partly overlaps.
                 int? fromT = query.Select(mn => mn.FromNumber).DefaultIfEmpty(fromNumber).Min();
                 int? toT = query.Select(mn => mn.ToNumber).DefaultIfEmpty(toNumber).Max();
                 fromT = fromT ?? 0;
@@ -81,9 +80,8 @@ namespace Einvoince.Service
                 fromNumber = model.FromNumber;
                 toNumber = model.ToNumber;
 
-                // Only full containment is rejected. A range that extends past either end of the
-                // span is accepted.
-                if (fromT <= fromNumber && toNumber <= toT)
+                // Any overlap with an existing notice's range is rejected.
+                if (query.Any(mn => mn.FromNumber <= toNumber && fromNumber <= mn.ToNumber))
                 {
                     return -1;
                 }
@@ -113,7 +111,7 @@ namespace Einvoince.Service
 
         /// <summary>
         /// Updates a notice that is neither approved nor exhausted; both cases throw. Returns -1 on
-        /// a range conflict, with the same span rule as insert.
+        /// a range conflict, with the same overlap rule as insert.
         /// </summary>
         public int UpdatePersonIncomeTaxNoticeIssued(PersonIncomeTaxNoticeIssuedModel model)
         {
@@ -162,7 +160,7 @@ namespace Einvoince.Service
                 toT = toT ?? 0;
                 fromNumber = model.FromNumber;
                 toNumber = model.ToNumber;
-                if (fromT <= fromNumber && toNumber <= toT)
+                if (query.Any(mn => mn.FromNumber <= toNumber && fromNumber <= mn.ToNumber))
                 {
                     return -1;
                 }
