@@ -163,8 +163,12 @@ namespace Einvoince.Service
             return "";
         }
 
+        private static readonly object voucherNumberLock = new object();
+
         public void UpdateVoucherNumber(long Id = 0L, int CustomerId = 0, int UserId = 0)
         {
+            lock (voucherNumberLock)
+            {
             // Filtering by CustomerId keeps one customer from numbering another's voucher.
             PersonalIncomeTax personalIncomeTax = this.personalIncomeDAL.GetAll().Where((PersonalIncomeTax x) => x.CustomerId == CustomerId && x.Id == Id).FirstOrDefault();
             if (personalIncomeTax == null)
@@ -188,8 +192,8 @@ namespace Einvoince.Service
                 throw new BusinessException("Số chứng từ đã hết");
             }
             // The next number is the highest SCTu already issued under this notice plus one, not
-            // CurrentNumber; with no issued rows Max yields null and numbering starts at 1. Two
-            // concurrent calls can read the same maximum.
+            // CurrentNumber; with no issued rows Max yields null and numbering starts at 1. Calls
+            // in this process hold the lock, so they do not read the same maximum.
             int? num = this.personalIncomeDAL.GetAll().Where((PersonalIncomeTax e) => e.CustomerId == CustomerId && e.NoticeissuedId == noticeObj.Id).Select((PersonalIncomeTax mx) => mx.SCTu)
                 .Max();
             PersonIncomeTaxNoticeIssued personIncomeTaxNoticeIssued = this.personIncomeTaxNoticeIssuedDAL.GetById((long)noticeObj.Id);
@@ -220,6 +224,7 @@ namespace Einvoince.Service
             this.personIncomeTaxNoticeIssuedDAL.Update(personIncomeTaxNoticeIssued);
             this.personalIncomeDAL.Update(personalIncomeTax);
             SaveChanges();
+            }
         }
     }
 }
