@@ -252,7 +252,7 @@ namespace Einvoince.Service
         public void AddHistoryUploadDraftInvoice(UploadHistoryDocumentModel data)
         {
             // Finds the customer's template with Status 2 matching the upload's code and symbol.
-            // Its Type is copied onto the history row, so an upload needs such a template.
+            // When one is found, its Type is copied onto the history row.
             var pITTempt = personalIncomeTaxTemptDAL.GetAll()
                 .FirstOrDefault(e => e.CustomerID == data.CustomerId
                 && e.TemptCode == data.TemptCode
@@ -270,8 +270,11 @@ namespace Einvoince.Service
                 CustomerId = data.CustomerId,
                 Error = data.Error,
                 UserName = data.UserName,
-                Type = pITTempt.Type
             };
+            if (pITTempt != null)
+            {
+                model.Type = pITTempt.Type;
+            }
             uploadHistoryDocumentDAL.Add(model);
             SaveChanges();
         }
