@@ -215,9 +215,9 @@ namespace Einvoince.Service
                 PersonalIncomeTax oldPersonalIncomeTax = personalIncomeDAL.GetAll().Where(e => e.Id == adjustedPersonalIncomeTax.PersonalIncomeTaxId).FirstOrDefault();
                 oldPersonalIncomeTax.Status = 2;
                 // IsAdjusted keeps its value only if another adjustment link to the same original
-                // exists besides the one being removed; with links 7 and 9, removing 7 keeps it,
-                // and removing the only link sets it to null.
-                oldPersonalIncomeTax.IsAdjusted = allAdjustedDocument.Any(e => e.PersonalIncomeTaxId == oldPersonalIncomeTax.Id && e.Id != AdjustedId) ? oldPersonalIncomeTax.IsAdjusted : (int?)null;  //If no document, we must assign null value to the IsAdjusted
+                // that is not already removed (status 3) exists besides the one being removed; with
+                // links 7 and 9, removing 7 keeps it, and removing the only link sets it to null.
+                oldPersonalIncomeTax.IsAdjusted = allAdjustedDocument.Any(e => e.PersonalIncomeTaxId == oldPersonalIncomeTax.Id && e.Id != AdjustedId && e.Status != 3) ? oldPersonalIncomeTax.IsAdjusted : (int?)null;  //If no document, we must assign null value to the IsAdjusted
 
                 adjustedPITDocumentDAL.Update(adjustedPersonalIncomeTax);
                 personalIncomeDAL.Update(newPersonalIncomeTax);
