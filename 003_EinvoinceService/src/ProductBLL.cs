@@ -54,7 +54,7 @@ namespace Einvoince.Service
             product.Price = model.Price;
             product.CustomerId = customerId;
             product.CreateBy = userId;
-            // CreateDate is not set here, unlike the list overload and InsertCustomerProducts.
+            product.CreateDate = Now;
             productDAL.Add(product);
             SaveChanges();
         }
@@ -284,8 +284,7 @@ namespace Einvoince.Service
             existLoginSession.ProductName = model.ProductName;
             existLoginSession.Price = model.Price;
             existLoginSession.Unit = model.Unit;
-            // CreateBy is overwritten with the updating user as well as ModifiedBy.
-            existLoginSession.CreateBy = userId;
+            // Only ModifiedBy records the updating user; CreateBy keeps the original creator.
             existLoginSession.ModifiedBy = userId;
             existLoginSession.ModifiedDate = Now;
             productDAL.Update(existLoginSession);
