@@ -110,10 +110,10 @@ namespace Einvoince.Service
                     continue;
                 }
 
-                // When the customer keeps invoices, statuses 5 and 6 are written back to the
-                // database as status 5. This only happens if the notice has at least one invoice
-                // in another status. The reported list is not re-read afterwards; the rows are
-                // changed in place.
+                // When the customer keeps invoices, unsigned invoices (status 1) are written back
+                // to the database as status 5. This only happens if the notice has at least one
+                // invoice in a status other than 5 and 6. The reported list is not re-read
+                // afterwards; the rows are changed in place.
                 if (CGlobal.ToInt(customer.IsKeepInvocie) == 1)
                 {
                     // Hóa đơn hạch toán bù trừ hóa đơn mới nhất của từng ký hiệu Không ký
@@ -124,12 +124,10 @@ namespace Einvoince.Service
                         continue;
                     }
 
-                    // This list holds the same items that LastInvoiceInList already found, so it
-                    // is never empty at this point.
-                    var notSignedInvoices = invoices.Where(e => e.Status != 5 && e.Status != 6).ToList();
+                    var notSignedInvoices = invoices.Where(e => e.Status == 1).ToList();
                     if (notSignedInvoices != null && notSignedInvoices.Count > 0)
                     {
-                        foreach (ReportTaxMaster notSignedInvoice in invoices.Where(e => e.Status == 5 || e.Status == 6).ToList())
+                        foreach (ReportTaxMaster notSignedInvoice in notSignedInvoices)
                         {
                             Einvoince.DAL.tblIvoice tblIvoice;
                             var curInv = this.invoiceDAL.GetAll().Where(e => e.Id == notSignedInvoice.Id).FirstOrDefault();
@@ -152,9 +150,8 @@ namespace Einvoince.Service
                 }
 
                 // The join with dataNotice adds TemptCode and Symbol. Rows whose CompanyTaxcode
-                // does not start with the customer's tax code are dropped. DateofSign is not
-                // copied here, so it is null on every output row. The ProcessedDate values set
-                // below come from this null field too.
+                // does not start with the customer's tax code are dropped. DateofSign is copied
+                // too; the ProcessedDate values set below come from this field.
                 var lstFilterInvoice = (from i in invoices
                                         join itn in dataNotice
                                         on i.NoticeissuedId equals itn.Id
@@ -195,6 +192,7 @@ namespace Einvoince.Service
                                             InvoiceCode = i.InvoiceCode,
                                             ConvertDate = i.ConvertDate,
                                             TotalAmountInWords = i.TotalAmountInWords,
+                                            DateofSign = i.DateofSign,
                                             TemptCode = itn.TemptCode,
                                             Symbol = itn.Symbol
                                         }).OrderBy(e => e.TemptCode).ThenBy(e => e.Symbol).ThenBy(e => e.InvoiceNumber).ToList();
@@ -267,11 +265,15 @@ namespace Einvoince.Service
                         // For each link, the adjusting invoice gets the code and sign date of the
                         // invoice it adjusts. The value comes from the list when the invoice is
                         // there, otherwise from the rows read above. A link whose adjusting
-                        // invoice is not in the list causes a null dereference.
+                        // invoice is not in the list is skipped.
                         foreach (var item in _idList)
                         {
                             var adjusted = lstFilterInvoice.FirstOrDefault(i => i.Id == item.InvoiceId);
                             var adjusting = lstFilterInvoice.FirstOrDefault(i => i.Id == item.AdjustedInvoiceId);
+                            if (adjusting == null)
+                            {
+                                continue;
+                            }
                             if (adjusted == null)
                             {
                                 var relatedInvoice = invoicesNotInList.FirstOrDefault(i => i.Id == item.InvoiceId);
@@ -302,6 +304,10 @@ namespace Einvoince.Service
                         {
                             var replaced = lstFilterInvoice.FirstOrDefault(i => i.Id == item.InvoiceId);
                             var replacing = lstFilterInvoice.FirstOrDefault(i => i.Id == item.ReplaceInvoiceId);
+                            if (replacing == null)
+                            {
+                                continue;
+                            }
                             if (replaced == null)
                             {
                                 var relatedInvoice = invoicesNotInList.FirstOrDefault(i => i.Id == item.InvoiceId);
