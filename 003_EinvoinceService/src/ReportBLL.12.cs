@@ -125,6 +125,10 @@ namespace Einvoince.Service
                     result[i].Tax = 0;
                     result[i].MoneyTax = 0;
                     result[i].TotalMoney = 0;
+                    if (result[i + 1].Tax == -1)
+                    {
+                        result[i + 1].Tax = 0;
+                    }
                     result[i + 1].TotalMoney = result[i + 1].TotalMoney - result[i].DiscountMoney;
                     result[i + 1].MoneyTax = result[i + 1].TotalMoney * result[i + 1].Tax / million;
                     result[i + 1].TotalMoneyAfterTax = result[i + 1].TotalMoney + result[i + 1].MoneyTax;
