@@ -257,12 +257,19 @@ namespace Einvoince.Service
         public IQueryable<ReportRevenueModel> GetReportRevenueModel(out int total, int customerID = 0, int branchID = 0, DateTime? fromDate = null, DateTime? toDate = null, string temptCode = "", string symbol = "", string companyTaxcode = "", int status = 0)
         {
             int[] statusNotAllow = { 1, 5, 9 }; // bỏ trạng thái hóa đơn như xóa, bỏ, từ chối, hủy
-            // TemptCode and Symbol are always compared for equality, so an empty argument only
-            // matches invoices whose stored value is empty. The rows where TemptCode is "6" are
-            // excluded.
+            // TemptCode and Symbol are compared for equality only when a value is given. The rows
+            // where TemptCode is "6" are excluded.
             var query = invoiceDAL.GetAll().Include(e => e.InvoiceMessage)
                 .Where(e => e.CustomerID == customerID
-                && !statusNotAllow.Contains(e.Status) && e.InvoiceMessage != null && e.InvoiceMessage.StatusHD == 3 && e.TemptCode != "6" && e.TemptCode == temptCode && e.Symbol == symbol).AsNoTracking();
+                && !statusNotAllow.Contains(e.Status) && e.InvoiceMessage != null && e.InvoiceMessage.StatusHD == 3 && e.TemptCode != "6").AsNoTracking();
+            if (!string.IsNullOrEmpty(temptCode))
+            {
+                query = query.Where(e => e.TemptCode == temptCode).AsNoTracking();
+            }
+            if (!string.IsNullOrEmpty(symbol))
+            {
+                query = query.Where(e => e.Symbol == symbol).AsNoTracking();
+            }
             if (branchID > 0)
             {
                 query = query.Where(e => e.BranchId == branchID).AsNoTracking();
