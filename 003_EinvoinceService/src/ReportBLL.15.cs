@@ -330,6 +330,7 @@ namespace Einvoince.Service
                             InvoiceNumber = invoice.InvoiceNumber,
                             DateofInvoice = invoice.DateofInvoice,
                             CompanyTaxcode = invoice.CompanyTaxcode,
+                            Status = invoice.Status,
                             UserName = invoice.UserName,
                             TotalMoneyNoTax = invoice.TotalMoneyNoTax,
                             MoneyTax = invoice.MoneyTax,
