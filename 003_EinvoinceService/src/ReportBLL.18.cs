@@ -42,11 +42,9 @@ namespace Einvoince.Service
             }
             if (FDate != null)
             {
-                // The two date bounds are tested by separate Any calls, so an invoice passes when
-                // one send is on or after FDate and a different send is on or before TDate, and
-                // once it passes every one of its sends is listed, including sends outside the
-                // range.
-                result = result.Where(e => e.HistorySendEmaill.Any(i => i.DateSend >= FDate));
+                // Both date bounds are tested on the same send, so an invoice passes only when one
+                // of its sends lies inside the range, and only sends inside the range are listed.
+                result = result.Where(e => e.HistorySendEmaill.Any(i => i.DateSend >= FDate && (TDate == null || i.DateSend <= TDate)));
             }
             if (TDate != null)
             {
@@ -55,7 +53,7 @@ namespace Einvoince.Service
             // Invoices with no send history are dropped here, so the report has one row per send
             // record and never a row for an invoice alone.
             result = result.Where(e => e.HistorySendEmaill.Count > 0);
-            return result.SelectMany(e => e.HistorySendEmaill.ToList().Select(i => new ReportSendMailModel()
+            return result.SelectMany(e => e.HistorySendEmaill.Where(i => (FDate == null || i.DateSend >= FDate) && (TDate == null || i.DateSend <= TDate)).ToList().Select(i => new ReportSendMailModel()
             {
                 Id = i.Id,
                 To = i.Receiver,
