@@ -232,7 +232,7 @@ namespace Einvoince.Service
                     IsProcessOld = a.a.a.process.IsProcessOld,
                     IsReplace = a.a.a.process.IsReplace,
                     IsAdjusted = a.a.a.process.IsAdjusted,
-                    InvoiceStatus = a.a.a.process.InvoiceStatus
+                    InvoiceStatus = a.invoice.Status
                 };
                 return ee;
             }).OrderByDescending(e => e.CreateDate).ToList();
