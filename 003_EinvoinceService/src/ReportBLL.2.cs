@@ -91,7 +91,7 @@ namespace Einvoince.Service
                 }
                 var item = new PreciousReportModel();
                 // The join assumes the range has a template with a matching customer template. If
-                // it does not, jcus is null and the next line throws.
+                // it does not, jcus is null and the type and template code are left empty.
                 var jcus = noticeissuedDAL.GetAll().Where(s => s.Id == notice.Id)
                                           .Join(invoiceTemptDAL.GetAll(), a => a.IvoiceTemptId, b => b.Id, (a, b) => new { a, b })
                                           .Join(cusInvoiceTemptDAL.GetAll(), a => a.b.CusivoiceTemptId, c => (int?)c.Id, (a, c) => new {
@@ -99,11 +99,11 @@ namespace Einvoince.Service
                                               TemptCode = a.b.TemptCode,
                                               Symbol = a.a.Symbol
                                           }).FirstOrDefault();
-                item.TenLoaiHD = jcus.type.Trim() == "1" ? "Hóa đơn giá trị gia tăng" :
-                                 jcus.type.Trim() == "2" ? "Hóa đơn bán hàng" :
-                                 jcus.type.Trim() == "4" ? "Phiếu xuất kho kiêm vận chuyển điện tử" :
-                                 jcus.type.Trim() == "6" ? "Phiếu xuất kho gửi đại lý" : "";
-                item.MauSo = jcus.TemptCode;
+                item.TenLoaiHD = jcus?.type.Trim() == "1" ? "Hóa đơn giá trị gia tăng" :
+                                 jcus?.type.Trim() == "2" ? "Hóa đơn bán hàng" :
+                                 jcus?.type.Trim() == "4" ? "Phiếu xuất kho kiêm vận chuyển điện tử" :
+                                 jcus?.type.Trim() == "6" ? "Phiếu xuất kho gửi đại lý" : "";
+                item.MauSo = jcus?.TemptCode;
                 item.KyHieu = notice.Symbol;
                 // For a changed range, invoices from the earlier range are merged in, so that
                 // numbering continues across the change.
