@@ -23,7 +23,8 @@ namespace Einvoince.Service
         {
             var customer = new CustomerBLL("").GetCustomerByTaxCode(taxcode);
             var CustomerID = customer == null ? 0 : customer.Id;
-            string fitter = string.Format("and CONVERT(DATETIME,'{0}', 103) <= e.DateofInvoice and e.DateofInvoice <=CONVERT(DATETIME,'{1}', 103)", fromDate, toDate);
+            string fitter = (fromDate.HasValue ? string.Format("and CONVERT(DATETIME,'{0}', 103) <= e.DateofInvoice ", fromDate) : "")
+                + (toDate.HasValue ? string.Format("and e.DateofInvoice <=CONVERT(DATETIME,'{0}', 103)", toDate) : "");
             string filterTaxCode = "";
             string filterFromMoney = "";
             string filterToMoney = "";
