@@ -90,6 +90,7 @@ namespace Einvoince.Service
                         item.DiscountAmountTax8After = item.DiscountAmountTax8After * ExchangeRate;
                         item.DiscountAmountTax10After = item.DiscountAmountTax10After * ExchangeRate;
                         item.TotalMoneyAfterDiscount = item.TotalMoneyAfterDiscount * ExchangeRate;
+                        item.TotalMoney = item.TotalMoney * ExchangeRate;
                         item.TotalMoneyNoTax = item.TotalMoneyNoTax * ExchangeRate;
                         item.MoneyTax = item.MoneyTax * ExchangeRate;
                         item.OtherTax = item.OtherTax * ExchangeRate;
