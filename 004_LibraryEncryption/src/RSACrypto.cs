@@ -30,7 +30,7 @@ namespace Library.Encryption
         public byte[] Encrypt(string txt)
         {
             byte[] ret;
-            var ByteConverter = new ASCIIEncoding();
+            var ByteConverter = new UTF8Encoding();
             var length = ByteConverter.GetByteCount(txt);
             var bplain = ByteConverter.GetBytes(txt);
             ret = _sp.Encrypt(bplain, false);
