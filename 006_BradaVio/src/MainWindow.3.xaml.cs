@@ -44,7 +44,7 @@ namespace BradaVio
                                                                    .ForMember(e => e.InvoiceNumber, act => act.MapFrom(HDon => HDon.DLHDon.TTChung.SHDon))
                                                                    .ForMember(e => e.Symbol, act => act.MapFrom(HDon => HDon.DLHDon.TTChung.KHHDon))
                                                                    .ForMember(e => e.TemptCode, act => act.MapFrom(HDon => HDon.DLHDon.TTChung.KHMSHDon))
-                                                                   .ForMember(e => e.ExchangeRate, act => act.MapFrom(HDon => RevertMoney(HDon.DLHDon.TTChung.TGia)))
+                                                                   .ForMember(e => e.ExchangeRate, act => { act.PreCondition(HDon => HDon.DLHDon.TTChung.TGia != null); act.MapFrom(HDon => RevertMoney(HDon.DLHDon.TTChung.TGia)); })
                                                                    .ForMember(e => e.MoneyCode, act => act.MapFrom(HDon => HDon.DLHDon.TTChung.DVTTe))
                                                                    .ForMember(e => e.IvoiceCode, act => act.MapFrom(HDon => HDon.DLHDon.TTChung.MTCuu))
                                                                    .ForMember(e => e.InvoiceType, act => act.MapFrom(HDon => (HDon.DLHDon.TTChung.THDon == "Hóa đơn giá trị gia tăng") ? 1 : (HDon.DLHDon.TTChung.THDon == "Hóa đơn bán hàng") ? 2 : (HDon.DLHDon.TTChung.THDon == "Phiếu xuất kho kiêm vận chuyển nội bộ") ? 4 : 0))
