@@ -1,6 +1,7 @@
 using AutoMapper;
 using Einvoince.Domain;
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -234,14 +235,14 @@ namespace BradaVio
             /// <summary>
             /// A discounted total of zero or less falls back to the total without tax. "0.######"
             /// keeps up to six decimals and drops trailing zeros, so 1500.500000 is written as
-            /// "1500.5" and 2000.00 as "2000". ToString uses the current culture, so the decimal
-            /// separator follows the machine settings.
+            /// "1500.5" and 2000.00 as "2000". ToString uses the invariant culture, so the decimal
+            /// separator is always a period.
             /// </summary>
             internal void MapAmountAfterDiscount(IMemberConfigurationExpression<InvoiceModel, Einvoince.Domain.XML.TT78.HDon.HDon, string> act)
             {
                 act.MapFrom<string>(invoice => invoice.TotalMoneyAfterDiscount > 0m
-                    ? invoice.TotalMoneyAfterDiscount.ToString("0.######")
-                    : invoice.TotalMoneyNoTax.ToString("0.######"));
+                    ? invoice.TotalMoneyAfterDiscount.ToString("0.######", CultureInfo.InvariantCulture)
+                    : invoice.TotalMoneyNoTax.ToString("0.######", CultureInfo.InvariantCulture));
             }
 
             internal void MapProductName(IMemberConfigurationExpression<InvoiceDetailModel, Einvoince.Domain.XML.TT78.HDon.HHDVu, string> act)
@@ -256,13 +257,13 @@ namespace BradaVio
             {
                 // A missing quantity stays null rather than becoming "0". This is the same
                 // "0.######" formatting as the totals, so 3.000 is written as "3".
-                act.MapFrom<string>(s => s.Number != null ? s.Number.Value.ToString("0.######") : null);
+                act.MapFrom<string>(s => s.Number != null ? s.Number.Value.ToString("0.######", CultureInfo.InvariantCulture) : null);
             }
 
             internal void MapUnitPrice(IMemberConfigurationExpression<InvoiceDetailModel, Einvoince.Domain.XML.TT78.HDon.HHDVu, string> act)
             {
                 // A missing price stays null. For example, 12500.250000 is written as "12500.25".
-                act.MapFrom<string>(s => s.Price != null ? s.Price.Value.ToString("0.######") : null);
+                act.MapFrom<string>(s => s.Price != null ? s.Price.Value.ToString("0.######", CultureInfo.InvariantCulture) : null);
             }
 
             internal void MapLineTotal(IMemberConfigurationExpression<InvoiceDetailModel, Einvoince.Domain.XML.TT78.HDon.HHDVu, string> act)
@@ -271,8 +272,8 @@ namespace BradaVio
                 // This differs from the invoice-level rule, which falls back when the value is
                 // zero or less.
                 act.MapFrom<string>(s => s.TotalMoneyAfterDiscount != null
-                    ? s.TotalMoneyAfterDiscount.Value.ToString("0.######")
-                    : s.TotalMoney.ToString("0.######"));
+                    ? s.TotalMoneyAfterDiscount.Value.ToString("0.######", CultureInfo.InvariantCulture)
+                    : s.TotalMoney.ToString("0.######", CultureInfo.InvariantCulture));
             }
         }
     }
