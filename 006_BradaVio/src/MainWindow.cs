@@ -22,20 +22,18 @@ namespace BradaVio
         /// </summary>
         public static List<InvoiceDetailModel> Map78Details(List<HHDVu> InObj)
         {
-            // STCKhau gets the discount amount as text with at most six decimals and no trailing
-            // zeros, e.g. 12.5 becomes "12.5" and 3 becomes "3".
-            return    new MapperConfiguration(cfg => cfg.CreateMap<InvoiceDetailModel, HHDVu>()
-               .ForMember(d => d.STT, act => { act.Ignore(); })
-               .ForMember(d => d.TChat, act => { act.MapFrom(s => s.Type); })
-               .ForMember(d => d.MHHDVu, act => { act.MapFrom(s => s.ProductCode); })
-               .ForMember(d => d.THHDVu, act => { act.MapFrom(s => s.ProductName); })
-               .ForMember(d => d.DVTinh, act => { act.MapFrom(s => s.Unit); })
-               .ForMember(d => d.SLuong, act => { act.MapFrom(s => s.Quantity); })
-               .ForMember(d => d.DGia, act => { act.MapFrom(s => s.ProductPrice); })
-               .ForMember(d => d.TLCKhau, act => { act.MapFrom(s => s.DiscountRate); })
-               .ForMember(d => d.STCKhau, act => { act.MapFrom(s => s.DiscountAmount.ToString("0.######")); })
-               .ForMember(d => d.ThTien, act => { act.MapFrom(s => s.Amountv2); })
-               .ForMember(d => d.TSuat, act => { act.MapFrom(s => s.Tax); })
+            // DiscountAmount is read from the STCKhau value and converted to the destination type.
+            return    new MapperConfiguration(cfg => cfg.CreateMap<HHDVu, InvoiceDetailModel>()
+               .ForMember(d => d.Type, act => { act.MapFrom(s => s.TChat); })
+               .ForMember(d => d.ProductCode, act => { act.MapFrom(s => s.MHHDVu); })
+               .ForMember(d => d.ProductName, act => { act.MapFrom(s => s.THHDVu); })
+               .ForMember(d => d.Unit, act => { act.MapFrom(s => s.DVTinh); })
+               .ForMember(d => d.Quantity, act => { act.MapFrom(s => s.SLuong); })
+               .ForMember(d => d.ProductPrice, act => { act.MapFrom(s => s.DGia != null ? RevertMoney(s.DGia) : (decimal?)null); })
+               .ForMember(d => d.DiscountRate, act => { act.MapFrom(s => s.TLCKhau); })
+               .ForMember(d => d.DiscountAmount, act => { act.MapFrom(s => s.STCKhau); })
+               .ForMember(d => d.Amountv2, act => { act.MapFrom(s => s.ThTien != null ? RevertMoney(s.ThTien) : 0m); })
+               .ForMember(d => d.Tax, act => { act.MapFrom(s => GetTaxRate(s.TSuat)); })
               .ForAllOtherMembers(act => { act.Ignore(); })
               ).CreateMapper().Map<List<HHDVu>, List<InvoiceDetailModel>>(InObj);
            
@@ -53,7 +51,7 @@ namespace BradaVio
             .ForMember(e => e.InvoiceNumber, act => { act.MapFrom(HDon => HDon.DLHDon.TTChung.SHDon); })
             .ForMember(e => e.Symbol, act => { act.MapFrom(HDon => HDon.DLHDon.TTChung.KHHDon); })
             .ForMember(e => e.TemptCode, act => { act.MapFrom(HDon => HDon.DLHDon.TTChung.KHMSHDon); })
-            .ForMember(e => e.ExchangeRate, act => { act.MapFrom(HDon => RevertMoney(HDon.DLHDon.TTChung.TGia)); })
+            .ForMember(e => e.ExchangeRate, act => { act.PreCondition(HDon => HDon.DLHDon.TTChung.TGia != null); act.MapFrom(HDon => RevertMoney(HDon.DLHDon.TTChung.TGia)); })
             .ForMember(e => e.MoneyCode, act => { act.MapFrom(HDon => HDon.DLHDon.TTChung.DVTTe); })
             .ForMember(e => e.InvoiceType, act => { act.MapFrom(HDon => ((HDon.DLHDon.TTChung.THDon == "Hóa đơn điện tử giá trị gia tăng") ? 1 : ((HDon.DLHDon.TTChung.THDon == "Hóa đơn điện tử bán hàng") ? 2 : ((HDon.DLHDon.TTChung.THDon == "Phiếu xuất kho kiêm vận chuyển nội bộ điện tử") ? 4 : 0)) )); })
             .ForMember(e => e.InvoiceTypeType, act => { act.MapFrom(HDon => 2); })
