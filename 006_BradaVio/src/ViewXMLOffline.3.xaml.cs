@@ -94,6 +94,7 @@ namespace BradaVio
 
         private string BuildStandardInvoiceHtml(DataSet dataset, bool buyer)
         {
+            dataset = EncodeForHtml(dataset);
             string rows = "";
 
             for (int i = 0; i < dataset.Tables["IvoiceDetail"].Rows.Count; i++)
@@ -209,6 +210,7 @@ namespace BradaVio
 
         private string BuildVatBreakdownInvoiceHtml(DataSet dataset, bool buyer)
         {
+            dataset = EncodeForHtml(dataset);
             string rows = "";
 
             for (int i = 0; i < dataset.Tables["IvoiceDetail"].Rows.Count; i++)
