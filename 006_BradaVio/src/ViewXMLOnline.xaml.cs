@@ -82,10 +82,8 @@ namespace BradaVio {
                     // ghi file ra bộ nhớ máy
                     string folder = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
                     if (!Directory.Exists(folder)) {
-                        // Falls back to the program's own folder when Documents is missing, and
-                        // widens its permissions so the subfolder below can be created.
-                        folder = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location); // set lại folder cài đặt
-                        SetPermission(folder);
+                        // Falls back to the user's temporary folder when Documents is missing.
+                        folder = Path.GetTempPath(); // set lại folder tạm
                     }
 
                     string folderSrc = Path.Combine(folder, "GarvaZo", "SmartEHD");
@@ -104,7 +102,7 @@ namespace BradaVio {
                     if (Directory.Exists(folderSrc)) {
                         // The file is named after the lookup code, and File.Create overwrites an
                         // earlier download with the same name.
-                        string filePath = folderSrc + "/" + code + ".pdf";
+                        string filePath = folderSrc + "/" + (string.IsNullOrEmpty(code) ? Guid.NewGuid().ToString() : code) + ".pdf";
                         // The using block closes the file before the viewer opens it, so the
                         // viewer reads the complete PDF.
                         using (Stream file = File.Create(filePath)) {
