@@ -546,10 +546,10 @@ namespace BradaVio
                     if (value < 0)
                         value = -value;
                     // The pattern keeps up to five decimals and trims trailing zeros. The swap
-                    // below assumes the current culture writes ',' for grouping and '.' for
-                    // decimals. Under that culture, -1234567.5 becomes "1,234,567.5", then
+                    // below relies on the invariant culture writing ',' for grouping and '.' for
+                    // decimals. With it, -1234567.5 becomes "1,234,567.5", then
                     // "1.234.567,5".
-                    string str = value.ToString("#,###0.#####");
+                    string str = value.ToString("#,###0.#####", System.Globalization.CultureInfo.InvariantCulture);
                     var components = str.Split('.');
                     if (components.Length > 0)
                     {
