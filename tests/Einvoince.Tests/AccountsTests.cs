@@ -92,6 +92,7 @@ namespace Einvoince.Tests
             bll.InsertSeller(new CustomerModel { Name = "Agent's seller", Taxcode = "0109999999", AgencyId = 1, Status = 1 }, 1);
             int total;
             Assert.Equal("Agent's seller", bll.GetListSeller(1, 10, out total, "", "", "", 0, 1, 0, 0).Single().Name);
+            Assert.Empty(bll.GetListSeller(1, 10, out total, "", "", "", 0, 1, 0, 9));
 
             Assert.Throws<BusinessException>(() => bll.DeleteSeller(id + 100));
             bll.DeleteSeller(id);
