@@ -66,6 +66,7 @@ namespace Einvoince.Tests
             var branch = new BranchModel { CustomerID = id, Name = "B1", Taxcode = Tax + "-001" };
             bll.InsertBrand(branch);
             Assert.Equal("B1", bll.GetBranches(id).Single().Name);
+            Assert.Equal("B1", bll.GetBrachByTaxCode(Tax + "-001").Name);
             bll.DeleteBrand(branch.Id);
             Assert.Empty(bll.GetBranches(id));
 
