@@ -183,6 +183,7 @@ namespace Einvoince.Tests
             bll.UpdateHSMPassword(cer, 1, "old", "new");
             Assert.Equal(Encrypt.EnCodeMD5("newAB01"), bll.GetCertificate(id).Password);
 
+            bll.ActivationCerts(new[] { id }, customerId: cid, userId: 1);
             bll.ActivationCerts(new int[0], new[] { id }, cid, 1);
             Assert.Empty(bll.GetListCertificate(cid));
             Assert.Throws<BusinessException>(() => bll.DeleteCustomerCer(id));
