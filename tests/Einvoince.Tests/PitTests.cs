@@ -156,6 +156,10 @@ namespace Einvoince.Tests
             employees.UpdateEmployee(employee);
             Assert.Equal("Hue", employees.GetEmployeeByCustomerId("0109103").Single().NNTDChi);
             Assert.Equal("Nguyen C", employees.GetEmployeeByCustomerId("0109103").Single().NNTTen);
+            employee.NNTDCTDTu = "b@x.vn";
+            employees.UpdateEmployee(employee);
+            employees.UpdateEmployee(employees.GetEmployeeByTaxCode("8000000001", "0109103"));
+            Assert.Equal("b@x.vn", employees.GetEmployeeByCustomerId("0109103").Single().NNTDCTDTu);
             // A new address given on a later document reaches the employee.
             long other;
             bll.InsertPersonalIncomeTax(new PersonalIncomeTaxModel { CustomerId = 9103, NoticeissuedId = notice.Id, Status = 1, TCMST = "0109103", NNTTen = "Nguyen B", NNTMST = "8000000001", NNTDChi = "Hoi An" }, 1, out other);
