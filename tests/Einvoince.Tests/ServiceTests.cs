@@ -39,6 +39,7 @@ namespace Einvoince.Tests
             pen.Price = 6000;
             bll.UpdateProduct(pen, 1);
             Assert.Equal(6000, bll.GetProducts(1).Single(e => e.Id == pen.Id).Price);
+            Assert.NotNull(pen.CreateDate);
 
             // Another customer's products are not found for this customer.
             var ink = bll.GetProducts(2).Single();
