@@ -43,6 +43,8 @@ namespace Einvoince.Tests
 
             // Another customer's products are not found for this customer.
             var ink = bll.GetProducts(2).Single();
+            bll.UpdateCustomerProducts(ink, 2, 8);
+            Assert.Equal(7, bll.GetProducts(2).Single().CreateBy);
             Assert.Throws<BusinessException>(() => bll.DeleteCustomerProducts(1, new[] { ink.Id }));
             bll.DeleteProducts(paper.Select(e => e.Id).ToList(), 1);
             Assert.Single(bll.GetProducts(1));
