@@ -30,6 +30,7 @@ namespace Einvoince.Tests
             var rsa = new RSACrypto();
             rsa.InitCrypto(file);
             Assert.Equal("secret", Encoding.ASCII.GetString(rsa.Decrypt(rsa.Encrypt("secret"))));
+            Assert.Equal("mật khẩu", Encoding.UTF8.GetString(rsa.Decrypt(rsa.Encrypt("mật khẩu"))));
             Assert.Equal(key.ExportParameters(false).Modulus, rsa.ExportParameters(false).Modulus);
             File.Delete(file);
         }
