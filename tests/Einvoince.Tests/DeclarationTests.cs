@@ -205,6 +205,7 @@ namespace Einvoince.Tests
             // A fresh instance, as a request would have: this one already tracks the cancel line.
             new DeclarationBLL(cs).CopyExplainationSS04(id, cid);
             Assert.Equal(2, bll.GetDeclaration300ByCustomer(cid).Count);
+            Assert.Equal(id, bll.GetDeclaration300ByIds(new List<int> { id }).Single().ID);
             bll.UpdateInvocieWhenSign300(cid, new long?[] { invoice.Id });
 
             // Sent (status 3, which no job here sets): the 301 reply accepts the cancel line.
