@@ -147,6 +147,14 @@ namespace Einvoince.Tests
             }
             new DeclarationBLL(cs).DeleteDeclaration400(id);
             Assert.Empty(bll.GetListDeclaration400(cid));
+
+            // Two notices, the second's invoice taken per item: each invoice is listed once.
+            int c2 = Customer(cs, "0102222222");
+            var n1 = Add(cs, new tblNoticeissued { CustomerId = c2, LKDLieu = "N", SendInvoiceType = 2, LHHoa = 9 });
+            var n2 = Add(cs, new tblNoticeissued { CustomerId = c2, LKDLieu = "N", SendInvoiceType = 2, LHHoa = 9 });
+            Invoice(cs, c2, n1.Id, 1);
+            Add(cs, new tblIvoice { CustomerID = c2, NoticeissuedId = n2.Id, InvoiceNumber = 2, TemptCode = "1", Status = 2, StatusHD = 1, CMTMTTien = 0, InvoiceType = 1, InvoiceTypeType = 2 });
+            Assert.Equal(new int?[] { 1, 2 }, bll.GetDataFor400Invoice(c2, "N").Select(e => e.InvoiceNumber));
         }
 
         [Fact]
