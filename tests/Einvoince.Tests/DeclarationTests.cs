@@ -155,6 +155,9 @@ namespace Einvoince.Tests
             Invoice(cs, c2, n1.Id, 1);
             Add(cs, new tblIvoice { CustomerID = c2, NoticeissuedId = n2.Id, InvoiceNumber = 2, TemptCode = "1", Status = 2, StatusHD = 1, CMTMTTien = 0, InvoiceType = 1, InvoiceTypeType = 2 });
             Assert.Equal(new int?[] { 1, 2 }, bll.GetDataFor400Invoice(c2, "N").Select(e => e.InvoiceNumber));
+            // An adjusting invoice with no adjustment record is listed, with no related invoice.
+            Add(cs, new tblIvoice { CustomerID = c2, NoticeissuedId = n1.Id, InvoiceNumber = 3, TemptCode = "1", Status = 3, StatusHD = 1, CMTMTTien = 0 });
+            Assert.Null(bll.GetDataFor400Invoice(c2, "N").Single(e => e.InvoiceNumber == 3).LHDCLQuan);
         }
 
         [Fact]
