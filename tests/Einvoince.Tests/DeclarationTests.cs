@@ -180,6 +180,7 @@ namespace Einvoince.Tests
             Assert.Empty(bll.GetDataFor400Product(cid, 0, "N"));
             Assert.Equal("SP1", bll.GetDeclaration400Product(id, cid).Details.Single().ProductCode);
             Assert.Equal(id, bll.GetDeclaration400ProductByKDLandLKDL(cid, "N", "14/12/2026").ID);
+            Assert.Throws<BusinessException>(() => bll.GetDeclaration400ProductByKDLandLKDL(cid, "N", "01/01/2000"));
             var list = new List<InvoiceListModel> { new InvoiceListModel { Id = invoice.Id }, new InvoiceListModel { Id = invoice.Id + 1000 } };
             bll.ReadAndSetStatusSummaryTable(list, cid);
             Assert.Equal(new[] { true, false }, list.Select(e => e.IsCreatedSummaryTable));
