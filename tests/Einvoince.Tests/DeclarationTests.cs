@@ -195,6 +195,15 @@ namespace Einvoince.Tests
             Assert.Equal("Sai đơn giá", ctx.Declaration400Invoice.Single(e => e.Declaration400Id == id).MTLoi);
             Assert.Equal(4, ctx.tblIvoice.Single(e => e.Id == invoice.Id).StatusHD);
             Assert.Equal("1;C26TAA;7;Sai đơn giá", ctx.Declaration400.Single(e => e.ID == id).MTLoi);
+
+            // One product at two tax rates stays on two rows, each taxed at its own rate.
+            int c2 = Customer(cs);
+            var n2 = Add(cs, new tblNoticeissued { CustomerId = c2, LKDLieu = "N", SendInvoiceType = 2, LHHoa = 1 });
+            var inv2 = Invoice(cs, c2, n2.Id, 8);
+            Add(cs, new tblIvoiceDetail { IvoiceId = inv2.Id, ProductCode = "SP1", ProductName = "Bút", Number = 1, TotalMoney = 100, Tax = 10 });
+            Add(cs, new tblIvoiceDetail { IvoiceId = inv2.Id, ProductCode = "SP1", ProductName = "Bút", Number = 1, TotalMoney = 100, Tax = 5 });
+            var rows2 = new DeclarationBLL(cs).GetDataFor400Product(c2, 0, "N");
+            Assert.Equal(new decimal?[] { 10, 5 }, rows2.Select(e => e.AmountTax));
         }
 
         [Fact]
