@@ -202,8 +202,12 @@ namespace Einvoince.Tests
             var inv2 = Invoice(cs, c2, n2.Id, 8);
             Add(cs, new tblIvoiceDetail { IvoiceId = inv2.Id, ProductCode = "SP1", ProductName = "Bút", Number = 1, TotalMoney = 100, Tax = 10 });
             Add(cs, new tblIvoiceDetail { IvoiceId = inv2.Id, ProductCode = "SP1", ProductName = "Bút", Number = 1, TotalMoney = 100, Tax = 5 });
+            // Products without a code, beside one with a code, each keep their own row.
+            Add(cs, new tblIvoiceDetail { IvoiceId = inv2.Id, ProductName = "Vở", Number = 1, TotalMoney = 100, Tax = 10 });
+            Add(cs, new tblIvoiceDetail { IvoiceId = inv2.Id, ProductName = "Thước", Number = 1, TotalMoney = 100, Tax = 10 });
             var rows2 = new DeclarationBLL(cs).GetDataFor400Product(c2, 0, "N");
-            Assert.Equal(new decimal?[] { 10, 5 }, rows2.Select(e => e.AmountTax));
+            Assert.Equal(new decimal?[] { 10, 5, 10, 10 }, rows2.Select(e => e.AmountTax));
+            Assert.Equal("Bút Bút Vở Thước", string.Join(" ", rows2.Select(e => e.ProductName)));
         }
 
         [Fact]
