@@ -370,6 +370,12 @@ namespace Einvoince.Tests
                 Assert.Contains("b@example.com", mail);
                 Assert.Contains("TBSS-PIT-" + id + ".xml", mail);
             }
+            // The line swapped for another document's is replaced.
+            long docId2 = Document(pit, notice);
+            stored.Details.Clear();
+            stored.Details.Add(new DeclarationPIT11DetailModel { PersonalIncomeTaxID = docId2, MSCTu = "03/TNCN", KHCTu = "CT/25S", Type = 4, Note = "moi" });
+            bll.UpdateDeclarationPIT11(stored);
+            Assert.Equal(docId2, bll.GetDeclarationPIT11ModelById(id, cid).Details.Single().PersonalIncomeTaxID);
         }
     }
 }
