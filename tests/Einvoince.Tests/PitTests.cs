@@ -113,6 +113,8 @@ namespace Einvoince.Tests
             int tempt = notice.PersonalIncomeTaxTemptId;
             // A range inside the numbers already noticed is refused.
             Assert.Equal(-1, bll.InsertPersonIncomeTaxNoticeIssued(new PersonIncomeTaxNoticeIssuedModel { CustomerId = 9102, PersonalIncomeTaxTemptId = tempt, FromNumber = 5, ToNumber = 10 }));
+            // So is a range that only partly overlaps them.
+            Assert.Equal(-1, bll.InsertPersonIncomeTaxNoticeIssued(new PersonIncomeTaxNoticeIssuedModel { CustomerId = 9102, PersonalIncomeTaxTemptId = tempt, FromNumber = 40, ToNumber = 60 }));
             var next = new PersonIncomeTaxNoticeIssuedModel { CustomerId = 9102, PersonalIncomeTaxTemptId = tempt, Symbol = "CT/25T", Number = 50, FromNumber = 51, ToNumber = 100, Status = 1, NoticeissuedDate = DateTime.Today };
             int nextId = bll.InsertPersonIncomeTaxNoticeIssued(next);
             next.ToNumber = 110;
