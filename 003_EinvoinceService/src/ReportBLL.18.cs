@@ -347,6 +347,10 @@ namespace Einvoince.Service
             {
                 sql = sql.Where(e => e.Symbol == symbol);
             }
+            if (StatusHD > -1)
+            {
+                sql = sql.Where(e => (e.InvoiceMessage != null && e.InvoiceMessage.StatusHD == StatusHD) || (e.InvoiceMessage == null && e.StatusHD == StatusHD));
+            }
             sql = sql.OrderBy(e => e.DateofInvoice);
             // The final order is by calendar day and then by invoice number, so invoices from the
             // same day are sorted by number whatever their time of day.
