@@ -273,6 +273,8 @@ namespace Einvoince.Tests
             bll.UpdateInvoiceStatus(b, 2, s.User);
             int total;
             Assert.Equal(b, bll.GetInvoices(out total, 0, 1, s.Customer, status: 2).Single().Id);
+            Assert.Empty(bll.GetInvoices(out total, 0, 0, s.Customer, symbol: "C24TXX"));
+            Assert.Equal(2, bll.GetInvoices(out total, 0, 0, s.Customer, symbol: "C24TAB", temptCode: "1").Count);
             Assert.Single(bll.GetListInvoices(out total, 0, 10, s.Customer, invoiceNumber: 1));
             Assert.Equal(b, bll.GetBuyerInvoices("0100000001", s.Customer).Single().Id); // never status 1
             Assert.Equal(2, bll.GetInvoicesByInfo(s.Customer, canViewInvoices: true).Count());
