@@ -301,6 +301,7 @@ namespace Einvoince.Tests
             bll.UpdateInvoiceStatus(a, 2, s.User);
             bll.UpdateNewOrCancelStatus(a, s.Customer, s.User, 0, "Sai tên", true);
             Assert.Equal("Sai tên", bll.GetListCancelInvoices(s.Customer).Single().ContentInvoiceDelete);
+            Assert.Empty(bll.GetListCancelInvoices(s.Customer, StatusHD: 4)); // not rejected by the authority
             bll.UpdateVoidInvoice(a, "", "", "bienban.pdf", s.User);
             Assert.Equal("bienban.pdf", Get(a, s.Customer).UrlInvoiceDelete);
             bll.UpdateNewOrCancelStatus(a, s.Customer, s.User, 0, "", false);
