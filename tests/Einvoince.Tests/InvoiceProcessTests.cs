@@ -73,6 +73,7 @@ namespace Einvoince.Tests
             Assert.Equal("BB01", bll.GetAdjustedInvoice(s.cus, oldId).Single().DocumentNo);
             bll.RemoveAdjustedLink(link.Id, newId, s.cus);
             Assert.Null(bll.GetAdjustedInvoice(0, oldId, s.cus, true));
+            Assert.Null(bll.GetInvoice(oldId, s.cus).IsAdjusted); // its only link is gone
             Assert.Equal(new[] { 2, 5 }, new[] { St(oldId), St(newId) });
             var link2 = new AdjustedInvoiceModel(); // the newer form, in a TransactionScope
             long newId2 = bll.InsertNewAdjustedInvoice(Invoice(), s.user, oldId, 0, link2, Lines());
