@@ -161,6 +161,8 @@ namespace Einvoince.Tests
             Assert.Equal(new[] { "Xe 29C", "T1" }, new[] { got.TransporterName, bll.GetXKKVCBNInvoiceDetail(id).Single().ProductCode });
             got.TemptCode = "6"; got.Symbol = Symbol; got.Status = 1; got.TransporterName = "Xe 30A";
             bll.UpdateInvoiceXKKVBNB(got, s.cus, s.user, lines);
+            bll.UpdateInvoiceXKKVBNB(got, s.cus, s.user); // no lines given: the stored ones stay
+            Assert.Equal("T1", bll.GetXKKVCBNInvoiceDetail(id).Single().ProductCode);
             var listed = bll.GetInvoiceXKKVCNBByCustomer(s.cus).Single();
             Assert.Equal(new[] { "Xe 30A", "Số 2 Kho B" }, new[] { listed.TransporterName, listed.SellerBranchAdd });
             bll.UpdateXKKVCBNInvoiceDetail(id, s.user, new List<InvoiceXKKVCBNDetailModel> { new InvoiceXKKVCBNDetailModel { ProductName = "Tôn", Price = 5, QuantityExport = 2 } });
