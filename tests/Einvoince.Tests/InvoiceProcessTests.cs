@@ -314,6 +314,8 @@ namespace Einvoince.Tests
             long ours = bll.AddAdjustedReplaceExternalInvoice(inv, got, "Giảm giá");
             var process = bll.GetExternalInvoiceRelatedProcess(s.cus, id);
             Assert.Equal(ours, process.RelatedInvoiceId);
+            bll.UpdateExternalInvoiceStastus(id, 6); // replaced: no further adjusting
+            Assert.Throws<BusinessException>(() => bll.AddAdjustedReplaceExternalInvoice(Invoice(), got, "Thay thế"));
             bll.UpdateExternalInvoiceRelatedProcessInvoiceStatus(s.cus, (int)process.Id, 4);
             Assert.Equal(4, bll.GetExternalInvoiceRelatedProcesses(s.cus, id).Single().InvoiceStatus);
             var doc = new ExternalInvoiceRelatedProcessDocModel { ProcessID = process.Id, Title = "Biên bản", Status = 1 };
