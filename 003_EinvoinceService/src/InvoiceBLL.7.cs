@@ -257,9 +257,8 @@ namespace Einvoince.Service
             // invoices drop lines with a blank product name and must have at least one line left.
             if (data.IsAdjusted != 2 && details != null)
             {
-                // ProductName.Trim() assumes every line has a product name, because a null name
-                // would throw here.
-                details = details.Where(x => x.ProductName.Trim() != "").OrderBy(e => e.Id).ToList();
+                // A line whose product name is null counts as blank and is dropped too.
+                details = details.Where(x => !string.IsNullOrWhiteSpace(x.ProductName)).OrderBy(e => e.Id).ToList();
             }
             if (details != null && details.Count > 0)
             {
