@@ -156,10 +156,9 @@ namespace Einvoince.Service
             ValidateInvoicePXK(model, companyId, checkDuplicateInvoiceNumber);
             if (details != null && model.IsAdjusted != (int)Constant.TypeIsAdjusted.Delete)
             {
-                // Rows with a blank product name are dropped. ProductName must not be null here,
-                // or Trim throws.
+                // Rows with a blank or null product name are dropped.
                 details = details
-                    .Where(x => x.ProductName.Trim() != "")
+                    .Where(x => !string.IsNullOrWhiteSpace(x.ProductName))
                     .ToList();
             }
             if ((details == null || details.Count == 0) && model.IsAdjusted != (int)Constant.TypeIsAdjusted.Delete)
