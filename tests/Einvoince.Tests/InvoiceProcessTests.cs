@@ -215,9 +215,13 @@ namespace Einvoince.Tests
             var bad = Draft();
             bad.ExchangeRate = 1.005m;
             Assert.Equal("Tỷ giá không hợp lệ", Assert.Throws<BusinessException>(() => bll.AddDraftInvoice(bad, DraftLines(), s.cus, s.user)).Message);
-            bll.DeleteDraftInvoice(s.cus, new[] { id });
+            var a = s; Use(cs); // another seller's draft, named in the same delete
+            long other = bll.AddDraftInvoice(Draft(), DraftLines(), s.cus, s.user);
+            s = a;
+            bll.DeleteDraftInvoice(s.cus, new[] { id, other });
             Assert.Empty(bll.GetListDraftInvoices(s.cus, new List<long> { id }));
             Assert.Empty(bll.GetInvoiceDetailDrafts(id));
+            Assert.Single(bll.GetInvoiceDetailDrafts(other)); // the other seller keeps its lines
         }
 
         [Fact]
