@@ -117,6 +117,7 @@ namespace Einvoince.Tests
             var all = bll.GetListProcessInvoices(s.cus, -1, -1);
             Assert.Equal(new[] { "Thay thế", "Điều chỉnh" }, all.Select(e => e.txtStatus));
             Assert.Equal(c, all[0].ProcessedInvoiceId);
+            Assert.Equal(6, all[0].InvoiceStatus); // the processed invoice's own status
             Assert.Single(bll.GetListProcessInvoices(s.cus, -1, -1, getAll: 1));
             Assert.Equal(2, bll.GetListInvoicesDieuChinhThayThe(s.cus).Count); // the older twin
         }
