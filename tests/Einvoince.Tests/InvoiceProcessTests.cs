@@ -174,6 +174,7 @@ namespace Einvoince.Tests
             bll.ReplaceXKKVCBNInvoice(Slip("PX2"), s.cus, s.user, "PX1");
             var repl = bll.GetXKKVCBNInvoice(s.cus, 0, "PX2").Single();
             Assert.Equal(new[] { 1, 6 }, new[] { repl.InvoiceNumber, St(id) });
+            Assert.Equal(new int?[] { 1, 2 }, new int?[] { repl.Status, repl.IsChange }); // the new slip is marked as the replacement and can still be signed
             bll.VoidInvoice(repl.Id, s.cus, s.user, 0, 2);
             var adj = Slip("PX3");
             adj.AdjustedContent = "Thêm hàng";
