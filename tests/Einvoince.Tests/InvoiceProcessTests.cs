@@ -284,6 +284,7 @@ namespace Einvoince.Tests
             var t = back.TTChung;
             Assert.Equal(new[] { "C25TBB", "12", "2025-03-15", "BK1", "2025-03-10", "TM/CK", "NCC X", "0281234", "Công ty A", "Gạo", "100", "20000", "5" },
                 new[] { t.KHHDon, t.SHDon, t.NLap, t.SBKe, t.NBKe, t.HTTToan, nd.NBan.Ten, nd.NBan.SDThoai, nd.NMua.Ten, line.THHDVu, line.SLuong, line.DGia, line.TSuat });
+            Assert.Equal(new[] { "C25TBB", "7" }, new[] { t.TTHDLQuan.KHHDHDCLQuan, t.TTHDLQuan.SHDCLQuan }); // the related invoice no. 7, not its own
             Assert.Equal(new[] { 2000000m, 100000m, 2105000m, 5000m }, new[] { nd.TToan.TgTCThue, nd.TToan.TgTThue, nd.TToan.TgTTTBSo, nd.TToan.DSLPhi.LPhi.Single().TPhi }.Select(decimal.Parse));
             model.Id = id;
             model.Note = "Đã đối chiếu";
