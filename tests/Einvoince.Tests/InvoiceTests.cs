@@ -367,7 +367,7 @@ namespace Einvoince.Tests
             buyer.SignXmlFileBuy = "<HDon>mua</HDon>";
             bll.BuyerSignInvoice(buyer);
             Assert.Equal("<HDon>mua</HDon>", Get(a, s.Customer).SignXmlFileBuy);
-            new HsmLog(cs).Log(new SignHSMFailModel { ObjType = "Invoice", ObjID = c.ToString(), CustomerID = s.Customer, ErrorContent = "HSM timeout" });
+            new HsmLog(cs).Log(new SignHSMFailModel { ObjType = "Invoice", ObjID = c.ToString(), CustomerID = s.Customer, ErrorContent = "HSM timeout", OldInvoiceID = b, FailTimes = 1 });
 
             bll.UpdateIsSentInvoice(new List<long> { a, b }, s.Customer);
             Assert.True(Get(a, s.Customer).IsSent);
@@ -377,6 +377,8 @@ namespace Einvoince.Tests
             using (var db = new EinvoinceEntities(cs))
             {
                 Assert.Equal("HSM timeout", db.SignHSMFail.Single().ErrorContent);
+                var fail = db.SignHSMFail.Single();
+                Assert.Equal(new long?[] { b, 1 }, new long?[] { fail.OldInvoiceID, fail.FailTimes });
                 Assert.Equal("moi@x.vn", db.HistorySendEmaill.Single().Receiver);
             }
         }
