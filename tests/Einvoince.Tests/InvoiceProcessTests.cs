@@ -193,6 +193,7 @@ namespace Einvoince.Tests
             Assert.Empty(bll.GetXKKVCBNInvoice(s.cus, 0, "PX5")); // refused before the slip is saved
             int total;
             Assert.Equal(3, bll.GetListInvoicesPXK(out total, 0, 10, s.cus).Count);
+            Assert.True(bll.InsertInvoiceXKKVCNNB(Slip("PX6"), s.cus, s.user, lines) > 0); // no notice id: found by template and symbol
         }
 
         private InvoiceDraftModel Draft(long row = 0) => new InvoiceDraftModel { Id = row, CustomerID = s.cus, TemptCode = "1", Symbol = Symbol, DateofInvoice = DateTime.Now, ExchangeRate = 1 };
