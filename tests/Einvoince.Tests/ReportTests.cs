@@ -186,12 +186,16 @@ namespace Einvoince.Tests
         {
             var s = Seed(cs, adjust: false);
             var bll = new ReportBLL(cs);
-            // A seller who keeps invoices has its cancelled invoice 2 signed with a fresh code.
+            // A seller who keeps invoices has its unsigned invoice 1 cancelled with a fresh code;
+            // cancelled 2 stays cancelled, signed 3 and 4 stay valid.
+            using (var db = new EinvoinceEntities(cs))
+            {
+                db.tblIvoice.Find(s.Inv[0]).Status = 1;
+                db.SaveChanges();
+            }
             var master = bll.ReportTaxMaster(Mar, Apr, "0101234567", "01");
-            var cancelled = master.Single(e => e.InvoiceNumber == 2);
-            Assert.Equal(4, master.Count);
-            Assert.Equal(1, cancelled.Status);
-            Assert.False(string.IsNullOrEmpty(cancelled.InvoiceCode));
+            Assert.Equal(new[] { 1, 1, 0, 0 }, master.OrderBy(e => e.InvoiceNumber).Select(e => e.Status));
+            Assert.False(string.IsNullOrEmpty(master.Single(e => e.InvoiceNumber == 1).InvoiceCode));
             Assert.Equal(4, bll.ReportTaxDetail(master).Count);
             Assert.Single(bll.ReportInternal(Mar, Apr, "01"));
             Assert.Throws<BusinessException>(() => bll.ReportTaxMaster(Mar, Mar.AddMonths(4), "0101234567", "01"));
