@@ -20,11 +20,10 @@ namespace Einvoince.Service
         {
             //bo qua cac hoa don neu co trang thai nay
             int[] statusNotAllow = new[] { (int)Invoice_Status.Invalid, (int)Invoice_Status.Replaced, (int)Invoice_Status.Waitting_delete_because_draft };
-            // Only invoices whose message was sent count, and temptCode and symbol are always
-            // compared exactly, so with the default empty strings only rows whose code and series
-            // equal the empty string can match.
+            // Only invoices whose message was sent count, and temptCode and symbol are compared
+            // only when a value is given.
             var iQueryavable =
-                invoiceDAL.GetAll().Include(e => e.InvoiceMessage).Where(e => !statusNotAllow.Contains((int)e.Status) && e.InvoiceMessage != null && e.InvoiceMessage.StatusHD == (int)InvoiceMessage_Status.Sent && e.TemptCode != "6" && e.TemptCode == temptCode && e.Symbol == symbol).AsNoTracking();
+                invoiceDAL.GetAll().Include(e => e.InvoiceMessage).Where(e => !statusNotAllow.Contains((int)e.Status) && e.InvoiceMessage != null && e.InvoiceMessage.StatusHD == (int)InvoiceMessage_Status.Sent && e.TemptCode != "6" && (string.IsNullOrEmpty(temptCode) || e.TemptCode == temptCode) && (string.IsNullOrEmpty(symbol) || e.Symbol == symbol)).AsNoTracking();
             // Parent customer ids take precedence; the branch-restricted list is used only when no
             // parent ids are given, and it also requires branchIds to hold the invoice's branch.
             if (customerIdsParent != null && customerIdsParent.Count > 0)
