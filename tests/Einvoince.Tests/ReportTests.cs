@@ -107,7 +107,9 @@ namespace Einvoince.Tests
             Assert.Equal("Đã hủy", lines.Single(e => e.SoHoaDon == 2).TinhTrang);
             Assert.Equal(4, bll.RptInvoice(Form, Serial, -1, Mar, Apr, s.Customer).Count);
             Assert.Equal(4, bll.GetListInvoiceReport(Form, Serial, -1, Mar, Apr, s.Customer).Count);
-            Assert.Equal(4, bll.GetReportDetail2(Form, Serial, -1, Mar, Apr, s.Customer).Count);
+            var detail2 = bll.GetReportDetail2(Form, Serial, -1, Mar, Apr, s.Customer);
+            Assert.Equal(4, detail2.Count);
+            Assert.Equal(5, detail2.Single(e => e.InvoiceNumber == 2).Status);
             Assert.Equal(4, bll.GetReportDetail3(Form, Serial, -1, Mar, Apr, s.Customer).Count);
             Assert.Equal("Hàng 1", bll.ReportInvoice4Detail((int)s.Inv[0]).Single().ProductName);
             Assert.Equal(new[] { "Hàng 2" }, bll.GetProductsNameByInvoiceId(s.Inv[1]));
