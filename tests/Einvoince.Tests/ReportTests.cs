@@ -149,7 +149,7 @@ namespace Einvoince.Tests
             bll.UserReportReportCancelInvoice(out total, new List<int?> { s.Customer }).ToList();
             Assert.Equal(1, total);
             var processed = bll.GetListProcessInvoices(s.Customer).Single();
-            Assert.Equal(new[] { 3, 4 }, new[] { processed.InvoiceNumber, processed.ProcessedInvoiceNumber });
+            Assert.Equal(new[] { 3, 4, 3 }, new[] { processed.InvoiceNumber, processed.ProcessedInvoiceNumber, processed.InvoiceStatus });
         }
 
         [Fact]
