@@ -179,6 +179,11 @@ namespace Einvoince.Tests
             Assert.Equal(3, total);
             bll.UserReportReportRevenueModel(out total, new List<int?> { s.Customer }, temptCode: Form, symbol: Serial).ToList();
             Assert.Equal(3, total);
+            // Without a template code or symbol the revenue is not narrowed by them.
+            bll.GetReportRevenueModel(out total, s.Customer, 0, Mar, Apr).ToList();
+            Assert.Equal(3, total);
+            bll.UserReportReportRevenueModel(out total, new List<int?> { s.Customer }).ToList();
+            Assert.Equal(3, total);
             var note = bll.ReportXKKVCNB(s.Customer).Single();
             Assert.Equal(new[] { "Kho A", "Kho B", "H1" }, new[] { note.PlaceofExport, note.PlaceofImport, note.ProductCode });
         }
