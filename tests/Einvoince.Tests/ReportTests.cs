@@ -258,6 +258,13 @@ namespace Einvoince.Tests
             Assert.Equal(1, total);
             bll.UserReportGetReportSendMail(out total, new List<int?> { s.Customer }).ToList();
             Assert.Equal(1, total);
+            // A later send of the same invoice, outside the range, is not listed.
+            using (var db = new EinvoinceEntities(cs))
+            {
+                db.HistorySendEmaill.Add(new HistorySendEmaill { InvoiceId = s.Inv[0], Receiver = "lai@example.vn", InvoiceNumber = 1, DateSend = Apr.AddDays(3), Status = 1 });
+                db.SaveChanges();
+            }
+            Assert.Equal(mail.Id, bll.GetReportSendMail(s.Customer, 0, Serial, Form, 0, Mar, Apr).Single().Id);
             var bth = bll.ReportBTHDL(s.Customer, Mar, Apr, -1).Single();
             Assert.Equal(new[] { "Xăng", "Hợp lệ" }, new[] { bth.ProductName, bth.strStatus });
             // Cancelled certificates (status 5) are not listed.
