@@ -130,6 +130,14 @@ namespace Einvoince.Tests
             var bthdl = bll.ReportInvoiceMonthv2(s.Customer, Mar, Apr, 0, Form, Serial, true);
             Assert.Equal(800000m, bthdl.TotalAmount);
             Assert.Null(bll.ReportInvoiceMonthv2(s.Customer, Apr, Apr.AddMonths(1)));
+            // A sales invoice in USD at rate 2 adds its total in local currency.
+            using (var db = new EinvoinceEntities(cs))
+            {
+                var usd = db.tblIvoice.Find(s.Inv[0]);
+                usd.MoneyCode = "USD"; usd.ExchangeRate = 2; usd.InvoiceType = 2;
+                db.SaveChanges();
+            }
+            Assert.Equal(920000m, new ReportBLL(cs).ReportInvoiceMonthv2(s.Customer, Mar, Apr).TotalAmount10);
         }
 
         [Fact]
