@@ -12,6 +12,7 @@ namespace BradaVio
         # region Tạo MS 7
         private string BuildInvoiceHtmlSimple(DataSet dataset, bool buyer)
         {
+            dataset = EncodeForHtml(dataset);
             #region Content
             string belowTotal = dataset.Tables["Ivoice"].Rows[0]["AccBank"] + " " + dataset.Tables["Ivoice"].Rows[0]["Bank"];//Nơi thanh toán
             string _total = dataset.Tables["Ivoice"].Rows[0]["TotalMoneyNoTax"].ToString();//Tổng tiền trước thuế
@@ -106,6 +107,7 @@ namespace BradaVio
         #endregion
         private string BuildInvoiceHtmlVatBreakdown(DataSet dataset, bool buyer)
         {
+            dataset = EncodeForHtml(dataset);
             #region Content
             string belowTotal = dataset.Tables["Ivoice"].Rows[0]["AccBank"] + " " + dataset.Tables["Ivoice"].Rows[0]["Bank"];//Nơi thanh toán
             ContainColumn("AccBank", dataset.Tables["CusivoiceTempt"]);
