@@ -27,7 +27,7 @@ namespace BradaVio
                         .ForMember(e => e.InvoiceNumber, act => act.MapFrom(HDon => HDon.DLHDon.TTChung.SHDon))
                         .ForMember(e => e.Symbol, act => act.MapFrom(HDon => HDon.DLHDon.TTChung.KHHDon))
                         .ForMember(e => e.TemptCode, act => act.MapFrom(HDon => HDon.DLHDon.TTChung.KHMSHDon))
-                        .ForMember(e => e.ExchangeRate, act => act.MapFrom(HDon => RevertMoney(HDon.DLHDon.TTChung.TGia)))
+                        .ForMember(e => e.ExchangeRate, act => { act.PreCondition(HDon => HDon.DLHDon.TTChung.TGia != null); act.MapFrom(HDon => RevertMoney(HDon.DLHDon.TTChung.TGia)); })
                         .ForMember(e => e.MoneyCode, act => act.MapFrom(HDon => HDon.DLHDon.TTChung.DVTTe))
                         .ForMember(e => e.Status, act => act.MapFrom(HDon => HDon.DLHDon.TTChung.TChat))
                         .ForMember(e => e.IvoiceCode, MappingDelegateCache.Instance.MapInvoiceCode)
