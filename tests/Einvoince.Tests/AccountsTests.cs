@@ -66,6 +66,7 @@ namespace Einvoince.Tests
             var branch = new BranchModel { CustomerID = id, Name = "B1", Taxcode = Tax + "-001" };
             bll.InsertBrand(branch);
             Assert.Equal("B1", bll.GetBranches(id).Single().Name);
+            Assert.Equal("B1", bll.GetBrachByTaxCode(Tax + "-001").Name);
             bll.DeleteBrand(branch.Id);
             Assert.Empty(bll.GetBranches(id));
 
@@ -92,6 +93,7 @@ namespace Einvoince.Tests
             bll.InsertSeller(new CustomerModel { Name = "Agent's seller", Taxcode = "0109999999", AgencyId = 1, Status = 1 }, 1);
             int total;
             Assert.Equal("Agent's seller", bll.GetListSeller(1, 10, out total, "", "", "", 0, 1, 0, 0).Single().Name);
+            Assert.Empty(bll.GetListSeller(1, 10, out total, "", "", "", 0, 1, 0, 9));
 
             Assert.Throws<BusinessException>(() => bll.DeleteSeller(id + 100));
             bll.DeleteSeller(id);
@@ -181,6 +183,7 @@ namespace Einvoince.Tests
             bll.UpdateHSMPassword(cer, 1, "old", "new");
             Assert.Equal(Encrypt.EnCodeMD5("newAB01"), bll.GetCertificate(id).Password);
 
+            bll.ActivationCerts(new[] { id }, customerId: cid, userId: 1);
             bll.ActivationCerts(new int[0], new[] { id }, cid, 1);
             Assert.Empty(bll.GetListCertificate(cid));
             Assert.Throws<BusinessException>(() => bll.DeleteCustomerCer(id));

@@ -147,6 +147,17 @@ namespace Einvoince.Tests
             }
             new DeclarationBLL(cs).DeleteDeclaration400(id);
             Assert.Empty(bll.GetListDeclaration400(cid));
+
+            // Two notices, the second's invoice taken per item: each invoice is listed once.
+            int c2 = Customer(cs, "0102222222");
+            var n1 = Add(cs, new tblNoticeissued { CustomerId = c2, LKDLieu = "N", SendInvoiceType = 2, LHHoa = 9 });
+            var n2 = Add(cs, new tblNoticeissued { CustomerId = c2, LKDLieu = "N", SendInvoiceType = 2, LHHoa = 9 });
+            Invoice(cs, c2, n1.Id, 1);
+            Add(cs, new tblIvoice { CustomerID = c2, NoticeissuedId = n2.Id, InvoiceNumber = 2, TemptCode = "1", Status = 2, StatusHD = 1, CMTMTTien = 0, InvoiceType = 1, InvoiceTypeType = 2 });
+            Assert.Equal(new int?[] { 1, 2 }, bll.GetDataFor400Invoice(c2, "N").Select(e => e.InvoiceNumber));
+            // An adjusting invoice with no adjustment record is listed, with no related invoice.
+            Add(cs, new tblIvoice { CustomerID = c2, NoticeissuedId = n1.Id, InvoiceNumber = 3, TemptCode = "1", Status = 3, StatusHD = 1, CMTMTTien = 0 });
+            Assert.Null(bll.GetDataFor400Invoice(c2, "N").Single(e => e.InvoiceNumber == 3).LHDCLQuan);
         }
 
         [Fact]
@@ -169,6 +180,7 @@ namespace Einvoince.Tests
             Assert.Empty(bll.GetDataFor400Product(cid, 0, "N"));
             Assert.Equal("SP1", bll.GetDeclaration400Product(id, cid).Details.Single().ProductCode);
             Assert.Equal(id, bll.GetDeclaration400ProductByKDLandLKDL(cid, "N", "14/12/2026").ID);
+            Assert.Throws<BusinessException>(() => bll.GetDeclaration400ProductByKDLandLKDL(cid, "N", "01/01/2000"));
             var list = new List<InvoiceListModel> { new InvoiceListModel { Id = invoice.Id }, new InvoiceListModel { Id = invoice.Id + 1000 } };
             bll.ReadAndSetStatusSummaryTable(list, cid);
             Assert.Equal(new[] { true, false }, list.Select(e => e.IsCreatedSummaryTable));
@@ -183,6 +195,19 @@ namespace Einvoince.Tests
             Assert.Equal("Sai đơn giá", ctx.Declaration400Invoice.Single(e => e.Declaration400Id == id).MTLoi);
             Assert.Equal(4, ctx.tblIvoice.Single(e => e.Id == invoice.Id).StatusHD);
             Assert.Equal("1;C26TAA;7;Sai đơn giá", ctx.Declaration400.Single(e => e.ID == id).MTLoi);
+
+            // One product at two tax rates stays on two rows, each taxed at its own rate.
+            int c2 = Customer(cs);
+            var n2 = Add(cs, new tblNoticeissued { CustomerId = c2, LKDLieu = "N", SendInvoiceType = 2, LHHoa = 1 });
+            var inv2 = Invoice(cs, c2, n2.Id, 8);
+            Add(cs, new tblIvoiceDetail { IvoiceId = inv2.Id, ProductCode = "SP1", ProductName = "Bút", Number = 1, TotalMoney = 100, Tax = 10 });
+            Add(cs, new tblIvoiceDetail { IvoiceId = inv2.Id, ProductCode = "SP1", ProductName = "Bút", Number = 1, TotalMoney = 100, Tax = 5 });
+            // Products without a code, beside one with a code, each keep their own row.
+            Add(cs, new tblIvoiceDetail { IvoiceId = inv2.Id, ProductName = "Vở", Number = 1, TotalMoney = 100, Tax = 10 });
+            Add(cs, new tblIvoiceDetail { IvoiceId = inv2.Id, ProductName = "Thước", Number = 1, TotalMoney = 100, Tax = 10 });
+            var rows2 = new DeclarationBLL(cs).GetDataFor400Product(c2, 0, "N");
+            Assert.Equal(new decimal?[] { 10, 5, 10, 10 }, rows2.Select(e => e.AmountTax));
+            Assert.Equal("Bút Bút Vở Thước", string.Join(" ", rows2.Select(e => e.ProductName)));
         }
 
         [Fact]
@@ -205,6 +230,7 @@ namespace Einvoince.Tests
             // A fresh instance, as a request would have: this one already tracks the cancel line.
             new DeclarationBLL(cs).CopyExplainationSS04(id, cid);
             Assert.Equal(2, bll.GetDeclaration300ByCustomer(cid).Count);
+            Assert.Equal(id, bll.GetDeclaration300ByIds(new List<int> { id }).Single().ID);
             bll.UpdateInvocieWhenSign300(cid, new long?[] { invoice.Id });
 
             // Sent (status 3, which no job here sets): the 301 reply accepts the cancel line.

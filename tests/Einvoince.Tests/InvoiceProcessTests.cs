@@ -73,6 +73,7 @@ namespace Einvoince.Tests
             Assert.Equal("BB01", bll.GetAdjustedInvoice(s.cus, oldId).Single().DocumentNo);
             bll.RemoveAdjustedLink(link.Id, newId, s.cus);
             Assert.Null(bll.GetAdjustedInvoice(0, oldId, s.cus, true));
+            Assert.Null(bll.GetInvoice(oldId, s.cus).IsAdjusted); // its only link is gone
             Assert.Equal(new[] { 2, 5 }, new[] { St(oldId), St(newId) });
             var link2 = new AdjustedInvoiceModel(); // the newer form, in a TransactionScope
             long newId2 = bll.InsertNewAdjustedInvoice(Invoice(), s.user, oldId, 0, link2, Lines());
@@ -116,6 +117,7 @@ namespace Einvoince.Tests
             var all = bll.GetListProcessInvoices(s.cus, -1, -1);
             Assert.Equal(new[] { "Thay thế", "Điều chỉnh" }, all.Select(e => e.txtStatus));
             Assert.Equal(c, all[0].ProcessedInvoiceId);
+            Assert.Equal(6, all[0].InvoiceStatus); // the processed invoice's own status
             Assert.Single(bll.GetListProcessInvoices(s.cus, -1, -1, getAll: 1));
             Assert.Equal(2, bll.GetListInvoicesDieuChinhThayThe(s.cus).Count); // the older twin
         }
@@ -160,6 +162,8 @@ namespace Einvoince.Tests
             Assert.Equal(new[] { "Xe 29C", "T1" }, new[] { got.TransporterName, bll.GetXKKVCBNInvoiceDetail(id).Single().ProductCode });
             got.TemptCode = "6"; got.Symbol = Symbol; got.Status = 1; got.TransporterName = "Xe 30A";
             bll.UpdateInvoiceXKKVBNB(got, s.cus, s.user, lines);
+            bll.UpdateInvoiceXKKVBNB(got, s.cus, s.user); // no lines given: the stored ones stay
+            Assert.Equal("T1", bll.GetXKKVCBNInvoiceDetail(id).Single().ProductCode);
             var listed = bll.GetInvoiceXKKVCNBByCustomer(s.cus).Single();
             Assert.Equal(new[] { "Xe 30A", "Số 2 Kho B" }, new[] { listed.TransporterName, listed.SellerBranchAdd });
             bll.UpdateXKKVCBNInvoiceDetail(id, s.user, new List<InvoiceXKKVCBNDetailModel> { new InvoiceXKKVCBNDetailModel { ProductName = "Tôn", Price = 5, QuantityExport = 2 } });
@@ -170,6 +174,7 @@ namespace Einvoince.Tests
             bll.ReplaceXKKVCBNInvoice(Slip("PX2"), s.cus, s.user, "PX1");
             var repl = bll.GetXKKVCBNInvoice(s.cus, 0, "PX2").Single();
             Assert.Equal(new[] { 1, 6 }, new[] { repl.InvoiceNumber, St(id) });
+            Assert.Equal(new int?[] { 1, 2 }, new int?[] { repl.Status, repl.IsChange }); // the new slip is marked as the replacement and can still be signed
             bll.VoidInvoice(repl.Id, s.cus, s.user, 0, 2);
             var adj = Slip("PX3");
             adj.AdjustedContent = "Thêm hàng";
@@ -188,6 +193,7 @@ namespace Einvoince.Tests
             Assert.Empty(bll.GetXKKVCBNInvoice(s.cus, 0, "PX5")); // refused before the slip is saved
             int total;
             Assert.Equal(3, bll.GetListInvoicesPXK(out total, 0, 10, s.cus).Count);
+            Assert.True(bll.InsertInvoiceXKKVCNNB(Slip("PX6"), s.cus, s.user, lines) > 0); // no notice id: found by template and symbol
         }
 
         private InvoiceDraftModel Draft(long row = 0) => new InvoiceDraftModel { Id = row, CustomerID = s.cus, TemptCode = "1", Symbol = Symbol, DateofInvoice = DateTime.Now, ExchangeRate = 1 };
@@ -212,9 +218,13 @@ namespace Einvoince.Tests
             var bad = Draft();
             bad.ExchangeRate = 1.005m;
             Assert.Equal("Tỷ giá không hợp lệ", Assert.Throws<BusinessException>(() => bll.AddDraftInvoice(bad, DraftLines(), s.cus, s.user)).Message);
-            bll.DeleteDraftInvoice(s.cus, new[] { id });
+            var a = s; Use(cs); // another seller's draft, named in the same delete
+            long other = bll.AddDraftInvoice(Draft(), DraftLines(), s.cus, s.user);
+            s = a;
+            bll.DeleteDraftInvoice(s.cus, new[] { id, other });
             Assert.Empty(bll.GetListDraftInvoices(s.cus, new List<long> { id }));
             Assert.Empty(bll.GetInvoiceDetailDrafts(id));
+            Assert.Single(bll.GetInvoiceDetailDrafts(other)); // the other seller keeps its lines
         }
 
         [Fact]
@@ -275,6 +285,7 @@ namespace Einvoince.Tests
             var t = back.TTChung;
             Assert.Equal(new[] { "C25TBB", "12", "2025-03-15", "BK1", "2025-03-10", "TM/CK", "NCC X", "0281234", "Công ty A", "Gạo", "100", "20000", "5" },
                 new[] { t.KHHDon, t.SHDon, t.NLap, t.SBKe, t.NBKe, t.HTTToan, nd.NBan.Ten, nd.NBan.SDThoai, nd.NMua.Ten, line.THHDVu, line.SLuong, line.DGia, line.TSuat });
+            Assert.Equal(new[] { "C25TBB", "7" }, new[] { t.TTHDLQuan.KHHDHDCLQuan, t.TTHDLQuan.SHDCLQuan }); // the related invoice no. 7, not its own
             Assert.Equal(new[] { 2000000m, 100000m, 2105000m, 5000m }, new[] { nd.TToan.TgTCThue, nd.TToan.TgTThue, nd.TToan.TgTTTBSo, nd.TToan.DSLPhi.LPhi.Single().TPhi }.Select(decimal.Parse));
             model.Id = id;
             model.Note = "Đã đối chiếu";
@@ -311,6 +322,8 @@ namespace Einvoince.Tests
             long ours = bll.AddAdjustedReplaceExternalInvoice(inv, got, "Giảm giá");
             var process = bll.GetExternalInvoiceRelatedProcess(s.cus, id);
             Assert.Equal(ours, process.RelatedInvoiceId);
+            bll.UpdateExternalInvoiceStastus(id, 6); // replaced: no further adjusting
+            Assert.Throws<BusinessException>(() => bll.AddAdjustedReplaceExternalInvoice(Invoice(), got, "Thay thế"));
             bll.UpdateExternalInvoiceRelatedProcessInvoiceStatus(s.cus, (int)process.Id, 4);
             Assert.Equal(4, bll.GetExternalInvoiceRelatedProcesses(s.cus, id).Single().InvoiceStatus);
             var doc = new ExternalInvoiceRelatedProcessDocModel { ProcessID = process.Id, Title = "Biên bản", Status = 1 };

@@ -273,6 +273,8 @@ namespace Einvoince.Tests
             bll.UpdateInvoiceStatus(b, 2, s.User);
             int total;
             Assert.Equal(b, bll.GetInvoices(out total, 0, 1, s.Customer, status: 2).Single().Id);
+            Assert.Empty(bll.GetInvoices(out total, 0, 0, s.Customer, symbol: "C24TXX"));
+            Assert.Equal(2, bll.GetInvoices(out total, 0, 0, s.Customer, symbol: "C24TAB", temptCode: "1").Count);
             Assert.Single(bll.GetListInvoices(out total, 0, 10, s.Customer, invoiceNumber: 1));
             Assert.Equal(b, bll.GetBuyerInvoices("0100000001", s.Customer).Single().Id); // never status 1
             Assert.Equal(2, bll.GetInvoicesByInfo(s.Customer, canViewInvoices: true).Count());
@@ -299,6 +301,7 @@ namespace Einvoince.Tests
             bll.UpdateInvoiceStatus(a, 2, s.User);
             bll.UpdateNewOrCancelStatus(a, s.Customer, s.User, 0, "Sai tên", true);
             Assert.Equal("Sai tên", bll.GetListCancelInvoices(s.Customer).Single().ContentInvoiceDelete);
+            Assert.Empty(bll.GetListCancelInvoices(s.Customer, StatusHD: 4)); // not rejected by the authority
             bll.UpdateVoidInvoice(a, "", "", "bienban.pdf", s.User);
             Assert.Equal("bienban.pdf", Get(a, s.Customer).UrlInvoiceDelete);
             bll.UpdateNewOrCancelStatus(a, s.Customer, s.User, 0, "", false);
@@ -364,7 +367,7 @@ namespace Einvoince.Tests
             buyer.SignXmlFileBuy = "<HDon>mua</HDon>";
             bll.BuyerSignInvoice(buyer);
             Assert.Equal("<HDon>mua</HDon>", Get(a, s.Customer).SignXmlFileBuy);
-            new HsmLog(cs).Log(new SignHSMFailModel { ObjType = "Invoice", ObjID = c.ToString(), CustomerID = s.Customer, ErrorContent = "HSM timeout" });
+            new HsmLog(cs).Log(new SignHSMFailModel { ObjType = "Invoice", ObjID = c.ToString(), CustomerID = s.Customer, ErrorContent = "HSM timeout", OldInvoiceID = b, FailTimes = 1 });
 
             bll.UpdateIsSentInvoice(new List<long> { a, b }, s.Customer);
             Assert.True(Get(a, s.Customer).IsSent);
@@ -374,6 +377,8 @@ namespace Einvoince.Tests
             using (var db = new EinvoinceEntities(cs))
             {
                 Assert.Equal("HSM timeout", db.SignHSMFail.Single().ErrorContent);
+                var fail = db.SignHSMFail.Single();
+                Assert.Equal(new long?[] { b, 1 }, new long?[] { fail.OldInvoiceID, fail.FailTimes });
                 Assert.Equal("moi@x.vn", db.HistorySendEmaill.Single().Receiver);
             }
         }

@@ -113,6 +113,8 @@ namespace Einvoince.Tests
             int tempt = notice.PersonalIncomeTaxTemptId;
             // A range inside the numbers already noticed is refused.
             Assert.Equal(-1, bll.InsertPersonIncomeTaxNoticeIssued(new PersonIncomeTaxNoticeIssuedModel { CustomerId = 9102, PersonalIncomeTaxTemptId = tempt, FromNumber = 5, ToNumber = 10 }));
+            // So is a range that only partly overlaps them.
+            Assert.Equal(-1, bll.InsertPersonIncomeTaxNoticeIssued(new PersonIncomeTaxNoticeIssuedModel { CustomerId = 9102, PersonalIncomeTaxTemptId = tempt, FromNumber = 40, ToNumber = 60 }));
             var next = new PersonIncomeTaxNoticeIssuedModel { CustomerId = 9102, PersonalIncomeTaxTemptId = tempt, Symbol = "CT/25T", Number = 50, FromNumber = 51, ToNumber = 100, Status = 1, NoticeissuedDate = DateTime.Today };
             int nextId = bll.InsertPersonIncomeTaxNoticeIssued(next);
             next.ToNumber = 110;
@@ -152,8 +154,14 @@ namespace Einvoince.Tests
             var employees = new EmployeeBLL(cs);
             var employee = employees.GetEmployeeByTaxCode("8000000001", "0109103");
             employee.NNTDChi = "Hue";
+            employee.NNTTen = "Nguyen C";
             employees.UpdateEmployee(employee);
             Assert.Equal("Hue", employees.GetEmployeeByCustomerId("0109103").Single().NNTDChi);
+            Assert.Equal("Nguyen C", employees.GetEmployeeByCustomerId("0109103").Single().NNTTen);
+            employee.NNTDCTDTu = "b@x.vn";
+            employees.UpdateEmployee(employee);
+            employees.UpdateEmployee(employees.GetEmployeeByTaxCode("8000000001", "0109103"));
+            Assert.Equal("b@x.vn", employees.GetEmployeeByCustomerId("0109103").Single().NNTDCTDTu);
             // A new address given on a later document reaches the employee.
             long other;
             bll.InsertPersonalIncomeTax(new PersonalIncomeTaxModel { CustomerId = 9103, NoticeissuedId = notice.Id, Status = 1, TCMST = "0109103", NNTTen = "Nguyen B", NNTMST = "8000000001", NNTDChi = "Hoi An" }, 1, out other);
@@ -364,6 +372,12 @@ namespace Einvoince.Tests
                 Assert.Contains("b@example.com", mail);
                 Assert.Contains("TBSS-PIT-" + id + ".xml", mail);
             }
+            // The line swapped for another document's is replaced.
+            long docId2 = Document(pit, notice);
+            stored.Details.Clear();
+            stored.Details.Add(new DeclarationPIT11DetailModel { PersonalIncomeTaxID = docId2, MSCTu = "03/TNCN", KHCTu = "CT/25S", Type = 4, Note = "moi" });
+            bll.UpdateDeclarationPIT11(stored);
+            Assert.Equal(docId2, bll.GetDeclarationPIT11ModelById(id, cid).Details.Single().PersonalIncomeTaxID);
         }
     }
 }

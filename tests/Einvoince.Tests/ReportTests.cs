@@ -107,7 +107,9 @@ namespace Einvoince.Tests
             Assert.Equal("Đã hủy", lines.Single(e => e.SoHoaDon == 2).TinhTrang);
             Assert.Equal(4, bll.RptInvoice(Form, Serial, -1, Mar, Apr, s.Customer).Count);
             Assert.Equal(4, bll.GetListInvoiceReport(Form, Serial, -1, Mar, Apr, s.Customer).Count);
-            Assert.Equal(4, bll.GetReportDetail2(Form, Serial, -1, Mar, Apr, s.Customer).Count);
+            var detail2 = bll.GetReportDetail2(Form, Serial, -1, Mar, Apr, s.Customer);
+            Assert.Equal(4, detail2.Count);
+            Assert.Equal(5, detail2.Single(e => e.InvoiceNumber == 2).Status);
             Assert.Equal(4, bll.GetReportDetail3(Form, Serial, -1, Mar, Apr, s.Customer).Count);
             Assert.Equal("Hàng 1", bll.ReportInvoice4Detail((int)s.Inv[0]).Single().ProductName);
             Assert.Equal(new[] { "Hàng 2" }, bll.GetProductsNameByInvoiceId(s.Inv[1]));
@@ -128,6 +130,14 @@ namespace Einvoince.Tests
             var bthdl = bll.ReportInvoiceMonthv2(s.Customer, Mar, Apr, 0, Form, Serial, true);
             Assert.Equal(800000m, bthdl.TotalAmount);
             Assert.Null(bll.ReportInvoiceMonthv2(s.Customer, Apr, Apr.AddMonths(1)));
+            // A sales invoice in USD at rate 2 adds its total in local currency.
+            using (var db = new EinvoinceEntities(cs))
+            {
+                var usd = db.tblIvoice.Find(s.Inv[0]);
+                usd.MoneyCode = "USD"; usd.ExchangeRate = 2; usd.InvoiceType = 2;
+                db.SaveChanges();
+            }
+            Assert.Equal(920000m, new ReportBLL(cs).ReportInvoiceMonthv2(s.Customer, Mar, Apr).TotalAmount10);
         }
 
         [Fact]
@@ -147,7 +157,7 @@ namespace Einvoince.Tests
             bll.UserReportReportCancelInvoice(out total, new List<int?> { s.Customer }).ToList();
             Assert.Equal(1, total);
             var processed = bll.GetListProcessInvoices(s.Customer).Single();
-            Assert.Equal(new[] { 3, 4 }, new[] { processed.InvoiceNumber, processed.ProcessedInvoiceNumber });
+            Assert.Equal(new[] { 3, 4, 3 }, new[] { processed.InvoiceNumber, processed.ProcessedInvoiceNumber, processed.InvoiceStatus });
         }
 
         [Fact]
@@ -177,6 +187,11 @@ namespace Einvoince.Tests
             Assert.Equal(3, total);
             bll.UserReportReportRevenueModel(out total, new List<int?> { s.Customer }, temptCode: Form, symbol: Serial).ToList();
             Assert.Equal(3, total);
+            // Without a template code or symbol the revenue is not narrowed by them.
+            bll.GetReportRevenueModel(out total, s.Customer, 0, Mar, Apr).ToList();
+            Assert.Equal(3, total);
+            bll.UserReportReportRevenueModel(out total, new List<int?> { s.Customer }).ToList();
+            Assert.Equal(3, total);
             var note = bll.ReportXKKVCNB(s.Customer).Single();
             Assert.Equal(new[] { "Kho A", "Kho B", "H1" }, new[] { note.PlaceofExport, note.PlaceofImport, note.ProductCode });
         }
@@ -186,12 +201,16 @@ namespace Einvoince.Tests
         {
             var s = Seed(cs, adjust: false);
             var bll = new ReportBLL(cs);
-            // A seller who keeps invoices has its cancelled invoice 2 signed with a fresh code.
+            // A seller who keeps invoices has its unsigned invoice 1 cancelled with a fresh code;
+            // cancelled 2 stays cancelled, signed 3 and 4 stay valid.
+            using (var db = new EinvoinceEntities(cs))
+            {
+                db.tblIvoice.Find(s.Inv[0]).Status = 1;
+                db.SaveChanges();
+            }
             var master = bll.ReportTaxMaster(Mar, Apr, "0101234567", "01");
-            var cancelled = master.Single(e => e.InvoiceNumber == 2);
-            Assert.Equal(4, master.Count);
-            Assert.Equal(1, cancelled.Status);
-            Assert.False(string.IsNullOrEmpty(cancelled.InvoiceCode));
+            Assert.Equal(new[] { 1, 1, 0, 0 }, master.OrderBy(e => e.InvoiceNumber).Select(e => e.Status));
+            Assert.False(string.IsNullOrEmpty(master.Single(e => e.InvoiceNumber == 1).InvoiceCode));
             Assert.Equal(4, bll.ReportTaxDetail(master).Count);
             Assert.Single(bll.ReportInternal(Mar, Apr, "01"));
             Assert.Throws<BusinessException>(() => bll.ReportTaxMaster(Mar, Mar.AddMonths(4), "0101234567", "01"));
@@ -247,6 +266,13 @@ namespace Einvoince.Tests
             Assert.Equal(1, total);
             bll.UserReportGetReportSendMail(out total, new List<int?> { s.Customer }).ToList();
             Assert.Equal(1, total);
+            // A later send of the same invoice, outside the range, is not listed.
+            using (var db = new EinvoinceEntities(cs))
+            {
+                db.HistorySendEmaill.Add(new HistorySendEmaill { InvoiceId = s.Inv[0], Receiver = "lai@example.vn", InvoiceNumber = 1, DateSend = Apr.AddDays(3), Status = 1 });
+                db.SaveChanges();
+            }
+            Assert.Equal(mail.Id, bll.GetReportSendMail(s.Customer, 0, Serial, Form, 0, Mar, Apr).Single().Id);
             var bth = bll.ReportBTHDL(s.Customer, Mar, Apr, -1).Single();
             Assert.Equal(new[] { "Xăng", "Hợp lệ" }, new[] { bth.ProductName, bth.strStatus });
             // Cancelled certificates (status 5) are not listed.
