@@ -419,8 +419,8 @@ namespace Einvoince.Service
 
         public void ValidateOldProcess(ProcessOldCircularModel model)
         {
-            var exits = processOldCircularDAL.GetAll().Any(e => model.CustomerId == e.CustomerId && e.Symbol == model.Symbol && e.TemptCode == model.TemptCode && e.InvoiceNumber == model.InvoiceNumber);
-            if (exits)
+            var exists = processOldCircularDAL.GetAll().Any(e => model.CustomerId == e.CustomerId && e.Symbol == model.Symbol && e.TemptCode == model.TemptCode && e.InvoiceNumber == model.InvoiceNumber);
+            if (exists)
             {
                 throw new BusinessException($"Đã có hóa đơn điều chỉnh cho hóa đơn mẫu số {model.TemptCode}, ký hiệu {model.Symbol}, số hóa đơn {model.InvoiceNumber}");
             }
