@@ -214,13 +214,13 @@ namespace Einvoince.Service
 
         public void ApporveAdjustInvoice(long id, int customerId,int userId)
         {
-            var invoice = adjustedInvoiceDAL.GetAll().Where(e =>e.Id == id && e.CustomerID == customerId).FirstOrDefault();
-            if (invoice == null)
+            var adjustedLink = adjustedInvoiceDAL.GetAll().Where(e =>e.Id == id && e.CustomerID == customerId).FirstOrDefault();
+            if (adjustedLink == null)
             {
                 throw new Exception("Không tìm thấy hóa đơn điều chỉnh cần duyệt");
             }
-            var oldInvoice = invoiceDAL.GetAll().Where(e => e.Id == invoice.InvoiceId && e.CustomerID ==customerId).FirstOrDefault();
-            var newInvoice = invoiceDAL.GetAll().Where(e => e.Id == invoice.AdjustedInvoiceId && e.CustomerID == customerId).FirstOrDefault();
+            var oldInvoice = invoiceDAL.GetAll().Where(e => e.Id == adjustedLink.InvoiceId && e.CustomerID ==customerId).FirstOrDefault();
+            var newInvoice = invoiceDAL.GetAll().Where(e => e.Id == adjustedLink.AdjustedInvoiceId && e.CustomerID == customerId).FirstOrDefault();
             oldInvoice.Status = 3;
             oldInvoice.IsAdjusted = 1;
             oldInvoice.AdjustedDate = Now;
@@ -233,15 +233,15 @@ namespace Einvoince.Service
             newInvoice.ModifiedBy = userId;
             newInvoice.ModifiedDate = Now;
 
-            invoice.AdjustedDate = Now;
-            invoice.Status = 2;
-            invoice.ModifiedBy = userId;
-            invoice.ModifiedDate = Now;
+            adjustedLink.AdjustedDate = Now;
+            adjustedLink.Status = 2;
+            adjustedLink.ModifiedBy = userId;
+            adjustedLink.ModifiedDate = Now;
 
 
             invoiceDAL.Update(oldInvoice);
             invoiceDAL.Update(newInvoice);
-            adjustedInvoiceDAL.Update(invoice);
+            adjustedInvoiceDAL.Update(adjustedLink);
             SaveChanges();
         }
         public IQueryable<InvoiceXKKVCBNDetailModel> GetXKKVCBNInvoiceDetail(long invoiceID)
