@@ -120,8 +120,8 @@ namespace Einvoince.Service
                 throw new BusinessException("Chỉ được xóa hóa đơn mới");
             }
             // kiểm tra cùng dải hóa đơn không còn hóa đơn lớn hơn sẽ xóa được
-            var check = invoiceDAL.GetAll().Where(e => e.CustomerID == companyId && e.NoticeissuedId == data.NoticeissuedId).Max(e => e.InvoiceNumber);
-            if (check > data.InvoiceNumber && data.InvoiceNumber > 0)
+            var maxInvoiceNumber = invoiceDAL.GetAll().Where(e => e.CustomerID == companyId && e.NoticeissuedId == data.NoticeissuedId).Max(e => e.InvoiceNumber);
+            if (maxInvoiceNumber > data.InvoiceNumber && data.InvoiceNumber > 0)
             {
                 if (xoalientuc)
                 {
@@ -150,8 +150,8 @@ namespace Einvoince.Service
                         noticeissuedDAL.Update(noticeissued);
                     }
                 }
-                var details = invoiceDetailDAL.GetAll().Where(e => e.IvoiceId == id).Select(e => e.Id).ToArray();
-                invoiceDetailXKKVCBNDAL.Delete(e => details.Contains(e.Id));
+                var detailIds = invoiceDetailDAL.GetAll().Where(e => e.IvoiceId == id).Select(e => e.Id).ToArray();
+                invoiceDetailXKKVCBNDAL.Delete(e => detailIds.Contains(e.Id));
                 invoiceDetailDAL.Delete(e => e.IvoiceId == id);
                 invoiceTaxFeeDAL.Delete(e => e.InvoiceId == id);
                 invoiceXKKVCBNDAL.Delete(e => e.Id == id);
@@ -161,9 +161,9 @@ namespace Einvoince.Service
             }
             if (data.IvoiceAdjustedId != null)
             {
-                var count = invoiceDAL.GetAll().Where(e => e.IvoiceAdjustedId == data.IvoiceAdjustedId && e.CustomerID == companyId).Count() == 1;
+                var isOnlyAdjustingInvoice = invoiceDAL.GetAll().Where(e => e.IvoiceAdjustedId == data.IvoiceAdjustedId && e.CustomerID == companyId).Count() == 1;
                 var ivoiceAdjusted = invoiceDAL.GetAll().FirstOrDefault(e => e.Id == data.IvoiceAdjustedId && e.CustomerID == companyId);
-                if (count && ivoiceAdjusted != null)
+                if (isOnlyAdjustingInvoice && ivoiceAdjusted != null)
                 {
                     ivoiceAdjusted.IsAdjusted = null;
                     ivoiceAdjusted.IvoiceAdjustedId = null;
