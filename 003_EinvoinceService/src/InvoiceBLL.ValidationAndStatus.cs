@@ -24,7 +24,7 @@ namespace Einvoince.Service
             // Highest-numbered invoice in the same template code and symbol series for this
             // company; used below to tell whether the invoice being edited is the last one in the
             // series.
-            var temp = invoiceDAL.GetAll().OrderByDescending(e => e.InvoiceNumber).FirstOrDefault(e => e.CustomerID == companyId && e.Symbol == invoice.Symbol && e.TemptCode == invoice.TemptCode);
+            var lastInvoice = invoiceDAL.GetAll().OrderByDescending(e => e.InvoiceNumber).FirstOrDefault(e => e.CustomerID == companyId && e.Symbol == invoice.Symbol && e.TemptCode == invoice.TemptCode);
             // A lower-numbered invoice in the same series dated after this one breaks the rule
             // that numbers and dates rise together. Time of day is ignored on both sides, so the
             // same calendar date passes.
@@ -90,8 +90,8 @@ namespace Einvoince.Service
             if (checkNotice)
             {
                 if (
-                    temp != null && 
-                    temp.Id != invoice.Id && 
+                    lastInvoice != null && 
+                    lastInvoice.Id != invoice.Id && 
                     Convert.ToInt32(cus.IsKeepInvocie) == (int)KeepInvoice.YES &&
                     invoice.Id > 0
                     )
@@ -122,7 +122,7 @@ namespace Einvoince.Service
                             {
                                 throw new BusinessException("Ngày xuất kho không hợp lệ");
                             }
-                            else if (temp.InvoiceNumber == invoice.InvoiceNumber)
+                            else if (lastInvoice.InvoiceNumber == invoice.InvoiceNumber)
                             {
                                 if (previousInvoice.DateofInvoice.Date > invoice.DateofInvoice.Date)
                                 {
