@@ -231,10 +231,10 @@ namespace Einvoince.Service
             // Ownership check: the process must belong to customerId. The doc query above is
             // filtered only by process, so this is the only thing tying the result to the
             // customer.
-            var rigthDoc = externalInvoiceRelatedProcessDAL.GetAll()
+            var ownedProcess = externalInvoiceRelatedProcessDAL.GetAll()
                 .Where(e => e.Id == processId && e.CustomerID == customerId);
 
-            if (!rigthDoc.Any())
+            if (!ownedProcess.Any())
                 return null;
 
             return mapper.Map<ExternalInvoiceRelatedProcessDoc, ExternalInvoiceRelatedProcessDocModel>(result.FirstOrDefault());
@@ -253,10 +253,10 @@ namespace Einvoince.Service
 
             // Same ownership check as in the single-doc lookup; a process of another customer
             // yields an empty sequence rather than null, so callers can enumerate without a check.
-            var rigthDoc = externalInvoiceRelatedProcessDAL.GetAll()
+            var ownedProcess = externalInvoiceRelatedProcessDAL.GetAll()
                 .Where(e => e.Id == processId && e.CustomerID == customerId);
 
-            if (!rigthDoc.Any())
+            if (!ownedProcess.Any())
                 return Enumerable.Empty<ExternalInvoiceRelatedProcessDocModel>().AsQueryable();
 
             // Projected inside the query so only these columns are read.
