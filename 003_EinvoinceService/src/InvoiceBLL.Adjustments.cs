@@ -319,9 +319,9 @@ namespace Einvoince.Service
             adjustedInvoiceDAL.Add(newadjustedInvoice);
 
             // Both invoices are loaded in one query and then told apart by Id.
-            var inc = invoiceDAL.GetAll().Where(e => e.Id == newadjustedInvoice.InvoiceId || e.Id == newadjustedInvoice.AdjustedInvoiceId).ToList();
-            var oldinvoice = inc.FirstOrDefault(e => e.Id == newadjustedInvoice.InvoiceId);
-            var newinvoice = inc.FirstOrDefault(e => e.Id == newadjustedInvoice.AdjustedInvoiceId);
+            var linkedInvoices = invoiceDAL.GetAll().Where(e => e.Id == newadjustedInvoice.InvoiceId || e.Id == newadjustedInvoice.AdjustedInvoiceId).ToList();
+            var oldinvoice = linkedInvoices.FirstOrDefault(e => e.Id == newadjustedInvoice.InvoiceId);
+            var newinvoice = linkedInvoices.FirstOrDefault(e => e.Id == newadjustedInvoice.AdjustedInvoiceId);
             // A manual mapping is accepted only between an Issued original and an invoice in
             // Adjustment_Replacement status; the link row is already added to the context but is
             // not saved when this throws.
