@@ -61,7 +61,7 @@ namespace Einvoince.Service
                 }
                 else
                 {
-                    processOldCircular = processOldCircular.Where(e => e.Status == (int)Status);
+                    processOldCircular = processOldCircular.Where(e => e.Status == Status);
                 }
             }
             // A number matches either the source invoice or the processed invoice.
