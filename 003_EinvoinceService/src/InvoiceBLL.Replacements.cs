@@ -291,7 +291,7 @@ namespace Einvoince.Service
                 throw new BusinessException("Không tìm thấy liên kết");
             }
             
-            replacedInvoice.Status = 3; // huỷ bỏ thông tin
+            replacedInvoice.Status = (int)InvoiceReplaceStatus.Canceled; // huỷ bỏ thông tin
             // Email and content overwrite the stored values only when they are non-blank, so empty
             // arguments keep what is already there.
             if (!string.IsNullOrWhiteSpace(Email))
@@ -304,7 +304,7 @@ namespace Einvoince.Service
             // The original goes back to status 2 with IsChange and ChangeDate cleared, so it no
             // longer counts as replaced.
             var data = invoiceDAL.GetAll().Where(e => e.Id == replacedInvoice.InvoiceId).FirstOrDefault();
-            data.Status = 2; // duyệt ngày
+            data.Status = (int)InvoiceStatus.ApproveDay; // duyệt ngày
             data.IsChange = null;
             data.ChangeDate = null;
             replaceInvoiceDAL.Update(replacedInvoice);
