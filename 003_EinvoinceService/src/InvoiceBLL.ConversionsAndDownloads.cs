@@ -213,8 +213,7 @@ namespace Einvoince.Service
         }
         public Domain.API.HDon RevertInvoiceXKKVCBNModel(Domain.InvoiceXKKVCBNModel model)
         {
-            var hdon = mapper.Map<Domain.InvoiceXKKVCBNModel, Domain.API.HDon>(model);
-            return hdon;
+            return mapper.Map<Domain.InvoiceXKKVCBNModel, Domain.API.HDon>(model);
         }
         #region chức năng hóa đơn nháp và nghị quyết 01
         /// <summary>

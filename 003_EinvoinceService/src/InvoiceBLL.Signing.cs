@@ -114,8 +114,7 @@ namespace Einvoince.Service
         {
             string query = GetInvoices(Ids).Where(e => e.Status > 1).ToString();
             query += "and(SignXmlFile is not null or convert(nvarchar(max),SignXmlFile) <> N'') and (SignXmlFileBuy is null or convert(nvarchar(max),SignXmlFileBuy) = N'')";
-            var lst = DatabaseFactory.Get().Database.SqlQuery<InvoiceModel>(query).ToList();
-            return lst;
+            return DatabaseFactory.Get().Database.SqlQuery<InvoiceModel>(query).ToList();
         }
 
         public string BuyerSignMultiInvoice(List<InvoiceModel> models)
