@@ -154,8 +154,8 @@ namespace Einvoince.Service
                     if (adjustedLink != null) { 
                         if (adjustedLink.Type == 2)
                         {
-                            var Origi = invoiceDAL.GetAll().FirstOrDefault(e => e.Id == adjustedLink.InvoiceId);
-                            if (Origi.TotalMoney< invoice.TotalMoney)
+                            var originalInvoice = invoiceDAL.GetAll().FirstOrDefault(e => e.Id == adjustedLink.InvoiceId);
+                            if (originalInvoice.TotalMoney< invoice.TotalMoney)
                             {
                                 throw new BusinessException("Tổng tiền hóa đơn điều chỉnh không hợp lệ");
                             }
