@@ -277,17 +277,17 @@ namespace Einvoince.Service
         public void UpdateCustomerProducts(ProductModel model, int customerId = 0, int userId = 0)
         {
             var query = productDAL.GetAll();
-            var  existLoginSession = query.FirstOrDefault(e => e.Id == model.Id && e.CustomerId == customerId);
-            if (existLoginSession == null) {
+            var  existProduct = query.FirstOrDefault(e => e.Id == model.Id && e.CustomerId == customerId);
+            if (existProduct == null) {
                 throw new BusinessException("Không tìm thấy thông tin sản phẩm");
             }
-            existLoginSession.ProductName = model.ProductName;
-            existLoginSession.Price = model.Price;
-            existLoginSession.Unit = model.Unit;
+            existProduct.ProductName = model.ProductName;
+            existProduct.Price = model.Price;
+            existProduct.Unit = model.Unit;
             // Only ModifiedBy records the updating user; CreateBy keeps the original creator.
-            existLoginSession.ModifiedBy = userId;
-            existLoginSession.ModifiedDate = Now;
-            productDAL.Update(existLoginSession);
+            existProduct.ModifiedBy = userId;
+            existProduct.ModifiedDate = Now;
+            productDAL.Update(existProduct);
             SaveChanges();
         }
     }
