@@ -170,7 +170,7 @@ namespace Einvoince.Service
             lock (voucherNumberLock)
             {
             // Filtering by CustomerId keeps one customer from numbering another's voucher.
-            PersonalIncomeTax personalIncomeTax = this.personalIncomeDAL.GetAll().Where((PersonalIncomeTax x) => x.CustomerId == CustomerId && x.Id == Id).FirstOrDefault();
+            PersonalIncomeTax personalIncomeTax = this.personalIncomeDAL.GetAll().Where(x => x.CustomerId == CustomerId && x.Id == Id).FirstOrDefault();
             if (personalIncomeTax == null)
             {
                 throw new BusinessException("Không tìm thấy chứng từ cá nhân");
@@ -182,7 +182,7 @@ namespace Einvoince.Service
             }
             // The notice is looked up by the voucher's NoticeissuedId; a null id is compared as 0,
             // which matches no notice when ids start at 1, giving the not-found error.
-            PersonIncomeTaxNoticeIssued noticeObj = this.personIncomeTaxNoticeIssuedDAL.GetAll().Where((PersonIncomeTaxNoticeIssued nti) => nti.CustomerId == CustomerId).FirstOrDefault((PersonIncomeTaxNoticeIssued x) => x.Id == (personalIncomeTax.NoticeissuedId ?? 0));
+            PersonIncomeTaxNoticeIssued noticeObj = this.personIncomeTaxNoticeIssuedDAL.GetAll().Where(nti => nti.CustomerId == CustomerId).FirstOrDefault(x => x.Id == (personalIncomeTax.NoticeissuedId ?? 0));
             if (noticeObj == null)
             {
                 throw new BusinessException("Không tìm thấy thông báo phát hành");
@@ -194,7 +194,7 @@ namespace Einvoince.Service
             // The next number is the highest SCTu already issued under this notice plus one, not
             // CurrentNumber; with no issued rows Max yields null and numbering starts at 1. Calls
             // in this process hold the lock, so they do not read the same maximum.
-            int? num = this.personalIncomeDAL.GetAll().Where((PersonalIncomeTax e) => e.CustomerId == CustomerId && e.NoticeissuedId == noticeObj.Id).Select((PersonalIncomeTax mx) => mx.SCTu)
+            int? num = this.personalIncomeDAL.GetAll().Where(e => e.CustomerId == CustomerId && e.NoticeissuedId == noticeObj.Id).Select(mx => mx.SCTu)
                 .Max();
             PersonIncomeTaxNoticeIssued personIncomeTaxNoticeIssued = this.personIncomeTaxNoticeIssuedDAL.GetById((long)noticeObj.Id);
             // Range exhausted: with ToNumber 50 and maximum 50, the candidate 51 exceeds it. The
