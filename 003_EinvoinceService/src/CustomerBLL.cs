@@ -271,7 +271,7 @@ namespace Einvoince.Service
             query = query.OrderBy(e => e.Id);
             query = query.Skip((page - 1) * pagesize);
             query = query.Take(pagesize);
-            var awer = query.Select(e => new CustomerModel
+            var customerModels = query.Select(e => new CustomerModel
             {
                 Id = e.Id,
                 Email = e.Email,
@@ -306,7 +306,7 @@ namespace Einvoince.Service
             }).ToList();
             if (AgencyId2 == -1)
             {
-                awer = awer.Select(e =>
+                customerModels = customerModels.Select(e =>
                 {
                     var agency = agencies.FirstOrDefault(a => a.Id == e.AgencyId);
                     if (agency != null)
@@ -317,7 +317,7 @@ namespace Einvoince.Service
                     return e;
                 }).ToList();
             }
-            return awer;
+            return customerModels;
         }
 
         /// <summary>
