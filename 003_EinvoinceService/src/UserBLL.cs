@@ -472,8 +472,8 @@ namespace Einvoince.Service
         }
         public UserModel GetByUserEmail(string UserName, string Email)
         {
-            var abc = userDAL.GetAll().Where(e => e.UserName == UserName && e.Email == Email);
-            if (abc == null)
+            var users = userDAL.GetAll().Where(e => e.UserName == UserName && e.Email == Email);
+            if (users == null)
             {
                 throw new BusinessException("Tài khoản không tồn tại");
             }
