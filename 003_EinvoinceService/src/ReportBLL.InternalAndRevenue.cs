@@ -58,7 +58,7 @@ namespace Einvoince.Service
             {
                 throw new BusinessException("Vui lòng chọn khu vực thuế quản lý.");
             }
-            var customerada1 = new List<tblCustomer>();
+            var customers = new List<tblCustomer>();
             var resultReport = new List<ReportInternalModel>();
 
             // Invoices are counted when either their creation or their modification date is in
@@ -91,16 +91,16 @@ namespace Einvoince.Service
                     queryItem += " and ProvinceId = @areaCode";
 
                     var customerSql = DatabaseFactory.Get().Database.SqlQuery<tblCustomer>(queryItem, new SqlParameter("@areaCode", AreaCode)).ToList();
-                    customerada1.AddRange(customerSql);
+                    customers.AddRange(customerSql);
                 }
             }
             else
             {
-                customerada1 = query
+                customers = query
                     .Where(e => customerids.Contains(e.Id) && e.ProvinceId == AreaCode)
                     .ToList();
             }
-            foreach (var cus in customerada1)
+            foreach (var cus in customers)
             {
                 var listInvoice = tmpInvoice.Where(e => e.CustomerID == cus.Id).ToList();
                 // Queried for each customer on the tmpInvoice query, so each loop iteration makes
