@@ -22,57 +22,57 @@ namespace Einvoince.Service
             int[] statusNotAllow = new[] { (int)Invoice_Status.Invalid, (int)Invoice_Status.Replaced, (int)Invoice_Status.Waitting_delete_because_draft };
             // Only invoices whose message was sent count, and temptCode and symbol are compared
             // only when a value is given.
-            var iQueryavable =
+            var invoiceQuery =
                 invoiceDAL.GetAll().Include(e => e.InvoiceMessage).Where(e => !statusNotAllow.Contains((int)e.Status) && e.InvoiceMessage != null && e.InvoiceMessage.StatusHD == (int)InvoiceMessage_Status.Sent && e.TemptCode != "6" && (string.IsNullOrEmpty(temptCode) || e.TemptCode == temptCode) && (string.IsNullOrEmpty(symbol) || e.Symbol == symbol)).AsNoTracking();
             // Parent customer ids take precedence; the branch-restricted list is used only when no
             // parent ids are given, and it also requires branchIds to hold the invoice's branch.
             if (customerIdsParent != null && customerIdsParent.Count > 0)
             {
-                iQueryavable = iQueryavable.Where(e => customerIdsParent.Contains(e.CustomerID));
+                invoiceQuery = invoiceQuery.Where(e => customerIdsParent.Contains(e.CustomerID));
             }
             else if (customerIdsHaveBranch != null && customerIdsHaveBranch.Count > 0)
             {
                 // An invoice with no branch is compared as branch 0, so it matches only when
                 // branchIds contains 0.
-                iQueryavable = iQueryavable.Where(e => customerIdsHaveBranch.Contains(e.CustomerID) && branchIds.Contains(e.BranchId ?? 0));
+                invoiceQuery = invoiceQuery.Where(e => customerIdsHaveBranch.Contains(e.CustomerID) && branchIds.Contains(e.BranchId ?? 0));
             }
             else
             {
                 // With neither customer list supplied, only invoices whose customer id is 0 can
                 // match, which keeps the report from spanning all customers.
-                iQueryavable = iQueryavable.Where(e => e.CustomerID == 0);
+                invoiceQuery = invoiceQuery.Where(e => e.CustomerID == 0);
             }
 
             // Zero or a negative branchID means no branch filter.
             if (branchID > 0)
             {
-                iQueryavable = iQueryavable.Where(e => e.BranchId == branchID).AsNoTracking();
+                invoiceQuery = invoiceQuery.Where(e => e.BranchId == branchID).AsNoTracking();
             }
 
             if (fromDate.HasValue)
             {
-                iQueryavable = iQueryavable.Where(e => e.DateofInvoice >= fromDate).AsNoTracking();
+                invoiceQuery = invoiceQuery.Where(e => e.DateofInvoice >= fromDate).AsNoTracking();
             }
 
             if (toDate.HasValue)
             {
-                iQueryavable = iQueryavable.Where(e => e.DateofInvoice <= toDate).AsNoTracking();
+                invoiceQuery = invoiceQuery.Where(e => e.DateofInvoice <= toDate).AsNoTracking();
             }
 
             if (!string.IsNullOrEmpty(companyTaxcode))
             {
-                iQueryavable = iQueryavable.Where(e => e.CompanyTaxcode == companyTaxcode).AsNoTracking();
+                invoiceQuery = invoiceQuery.Where(e => e.CompanyTaxcode == companyTaxcode).AsNoTracking();
             }
 
             // Zero means any status other than the excluded ones.
             if (status > 0)
             {
-                iQueryavable = iQueryavable.Where(e => e.Status == status).AsNoTracking();
+                invoiceQuery = invoiceQuery.Where(e => e.Status == status).AsNoTracking();
             }
 
             // Incremental and increment-adjusting invoices report their amount after discount as
             // the untaxed total; all other types report TotalMoneyNoTax.
-            var query = iQueryavable.AsNoTracking().Select(
+            var query = invoiceQuery.AsNoTracking().Select(
                 invoice =>
                 new ReportRevenueModel()
                 {
