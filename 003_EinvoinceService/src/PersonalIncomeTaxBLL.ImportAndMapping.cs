@@ -598,18 +598,18 @@ namespace Einvoince.Service
             if (checkNotice)
             {
                 // The notice must belong to this customer and be in the Issued state.
-                var noticeueIssued = personIncomeTaxNoticeIssuedDAL.GetAll()
+                var noticeIssued = personIncomeTaxNoticeIssuedDAL.GetAll()
                         .FirstOrDefault(e => e.Id == pITModel.NoticeissuedId
                         && e.CustomerId == companyId
                         && e.Status == (Int32)CGlobal.statusPersonIncomeTaxNoticeIssued.Issued);
 
-                if (noticeueIssued == null)
+                if (noticeIssued == null)
                 {
                     throw new BusinessException("Không tồn tại thông báo phát hành");
                 }
 
                 // A notice whose CurrentNumber has reached ToNumber has no numbers left to assign.
-                if (noticeueIssued.CurrentNumber == noticeueIssued.ToNumber || noticeueIssued.Status == (Int32)CGlobal.statusPersonIncomeTaxNoticeIssued.Deleted)
+                if (noticeIssued.CurrentNumber == noticeIssued.ToNumber || noticeIssued.Status == (Int32)CGlobal.statusPersonIncomeTaxNoticeIssued.Deleted)
                 {
                     throw new BusinessException("Số chứng từ đã hết");
                 }
