@@ -56,8 +56,8 @@ namespace Einvoince.Service
 
         public void UpdateDeclarationPIT11(DeclarationPIT11Model model)
         {
-            var ss = declarationPIT11DAL.GetAll().Where(e => e.ID == model.ID && e.CustomerID == model.CustomerID).FirstOrDefault();
-            if (ss == null)
+            var existDeclaration = declarationPIT11DAL.GetAll().Where(e => e.ID == model.ID && e.CustomerID == model.CustomerID).FirstOrDefault();
+            if (existDeclaration == null)
             {
                 throw new BusinessException("Không tìm thấy dữ liệu để cập nhật");
             }
