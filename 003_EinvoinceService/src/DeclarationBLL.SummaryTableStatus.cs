@@ -23,11 +23,11 @@ namespace Einvoince.Service
             {
                 // Each product row stores its invoice ids as one comma-separated string, e.g.
                 // "12,15". Empty ones are filtered out before the split.
-                var invoiceAdjust = _declaration400ProductDAL.GetAll().Where(e => declaration400.Any(declare => declare.ID == e.Declaration400Id) && !string.IsNullOrEmpty(e.InvoiceId)).Select(e => e.InvoiceId).Distinct().ToArray();
+                var invoiceIdLists = _declaration400ProductDAL.GetAll().Where(e => declaration400.Any(declare => declare.ID == e.Declaration400Id) && !string.IsNullOrEmpty(e.InvoiceId)).Select(e => e.InvoiceId).Distinct().ToArray();
 
                 List<long> ids = new List<long>();
 
-                foreach (var item in invoiceAdjust)
+                foreach (var item in invoiceIdLists)
                 {
                     // long.Parse throws FormatException if any segment is blank or non-numeric,
                     // such as in "12,,15" or "12, x".
