@@ -346,7 +346,7 @@ namespace Einvoince.Service
             }
             if (status > 0)
             {
-                lst = lst.Where(e => e.Status == (int)status);
+                lst = lst.Where(e => e.Status == status);
             }
             return lst.Select(e => new PersonalIncomeTaxTemptModel
             {
@@ -969,7 +969,7 @@ namespace Einvoince.Service
             }
             if (status > 0)
             {
-                lst = lst.Where(e => e.Status == (int)status);
+                lst = lst.Where(e => e.Status == status);
             }
             // Sort before counting and paging so Skip/Take run over a fixed order; Entity
             // Framework rejects Skip on an unordered query.
@@ -985,7 +985,7 @@ namespace Einvoince.Service
             }
             if (take > 0)
             {
-                lst = lst.Take((int)take);
+                lst = lst.Take(take);
             }
             var samples = documentSampleHistoryDAL.GetAll();
             // The left join matches CusDocumentTemptId against a history Id, and its result is
@@ -1050,7 +1050,7 @@ namespace Einvoince.Service
             }
             if (take > 0)
             {
-                lst = lst.Take((int)take);
+                lst = lst.Take(take);
             }
 
             var users = userDAL.GetAll();
