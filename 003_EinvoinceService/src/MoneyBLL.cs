@@ -342,7 +342,7 @@ namespace Einvoince.Service
             var activeList = activeIds ?? new int[0];
             var deactiveList = deactiveIds ?? new int[0];
             var query = paymentTermsDAL.GetAll()
-                .Where(e => activeList.Contains((int)e.Id) || deactiveList.Contains((int)e.Id));
+                .Where(e => activeList.Contains(e.Id) || deactiveList.Contains(e.Id));
             // If no requested id exists, nothing is updated and SaveChanges is never called.
             if (query.Any())
             {
