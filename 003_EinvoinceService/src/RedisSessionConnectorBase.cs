@@ -49,8 +49,7 @@ namespace Einvoince.Service
         {
             if (!CheckKey(Key)) return null;
 
-            var value = cache.StringGet(Key);
-            return value;
+            return cache.StringGet(Key);
         }
 
         /// <summary>
@@ -151,8 +150,7 @@ namespace Einvoince.Service
 
         public TimeSpan? GetKeyTimeOut(string sessionId)
         {
-            var res = cache.KeyTimeToLive(sessionId);
-            return res;
+            return cache.KeyTimeToLive(sessionId);
         }
     }
 }
