@@ -210,8 +210,8 @@ namespace Einvoince.Service
             {
                 // A tax code may hold a symbol only once among templates that are not cancelled; a
                 // cancelled template frees the symbol for reuse.
-                var cout = personalIncomeTaxTemptDAL.GetAll().Where(e => e.Taxcode == oBj.Taxcode && e.Symbol == oBj.Symbol && e.Status != (int)TrangThaiPhanMacUyNhiemEnum.DaHuy).Count();
-                if (cout > 0)
+                var count = personalIncomeTaxTemptDAL.GetAll().Where(e => e.Taxcode == oBj.Taxcode && e.Symbol == oBj.Symbol && e.Status != (int)TrangThaiPhanMacUyNhiemEnum.DaHuy).Count();
+                if (count > 0)
                 {
                     string code = string.Format("Mã số thuế {0} đã đăng ký mẫu số {1}", oBj.Taxcode, oBj.Symbol);
                     newId = 0;
