@@ -27,24 +27,24 @@ namespace Einvoince.Service
                 dLCTu.TTChung.THDon = CGlobal.ToStringEmpty(obj.THDon);
                 dLCTu.TTChung.MSCTu = CGlobal.ToStringEmpty(obj.MSCTu);
                 dLCTu.TTChung.KHCTu = CGlobal.ToStringEmpty(obj.KHCTu);
-                string text = (obj.NLap.HasValue ? $"{obj.NLap:yyyy-MM-dd}" : string.Empty);
-                dLCTu.TTChung.NLap = CGlobal.ToStringEmpty(text);
+                string issueDateText = (obj.NLap.HasValue ? $"{obj.NLap:yyyy-MM-dd}" : string.Empty);
+                dLCTu.TTChung.NLap = CGlobal.ToStringEmpty(issueDateText);
                 // SCTu must have a value whenever Status is 1; .Value throws
                 // InvalidOperationException otherwise.
-                int num = obj.SCTu.Value;
-                string text2 = num.ToString("D");
-                dLCTu.TTChung.SCTu = CGlobal.ToStringEmpty(text2);
+                int voucherNumber = obj.SCTu.Value;
+                string voucherNumberText = voucherNumber.ToString("D");
+                dLCTu.TTChung.SCTu = CGlobal.ToStringEmpty(voucherNumberText);
                 dLCTu.NDCTu = new NDCTu();
                 TCTTNhap tCTTNhap = new TCTTNhap();
                 tCTTNhap.Ten = CGlobal.ToStringEmpty(obj.TCTen);
                 tCTTNhap.MST = CGlobal.ToStringEmpty(obj.TCMST);
                 tCTTNhap.SDThoai = string.Empty;
-                string text3 = CGlobal.ToStringEmpty(obj.TCDChi);
-                tCTTNhap.DChi = (!string.IsNullOrEmpty(text3) ? text3 : string.Empty);
+                string organizationAddress = CGlobal.ToStringEmpty(obj.TCDChi);
+                tCTTNhap.DChi = (!string.IsNullOrEmpty(organizationAddress) ? organizationAddress : string.Empty);
                 dLCTu.NDCTu.TCTTNhap = tCTTNhap;
                 NNT nNT = new NNT();
-                string text4 = CGlobal.ToStringEmpty(obj.NNTTen);
-                nNT.Ten = ((!string.IsNullOrEmpty(text4)) ? text4 : string.Empty);
+                string taxpayerName = CGlobal.ToStringEmpty(obj.NNTTen);
+                nNT.Ten = ((!string.IsNullOrEmpty(taxpayerName)) ? taxpayerName : string.Empty);
                 // When the taxpayer has a tax code, the identity-card fields are blanked; the card
                 // number, issue date and place are written only without a tax code.
                 if (!string.IsNullOrEmpty(obj.NNTMST))
@@ -74,29 +74,29 @@ namespace Einvoince.Service
                 // Amounts are written with at most two decimals and no thousands separators, e.g.
                 // 1234.5 as "1234.5" and 1234.567 as "1234.57"; a null or zero amount becomes "0".
                 // The format follows the current culture's decimal separator.
-                decimal num2 = obj.TTNCThue ?? 0;
-                tTNCNKTru.TTNCThue = ((num2 == 0) ? "0" : $"{num2:0.##}");
-                num2 = obj.TTNTThue ?? 0;
-                tTNCNKTru.TTNTThue = ((num2 == 0) ? "0" : $"{num2:0.##}");
+                decimal amount = obj.TTNCThue ?? 0;
+                tTNCNKTru.TTNCThue = ((amount == 0) ? "0" : $"{amount:0.##}");
+                amount = obj.TTNTThue ?? 0;
+                tTNCNKTru.TTNTThue = ((amount == 0) ? "0" : $"{amount:0.##}");
                 // Document type 1 keeps the month list as one string in Thang; other types split
                 // it on commas into a first and last month and also carry the compulsory insurance
                 // amount.
                 if (GetDocumentTypeByCode(obj.CusDocTemptCode) == 1)
                 {
-                    string text5 = CGlobal.ToStringEmpty(obj.Thangs);
-                    if (!string.IsNullOrEmpty(text5))
+                    string months = CGlobal.ToStringEmpty(obj.Thangs);
+                    if (!string.IsNullOrEmpty(months))
                     {
-                        tTNCNKTru.Thang = text5;
+                        tTNCNKTru.Thang = months;
                     }
                 }
                 else
                 {
-                    string text6 = CGlobal.ToStringEmpty(obj.Thangs);
-                    if (!string.IsNullOrEmpty(text6))
+                    string months = CGlobal.ToStringEmpty(obj.Thangs);
+                    if (!string.IsNullOrEmpty(months))
                     {
                         // For "1,2,3" TThang is "1" and DThang is "3"; a single month leaves
                         // DThang empty. Items are not trimmed, so "1, 3" gives " 3".
-                        string[] array = text6.Split(',');
+                        string[] array = months.Split(',');
                         if (array.Count() >= 2)
                         {
                             tTNCNKTru.TThang = array[0];
@@ -108,13 +108,13 @@ namespace Einvoince.Service
                             tTNCNKTru.DThang = string.Empty;
                         }
                     }
-                    num2 = obj.BHiemBatBuoc ?? 0;
-                    tTNCNKTru.BHiem = ((num2 == 0) ? "0" : $"{num2:0.##}");
+                    amount = obj.BHiemBatBuoc ?? 0;
+                    tTNCNKTru.BHiem = ((amount == 0) ? "0" : $"{amount:0.##}");
                 }
                 // A year of zero or below is treated as absent.
                 tTNCNKTru.Nam = ((!obj.Nam.HasValue || obj.Nam.GetValueOrDefault() <= 0) ? string.Empty : obj.Nam.ToString());
-                num2 = obj.SThue ?? 0;
-                tTNCNKTru.SThue = ((num2 == 0) ? "0" : $"{num2:0.##}");
+                amount = obj.SThue ?? 0;
+                tTNCNKTru.SThue = ((amount == 0) ? "0" : $"{amount:0.##}");
                 tTNCNKTru.STNCDNhan = string.Empty;
                 dLCTu.NDCTu.TTNCNKTru = tTNCNKTru;
                 TTHDLQuanThueTNCN tTHDLQuanThueTNCN = new TTHDLQuanThueTNCN();
