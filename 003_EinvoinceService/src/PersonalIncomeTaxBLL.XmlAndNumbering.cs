@@ -194,13 +194,13 @@ namespace Einvoince.Service
             // The next number is the highest SCTu already issued under this notice plus one, not
             // CurrentNumber; with no issued rows Max yields null and numbering starts at 1. Calls
             // in this process hold the lock, so they do not read the same maximum.
-            int? num = this.personalIncomeDAL.GetAll().Where(e => e.CustomerId == CustomerId && e.NoticeissuedId == noticeObj.Id).Select(mx => mx.SCTu)
+            int? maxIssuedNumber = this.personalIncomeDAL.GetAll().Where(e => e.CustomerId == CustomerId && e.NoticeissuedId == noticeObj.Id).Select(mx => mx.SCTu)
                 .Max();
             PersonIncomeTaxNoticeIssued personIncomeTaxNoticeIssued = this.personIncomeTaxNoticeIssuedDAL.GetById((long)noticeObj.Id);
             // Range exhausted: with ToNumber 50 and maximum 50, the candidate 51 exceeds it. The
             // status is set to 5 on the tracked entity, but the exception is thrown before
             // SaveChanges, so that change is not persisted here.
-            if (noticeObj.ToNumber < (num ?? 0) + 1)
+            if (noticeObj.ToNumber < (maxIssuedNumber ?? 0) + 1)
             {
                 if (personIncomeTaxNoticeIssued.Status != 5)
                 {
@@ -210,11 +210,11 @@ namespace Einvoince.Service
             }
             // Issuing the last number in the range, e.g. candidate 50 with ToNumber 50, marks the
             // notice as exhausted in the same save.
-            if (noticeObj.ToNumber == (num ?? 0) + 1)
+            if (noticeObj.ToNumber == (maxIssuedNumber ?? 0) + 1)
             {
                 personIncomeTaxNoticeIssued.Status = 5;
             }
-            personalIncomeTax.SCTu = (num ?? 0) + 1;
+            personalIncomeTax.SCTu = (maxIssuedNumber ?? 0) + 1;
             personalIncomeTax.NLap = Now;
             personalIncomeTax.UpdateDate = Now;
             personalIncomeTax.ModifiedBy = UserId;
