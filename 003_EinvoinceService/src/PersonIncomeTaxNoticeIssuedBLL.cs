@@ -687,9 +687,9 @@ namespace Einvoince.Service
             // this branch ran, so the single-list branches below are skipped.
             if (queryActivity.Count > 0 && queryExhausted.Count > 0)
             {
-                var tempA = queryActivity.Max(ord=>ord.NoticeissuedDate);
-                var tempB = queryExhausted.Max(ord=>ord.NoticeissuedDate);
-                maxDate = tempA > tempB ? tempA : tempB;
+                var maxActivityDate = queryActivity.Max(ord=>ord.NoticeissuedDate);
+                var maxExhaustedDate = queryExhausted.Max(ord=>ord.NoticeissuedDate);
+                maxDate = maxActivityDate > maxExhaustedDate ? maxActivityDate : maxExhaustedDate;
                 hasItem = true;
             }
             if (queryActivity.Count > 0 && queryExhausted.Count > 0 && hasItem)
@@ -697,19 +697,19 @@ namespace Einvoince.Service
                 // If both lists hold a row on the shared latest date, the Activity row wins.
                 // Example: Activity max on day 10 and Exhausted max on day 12 give maxDate day 12.
                 // No Activity row matches, so the Exhausted row is returned.
-                var obj = (from e in queryActivity
+                var latestActivity = (from e in queryActivity
                                        select e).ToList().Where(o =>
                                             o.NoticeissuedDate == maxDate)
                                         .OrderByDescending(ord => ord.Id).FirstOrDefault();
-                var obj1 = (from e in queryExhausted
+                var latestExhausted = (from e in queryExhausted
                             select e).ToList().Where(o =>
                                        o.NoticeissuedDate == maxDate)
                                         .OrderByDescending(ord => ord.Id).FirstOrDefault();
-                if (obj == null)
+                if (latestActivity == null)
                 {
-                    return obj1;
+                    return latestExhausted;
                 }
-                return obj;
+                return latestActivity;
             }
             else if (queryActivity.Count > 0 && !hasItem)
             {
