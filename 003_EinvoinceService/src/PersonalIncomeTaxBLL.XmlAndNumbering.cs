@@ -27,24 +27,24 @@ namespace Einvoince.Service
                 dLCTu.TTChung.THDon = CGlobal.ToStringEmpty(obj.THDon);
                 dLCTu.TTChung.MSCTu = CGlobal.ToStringEmpty(obj.MSCTu);
                 dLCTu.TTChung.KHCTu = CGlobal.ToStringEmpty(obj.KHCTu);
-                string text = (obj.NLap.HasValue ? $"{obj.NLap:yyyy-MM-dd}" : string.Empty);
-                dLCTu.TTChung.NLap = CGlobal.ToStringEmpty(text);
+                string issueDateText = (obj.NLap.HasValue ? $"{obj.NLap:yyyy-MM-dd}" : string.Empty);
+                dLCTu.TTChung.NLap = CGlobal.ToStringEmpty(issueDateText);
                 // SCTu must have a value whenever Status is 1; .Value throws
                 // InvalidOperationException otherwise.
-                int num = obj.SCTu.Value;
-                string text2 = num.ToString("D");
-                dLCTu.TTChung.SCTu = CGlobal.ToStringEmpty(text2);
+                int voucherNumber = obj.SCTu.Value;
+                string voucherNumberText = voucherNumber.ToString("D");
+                dLCTu.TTChung.SCTu = CGlobal.ToStringEmpty(voucherNumberText);
                 dLCTu.NDCTu = new NDCTu();
                 TCTTNhap tCTTNhap = new TCTTNhap();
                 tCTTNhap.Ten = CGlobal.ToStringEmpty(obj.TCTen);
                 tCTTNhap.MST = CGlobal.ToStringEmpty(obj.TCMST);
                 tCTTNhap.SDThoai = string.Empty;
-                string text3 = CGlobal.ToStringEmpty(obj.TCDChi);
-                tCTTNhap.DChi = (!string.IsNullOrEmpty(text3) ? text3 : string.Empty);
+                string organizationAddress = CGlobal.ToStringEmpty(obj.TCDChi);
+                tCTTNhap.DChi = (!string.IsNullOrEmpty(organizationAddress) ? organizationAddress : string.Empty);
                 dLCTu.NDCTu.TCTTNhap = tCTTNhap;
                 NNT nNT = new NNT();
-                string text4 = CGlobal.ToStringEmpty(obj.NNTTen);
-                nNT.Ten = ((!string.IsNullOrEmpty(text4)) ? text4 : string.Empty);
+                string taxpayerName = CGlobal.ToStringEmpty(obj.NNTTen);
+                nNT.Ten = ((!string.IsNullOrEmpty(taxpayerName)) ? taxpayerName : string.Empty);
                 // When the taxpayer has a tax code, the identity-card fields are blanked; the card
                 // number, issue date and place are written only without a tax code.
                 if (!string.IsNullOrEmpty(obj.NNTMST))
@@ -74,29 +74,29 @@ namespace Einvoince.Service
                 // Amounts are written with at most two decimals and no thousands separators, e.g.
                 // 1234.5 as "1234.5" and 1234.567 as "1234.57"; a null or zero amount becomes "0".
                 // The format follows the current culture's decimal separator.
-                decimal num2 = obj.TTNCThue ?? 0;
-                tTNCNKTru.TTNCThue = ((num2 == 0) ? "0" : $"{num2:0.##}");
-                num2 = obj.TTNTThue ?? 0;
-                tTNCNKTru.TTNTThue = ((num2 == 0) ? "0" : $"{num2:0.##}");
+                decimal amount = obj.TTNCThue ?? 0;
+                tTNCNKTru.TTNCThue = ((amount == 0) ? "0" : $"{amount:0.##}");
+                amount = obj.TTNTThue ?? 0;
+                tTNCNKTru.TTNTThue = ((amount == 0) ? "0" : $"{amount:0.##}");
                 // Document type 1 keeps the month list as one string in Thang; other types split
                 // it on commas into a first and last month and also carry the compulsory insurance
                 // amount.
                 if (GetDocumentTypeByCode(obj.CusDocTemptCode) == 1)
                 {
-                    string text5 = CGlobal.ToStringEmpty(obj.Thangs);
-                    if (!string.IsNullOrEmpty(text5))
+                    string months = CGlobal.ToStringEmpty(obj.Thangs);
+                    if (!string.IsNullOrEmpty(months))
                     {
-                        tTNCNKTru.Thang = text5;
+                        tTNCNKTru.Thang = months;
                     }
                 }
                 else
                 {
-                    string text6 = CGlobal.ToStringEmpty(obj.Thangs);
-                    if (!string.IsNullOrEmpty(text6))
+                    string months = CGlobal.ToStringEmpty(obj.Thangs);
+                    if (!string.IsNullOrEmpty(months))
                     {
                         // For "1,2,3" TThang is "1" and DThang is "3"; a single month leaves
                         // DThang empty. Items are not trimmed, so "1, 3" gives " 3".
-                        string[] array = text6.Split(',');
+                        string[] array = months.Split(',');
                         if (array.Count() >= 2)
                         {
                             tTNCNKTru.TThang = array[0];
@@ -108,13 +108,13 @@ namespace Einvoince.Service
                             tTNCNKTru.DThang = string.Empty;
                         }
                     }
-                    num2 = obj.BHiemBatBuoc ?? 0;
-                    tTNCNKTru.BHiem = ((num2 == 0) ? "0" : $"{num2:0.##}");
+                    amount = obj.BHiemBatBuoc ?? 0;
+                    tTNCNKTru.BHiem = ((amount == 0) ? "0" : $"{amount:0.##}");
                 }
                 // A year of zero or below is treated as absent.
                 tTNCNKTru.Nam = ((!obj.Nam.HasValue || obj.Nam.GetValueOrDefault() <= 0) ? string.Empty : obj.Nam.ToString());
-                num2 = obj.SThue ?? 0;
-                tTNCNKTru.SThue = ((num2 == 0) ? "0" : $"{num2:0.##}");
+                amount = obj.SThue ?? 0;
+                tTNCNKTru.SThue = ((amount == 0) ? "0" : $"{amount:0.##}");
                 tTNCNKTru.STNCDNhan = string.Empty;
                 dLCTu.NDCTu.TTNCNKTru = tTNCNKTru;
                 TTHDLQuanThueTNCN tTHDLQuanThueTNCN = new TTHDLQuanThueTNCN();
@@ -170,7 +170,7 @@ namespace Einvoince.Service
             lock (voucherNumberLock)
             {
             // Filtering by CustomerId keeps one customer from numbering another's voucher.
-            PersonalIncomeTax personalIncomeTax = this.personalIncomeDAL.GetAll().Where((PersonalIncomeTax x) => x.CustomerId == CustomerId && x.Id == Id).FirstOrDefault();
+            PersonalIncomeTax personalIncomeTax = this.personalIncomeDAL.GetAll().Where(x => x.CustomerId == CustomerId && x.Id == Id).FirstOrDefault();
             if (personalIncomeTax == null)
             {
                 throw new BusinessException("Không tìm thấy chứng từ cá nhân");
@@ -182,7 +182,7 @@ namespace Einvoince.Service
             }
             // The notice is looked up by the voucher's NoticeissuedId; a null id is compared as 0,
             // which matches no notice when ids start at 1, giving the not-found error.
-            PersonIncomeTaxNoticeIssued noticeObj = this.personIncomeTaxNoticeIssuedDAL.GetAll().Where((PersonIncomeTaxNoticeIssued nti) => nti.CustomerId == CustomerId).FirstOrDefault((PersonIncomeTaxNoticeIssued x) => x.Id == (personalIncomeTax.NoticeissuedId ?? 0));
+            PersonIncomeTaxNoticeIssued noticeObj = this.personIncomeTaxNoticeIssuedDAL.GetAll().Where(nti => nti.CustomerId == CustomerId).FirstOrDefault(x => x.Id == (personalIncomeTax.NoticeissuedId ?? 0));
             if (noticeObj == null)
             {
                 throw new BusinessException("Không tìm thấy thông báo phát hành");
@@ -194,13 +194,13 @@ namespace Einvoince.Service
             // The next number is the highest SCTu already issued under this notice plus one, not
             // CurrentNumber; with no issued rows Max yields null and numbering starts at 1. Calls
             // in this process hold the lock, so they do not read the same maximum.
-            int? num = this.personalIncomeDAL.GetAll().Where((PersonalIncomeTax e) => e.CustomerId == CustomerId && e.NoticeissuedId == noticeObj.Id).Select((PersonalIncomeTax mx) => mx.SCTu)
+            int? maxIssuedNumber = this.personalIncomeDAL.GetAll().Where(e => e.CustomerId == CustomerId && e.NoticeissuedId == noticeObj.Id).Select(mx => mx.SCTu)
                 .Max();
             PersonIncomeTaxNoticeIssued personIncomeTaxNoticeIssued = this.personIncomeTaxNoticeIssuedDAL.GetById((long)noticeObj.Id);
             // Range exhausted: with ToNumber 50 and maximum 50, the candidate 51 exceeds it. The
             // status is set to 5 on the tracked entity, but the exception is thrown before
             // SaveChanges, so that change is not persisted here.
-            if (noticeObj.ToNumber < (num ?? 0) + 1)
+            if (noticeObj.ToNumber < (maxIssuedNumber ?? 0) + 1)
             {
                 if (personIncomeTaxNoticeIssued.Status != 5)
                 {
@@ -210,11 +210,11 @@ namespace Einvoince.Service
             }
             // Issuing the last number in the range, e.g. candidate 50 with ToNumber 50, marks the
             // notice as exhausted in the same save.
-            if (noticeObj.ToNumber == (num ?? 0) + 1)
+            if (noticeObj.ToNumber == (maxIssuedNumber ?? 0) + 1)
             {
                 personIncomeTaxNoticeIssued.Status = 5;
             }
-            personalIncomeTax.SCTu = (num ?? 0) + 1;
+            personalIncomeTax.SCTu = (maxIssuedNumber ?? 0) + 1;
             personalIncomeTax.NLap = Now;
             personalIncomeTax.UpdateDate = Now;
             personalIncomeTax.ModifiedBy = UserId;

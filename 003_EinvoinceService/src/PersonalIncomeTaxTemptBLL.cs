@@ -210,8 +210,8 @@ namespace Einvoince.Service
             {
                 // A tax code may hold a symbol only once among templates that are not cancelled; a
                 // cancelled template frees the symbol for reuse.
-                var cout = personalIncomeTaxTemptDAL.GetAll().Where(e => e.Taxcode == oBj.Taxcode && e.Symbol == oBj.Symbol && e.Status != (int)TrangThaiPhanMacUyNhiemEnum.DaHuy).Count();
-                if (cout > 0)
+                var count = personalIncomeTaxTemptDAL.GetAll().Where(e => e.Taxcode == oBj.Taxcode && e.Symbol == oBj.Symbol && e.Status != (int)TrangThaiPhanMacUyNhiemEnum.DaHuy).Count();
+                if (count > 0)
                 {
                     string code = string.Format("Mã số thuế {0} đã đăng ký mẫu số {1}", oBj.Taxcode, oBj.Symbol);
                     newId = 0;
@@ -346,7 +346,7 @@ namespace Einvoince.Service
             }
             if (status > 0)
             {
-                lst = lst.Where(e => e.Status == (int)status);
+                lst = lst.Where(e => e.Status == status);
             }
             return lst.Select(e => new PersonalIncomeTaxTemptModel
             {
@@ -969,7 +969,7 @@ namespace Einvoince.Service
             }
             if (status > 0)
             {
-                lst = lst.Where(e => e.Status == (int)status);
+                lst = lst.Where(e => e.Status == status);
             }
             // Sort before counting and paging so Skip/Take run over a fixed order; Entity
             // Framework rejects Skip on an unordered query.
@@ -985,7 +985,7 @@ namespace Einvoince.Service
             }
             if (take > 0)
             {
-                lst = lst.Take((int)take);
+                lst = lst.Take(take);
             }
             var samples = documentSampleHistoryDAL.GetAll();
             // The left join matches CusDocumentTemptId against a history Id, and its result is
@@ -1050,7 +1050,7 @@ namespace Einvoince.Service
             }
             if (take > 0)
             {
-                lst = lst.Take((int)take);
+                lst = lst.Take(take);
             }
 
             var users = userDAL.GetAll();
