@@ -101,7 +101,7 @@ namespace Einvoince.Domain
         [DataField(ColumnName = "IsSMS", DefaultValue = "", DbType = "", Comment = "")]
         public string IsSMS { get; set; }
 
-        // Bug #8212 Kiểm tra thông tin hàng hóa dịch vụ không trùng với 1 trong các dòng hàng hóa dịch vụ đã phát hành
+        // Kiểm tra thông tin hàng hóa dịch vụ không trùng với 1 trong các dòng hàng hóa dịch vụ đã phát hành
         [DataField(ColumnName = "IsServiceCheck", DefaultValue = "", DbType = "", Comment = "")]
         public bool IsServiceCheck { get; set; }
 
