@@ -20,8 +20,7 @@ namespace Library.Encryption
                 }
             }
 
-            var challengeString = ComputeHashString(salt, uniqueKey);
-            return challengeString;
+            return ComputeHashString(salt, uniqueKey);
         }
 
         private static byte NextInRange(RandomNumberGenerator rng, int min, int max)
