@@ -21,26 +21,22 @@ namespace Library.Encryption
 
             _sp = new RSACryptoServiceProvider(cp);
 
-            var filename = keyFileName;
-            var sr = new StreamReader(filename);
+            var sr = new StreamReader(keyFileName);
             var xml = sr.ReadToEnd();
             _sp.FromXmlString(xml);
         }
 
         public byte[] Encrypt(string txt)
         {
-            byte[] ret;
             var ByteConverter = new UTF8Encoding();
             var length = ByteConverter.GetByteCount(txt);
             var bplain = ByteConverter.GetBytes(txt);
-            ret = _sp.Encrypt(bplain, false);
-            return ret;
+            return _sp.Encrypt(bplain, false);
         }
 
         public byte[] Decrypt(byte[] txt)
         {
-            var ret = _sp.Decrypt(txt, false);
-            return ret;
+            return _sp.Decrypt(txt, false);
         }
 
         public RSAParameters ExportParameters(bool includePrivateParameters)
