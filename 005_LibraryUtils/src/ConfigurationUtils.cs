@@ -17,7 +17,7 @@ namespace Library.Utils
         /// <param name="defaultValue">the default value</param>
         public static double ReadParamDouble(string key, double defaultValue)
         {
-            double retValue = (double)0.0;
+            double retValue = 0.0;
             string value = ConfigurationManager.AppSettings[key];
             if (!string.IsNullOrEmpty(value))
             {
