@@ -28,9 +28,9 @@ namespace Library.Encryption
 
         public byte[] Encrypt(string txt)
         {
-            var ByteConverter = new UTF8Encoding();
-            var length = ByteConverter.GetByteCount(txt);
-            var bplain = ByteConverter.GetBytes(txt);
+            var encoding = new UTF8Encoding();
+            var length = encoding.GetByteCount(txt);
+            var bplain = encoding.GetBytes(txt);
             return _sp.Encrypt(bplain, false);
         }
 
