@@ -388,8 +388,8 @@ namespace BradaVio
 
                             var ivdt = Map19Details(hdon.DLHDon.NDHDon.DSHHDVu.HHDVu);
 
-                            ViewXMLOffline online = new ViewXMLOffline("19KHCT", iv, ivdt, daDieuChinh, ngaydieuchinh, x509);
-                            online.Show();
+                            ViewXMLOffline offline = new ViewXMLOffline("19KHCT", iv, ivdt, daDieuChinh, ngaydieuchinh, x509);
+                            offline.Show();
                         }
                     }
                     catch (Exception)
@@ -409,8 +409,8 @@ namespace BradaVio
                             var iv = Map92toinvoice(hdon);
                             var ivdt = Map92Details(hdon.DLHDon.NDHDon.DSHHDVu.HHDVu);
 
-                            ViewXMLOffline online = new ViewXMLOffline("92TBTCT", iv, ivdt, daDieuChinh, ngaydieuchinh, x509);
-                            online.Show();
+                            ViewXMLOffline offline = new ViewXMLOffline("92TBTCT", iv, ivdt, daDieuChinh, ngaydieuchinh, x509);
+                            offline.Show();
                         }
                     }
                     catch (Exception)
@@ -433,8 +433,8 @@ namespace BradaVio
                                 var iv = Map78toinvoiceN(hdon);
                                 var ivdt = Map78DetailsN(hdon.DLHDon.NDHDon.DSHHDVu.HHDVu);
 
-                                ViewXMLOffline online = new ViewXMLOffline("XML78", iv, ivdt, daDieuChinh, ngaydieuchinh, x509);
-                                online.Show();
+                                ViewXMLOffline offline78 = new ViewXMLOffline("XML78", iv, ivdt, daDieuChinh, ngaydieuchinh, x509);
+                                offline78.Show();
                             }
                         }
                         catch (Exception ex)
