@@ -208,10 +208,10 @@ namespace BradaVio
                             var response78 = api78.Get(api78link + "api/Invoice/GetInvoice", param78);
                             if (response78 != null)
                             {
-                                var i = JsonHelper.DeserializeObject<InvoiceModel>(response78.ToString());
-                                if (i != null)
+                                var invoice78 = JsonHelper.DeserializeObject<InvoiceModel>(response78.ToString());
+                                if (invoice78 != null)
                                 {
-                                    ViewXMLOnline online = new ViewXMLOnline(x509, null, i.IvoiceCode, i.SellerTaxCode, status);
+                                    ViewXMLOnline online = new ViewXMLOnline(x509, null, invoice78.IvoiceCode, invoice78.SellerTaxCode, status);
                                     online.Show();
                                 }
                                 else
