@@ -50,7 +50,7 @@ namespace BradaVio
             string totalsum = HtmlText(dataset.Tables["Invoice"].Rows[0]["TotalAmount"]);
             string signDate = HtmlText(dataset.Tables["Invoice"].Rows[0]["DateofSign"]);
             string companysign = HtmlText(dataset.Tables["CusivoiceTempt"].Rows[0]["CompanySign"]);
-            string ivioveDate = HtmlText(dataset.Tables["Invoice"].Rows[0]["DateofInvoice"]);
+            string invoiceDate = HtmlText(dataset.Tables["Invoice"].Rows[0]["DateofInvoice"]);
             var ivoiceCode = HtmlText(dataset.Tables["Invoice"].Rows[0]["IvoiceCode"]);
             var statusInvoice = HtmlText(dataset.Tables["Invoice"].Rows[0]["StatusInvoice"]);
             var IsConvert = HtmlText(dataset.Tables["Invoice"].Rows[0]["IsConvert"]);
@@ -108,7 +108,7 @@ namespace BradaVio
                             "<td style='border: none;width: 30%;vertical-align: top;'>" +
                                 "<div style='text-align: center;'>" +
                                     "<h3 style='margin-bottom: 0px;font-size: 20px'> PHIẾU XUẤT KHO <br>KIÊM VẬN CHUYỂN NỘI BỘ</h3>" +
-                                    "<p>" + ivioveDate + "</p>" +
+                                    "<p>" + invoiceDate + "</p>" +
                                  "</div>" +
                             "</td>" +
                             "<td style='border: none;width: 30%;vertical-align: top;'>" +
@@ -263,7 +263,7 @@ namespace BradaVio
                             "<td style='width: 25%;height:100%'>" +
                                 "<div class='bg_check' style='border: 1px solid red; padding: 5px;color: red;'>" +
                                 "<p style='margin:18px'>" + companysign + "</p> " +
-                                 "<p style='margin:18px'>Ký " + ivioveDate + "</p>" +
+                                 "<p style='margin:18px'>Ký " + invoiceDate + "</p>" +
                                 "</div>" +
                             "</td>" +
                         "</tr>" +
@@ -318,7 +318,7 @@ namespace BradaVio
             string signName = HtmlText(dataset.Tables["Ivoice"].Rows[0]["CompanyName"]);
             var signDate = HtmlText(dataset.Tables["Ivoice"].Rows[0]["DateofSign"]);
             string companysign = HtmlText(dataset.Tables["CusivoiceTempt"].Rows[0]["CompanySign"]);
-            string ivioveDate = HtmlText(dataset.Tables["Ivoice"].Rows[0]["DateofInvoice"]);
+            string invoiceDate = HtmlText(dataset.Tables["Ivoice"].Rows[0]["DateofInvoice"]);
             var totalMoney = HtmlText(dataset.Tables["Ivoice"].Rows[0]["TotalAmount"]);
             var totalMoneyText = HtmlText(dataset.Tables["Ivoice"].Rows[0]["TextTotalMoney"]);
             var exchange = HtmlText(dataset.Tables["Ivoice"].Rows[0]["ExchangeRate"]);
@@ -469,7 +469,7 @@ namespace BradaVio
                             "<td>" +
                             "</td>" +
                             "<td>" +
-                                "<div class='bg_check' style='border: 1px solid red; padding: 5px;color: red;'> <p>" + companysign + "</p> <p>Ký " + ivioveDate + "</p></div>" +
+                                "<div class='bg_check' style='border: 1px solid red; padding: 5px;color: red;'> <p>" + companysign + "</p> <p>Ký " + invoiceDate + "</p></div>" +
                             "</td>" +
                         "</tr>" +
                     "</table>";
