@@ -119,13 +119,13 @@ namespace BradaVio
                     dict["Symbol"] = invoice.Symbol;
                     dict["InvoiceNumber"] = invoice.InvoiceNumber;
                     dict["TaxCode"] = this.model.UserModel.Customer.Taxcode;
-                    var filestream = api.GetStream(this.Link + "api/Invoice/GetPDF", dict);
+                    var pdfStream = api.GetStream(this.Link + "api/Invoice/GetPDF", dict);
                     // Each PDF is named by its invoice number. Two selected invoices with the same
                     // number overwrite each other, and the merge in ShowResult relies on this name
                     // being numeric.
                     using (var fileStream = File.Create(path + "\\" + invoice.InvoiceNumber + ".pdf"))
                     {
-                        CopyStream(filestream, fileStream);
+                        CopyStream(pdfStream, fileStream);
                     }
                 }
             }
