@@ -77,8 +77,7 @@ namespace BradaVio
             });
             // Map creates a new InvoiceModel from InObj through this configuration and fills only
             // the members that have a MapFrom rule.
-            var InmapObj = InStateMapper.CreateMapper().Map<HDon, InvoiceModel>(InObj);
-            return InmapObj;
+            return InStateMapper.CreateMapper().Map<HDon, InvoiceModel>(InObj);
         }
     }
 }
