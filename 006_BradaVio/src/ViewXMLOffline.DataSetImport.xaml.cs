@@ -51,8 +51,8 @@ namespace BradaVio
             // computed, e.g. 200,000 × 10 / 100 = 20,000.
             int tax_value_show = 100;
 
-            string KhongMa = string.Empty;
-            string KhongMaDetail = string.Empty;
+            string invoiceTableName = string.Empty;
+            string detailTableName = string.Empty;
 
             // The header and detail table names depend on the invoice type: type 4 gets
             // "Invoice"/"InvoiceDetail" and every other type gets "Ivoice"/"IvoiceDetail". The
@@ -60,21 +60,21 @@ namespace BradaVio
             // binding for that type.
             if (invoice19KHCT.InvoiceType == 4)
             {
-                KhongMa = "Invoice";
-                KhongMaDetail = "InvoiceDetail";
+                invoiceTableName = "Invoice";
+                detailTableName = "InvoiceDetail";
             }
             else
             {
-                KhongMa = "Ivoice";
-                KhongMaDetail = "IvoiceDetail";
+                invoiceTableName = "Ivoice";
+                detailTableName = "IvoiceDetail";
             }
 
 
             DataTable cusivoiceTemptTable = new DataTable("CusivoiceTempt");
 
-            DataTable ivoice = new DataTable(KhongMa);
+            DataTable ivoice = new DataTable(invoiceTableName);
 
-            DataTable ivoiceDetail = new DataTable(KhongMaDetail);
+            DataTable ivoiceDetail = new DataTable(detailTableName);
 
             cusivoiceTemptTable.Columns.Add("TemptCode");
             cusivoiceTemptTable.Columns.Add("Symbol");
@@ -221,7 +221,7 @@ namespace BradaVio
 
 
             DataRow drCusivoiceTemptTable = ds.Tables["CusivoiceTempt"].NewRow();
-            DataRow drInvoice = ds.Tables[KhongMa].NewRow();
+            DataRow drInvoice = ds.Tables[invoiceTableName].NewRow();
 
 
             #region Get Info Ivoice From Xml
@@ -292,7 +292,7 @@ namespace BradaVio
                             #region case 1
                             for (int i = 0; i < invoice19KHCT_detail.Count; i++)
                             {
-                                DataRow dr = ds.Tables[KhongMaDetail].NewRow();
+                                DataRow dr = ds.Tables[detailTableName].NewRow();
                                 dr["STT"] = invoice19KHCT_detail[i].STT;
                                 dr["ProductName"] = invoice19KHCT_detail[i].ProductName;
                                 dr["Unit"] = invoice19KHCT_detail[i].Unit;
@@ -300,7 +300,7 @@ namespace BradaVio
                                 dr["Price"] = ToComaCover(invoice19KHCT_detail[i].Price) + checkMoneycode(invoice19KHCT_detail[i].Price, VNDMark);
                                 dr["TotalMoney"] = ToComaCover(invoice19KHCT_detail[i].TotalMoney) + checkMoneycode(invoice19KHCT_detail[i].TotalMoney, VNDMark);
 
-                                ds.Tables[KhongMaDetail].Rows.Add(dr);
+                                ds.Tables[detailTableName].Rows.Add(dr);
                             }
                             // Invoice-level tax label: -1 prints "KCT", -2 prints "KKKNT", and any
                             // other value prints as a percentage. Only this layout maps -2; the
@@ -320,7 +320,7 @@ namespace BradaVio
                             #region case 2
                             for (int i = 0; i < invoice19KHCT_detail.Count; i++)
                             {
-                                DataRow dr = ds.Tables[KhongMaDetail].NewRow();
+                                DataRow dr = ds.Tables[detailTableName].NewRow();
                                 dr["STT"] = invoice19KHCT_detail[i].STT;
                                 dr["ProductName"] = invoice19KHCT_detail[i].ProductName;
                                 dr["Unit"] = invoice19KHCT_detail[i].Unit;
@@ -339,7 +339,7 @@ namespace BradaVio
                                 {
                                     dr["Tax"] = (String)(invoice19KHCT_detail[i].Tax == -1 ? "KCT" : invoice19KHCT_detail[i].Tax + "%");
                                 }
-                                ds.Tables[KhongMaDetail].Rows.Add(dr);
+                                ds.Tables[detailTableName].Rows.Add(dr);
                             }
 
                             drInvoice["AmountNoTax"] = ToComaCover(invoice19KHCT.AmountNoTax) + checkMoneycode(invoice19KHCT.AmountNoTax, VNDMark);
@@ -374,7 +374,7 @@ namespace BradaVio
                             #region case 3
                             for (int i = 0; i < invoice19KHCT_detail.Count; i++)
                             {
-                                DataRow dr = ds.Tables[KhongMaDetail].NewRow();
+                                DataRow dr = ds.Tables[detailTableName].NewRow();
                                 dr["STT"] = invoice19KHCT_detail[i].STT;
                                 dr["ProductName"] = invoice19KHCT_detail[i].ProductName;
                                 dr["Unit"] = invoice19KHCT_detail[i].Unit;
@@ -382,7 +382,7 @@ namespace BradaVio
                                 dr["Price"] = ToComaCover(invoice19KHCT_detail[i].Price) + checkMoneycode(invoice19KHCT_detail[i].Price, VNDMark);
                                 dr["Amount"] = ToComaCover(invoice19KHCT_detail[i].TotalMoney) + checkMoneycode(invoice19KHCT_detail[i].TotalMoney, VNDMark);
 
-                                ds.Tables[KhongMaDetail].Rows.Add(dr);
+                                ds.Tables[detailTableName].Rows.Add(dr);
                             }
                             drInvoice["Tax"] = (String)(invoice19KHCT.Tax == -1 ? "KCT" : invoice19KHCT.Tax + "%");
                             #endregion
@@ -391,7 +391,7 @@ namespace BradaVio
                             #region case 4
                             for (int i = 0; i < invoice19KHCT_detail.Count; i++)
                             {
-                                DataRow dr = ds.Tables[KhongMaDetail].NewRow();
+                                DataRow dr = ds.Tables[detailTableName].NewRow();
                                 dr["STT"] = invoice19KHCT_detail[i].STT;
                                 dr["ProductName"] = invoice19KHCT_detail[i].ProductName;
                                 dr["Unit"] = invoice19KHCT_detail[i].Unit;
@@ -399,7 +399,7 @@ namespace BradaVio
                                 dr["Price"] = ToComaCover(invoice19KHCT_detail[i].Price) + checkMoneycode(invoice19KHCT_detail[i].Price, VNDMark);
                                 dr["Amount"] = ToComaCover(invoice19KHCT_detail[i].TotalMoney) + checkMoneycode(invoice19KHCT_detail[i].TotalMoney, VNDMark);
 
-                                ds.Tables[KhongMaDetail].Rows.Add(dr);
+                                ds.Tables[detailTableName].Rows.Add(dr);
                             }
                             drInvoice["Tax"] = (String)(invoice19KHCT.Tax == -1 ? "KCT" : invoice19KHCT.Tax + "%");
 
@@ -422,7 +422,7 @@ namespace BradaVio
                             #region case 5
                             for (int i = 0; i < invoice19KHCT_detail.Count; i++)
                             {
-                                DataRow dr = ds.Tables[KhongMaDetail].NewRow();
+                                DataRow dr = ds.Tables[detailTableName].NewRow();
                                 dr["STT"] = invoice19KHCT_detail[i].STT;
                                 dr["ProductName"] = invoice19KHCT_detail[i].ProductName;
                                 dr["Unit"] = invoice19KHCT_detail[i].Unit;
@@ -430,7 +430,7 @@ namespace BradaVio
                                 dr["Price"] = ToComaCover(invoice19KHCT_detail[i].Price) + checkMoneycode(invoice19KHCT_detail[i].Price, VNDMark);
                                 dr["Amount"] = ToComaCover(invoice19KHCT_detail[i].TotalMoney) + checkMoneycode(invoice19KHCT_detail[i].TotalMoney, VNDMark);
 
-                                ds.Tables[KhongMaDetail].Rows.Add(dr);
+                                ds.Tables[detailTableName].Rows.Add(dr);
                             }
                             drInvoice["Tax"] = (String)(invoice19KHCT.Tax == -1 ? "KCT" : invoice19KHCT.Tax + "%");
 
@@ -454,7 +454,7 @@ namespace BradaVio
                             #region case 6
                             for (int i = 0; i < invoice19KHCT_detail.Count; i++)
                             {
-                                DataRow dr = ds.Tables[KhongMaDetail].NewRow();
+                                DataRow dr = ds.Tables[detailTableName].NewRow();
                                 dr["STT"] = invoice19KHCT_detail[i].STT;
                                 dr["ProductName"] = invoice19KHCT_detail[i].ProductName;
                                 dr["Unit"] = invoice19KHCT_detail[i].Unit;
@@ -481,7 +481,7 @@ namespace BradaVio
                                 dr["BatchNo"] = invoice19KHCT_detail[i].BatchNo;
                                 dr["ExpiryDate"] = invoice19KHCT_detail[i].ExpiryDate;
 
-                                ds.Tables[KhongMaDetail].Rows.Add(dr);
+                                ds.Tables[detailTableName].Rows.Add(dr);
                             }
 
                             drInvoice["AmountNoTax"] = ToComaCover(invoice19KHCT.AmountNoTax) + checkMoneycode(invoice19KHCT.AmountNoTax, VNDMark);
@@ -509,7 +509,7 @@ namespace BradaVio
                             #region case 7
                             for (int i = 0; i < invoice19KHCT_detail.Count; i++)
                             {
-                                DataRow dr = ds.Tables[KhongMaDetail].NewRow();
+                                DataRow dr = ds.Tables[detailTableName].NewRow();
                                 dr["STT"] = invoice19KHCT_detail[i].STT;
                                 dr["ProductName"] = invoice19KHCT_detail[i].ProductName;
                                 dr["Unit"] = invoice19KHCT_detail[i].Unit;
@@ -517,7 +517,7 @@ namespace BradaVio
                                 dr["Price"] = ToComaCover(invoice19KHCT_detail[i].Price) + checkMoneycode(invoice19KHCT_detail[i].Price, VNDMark);
                                 dr["Amount"] = ToComaCover(invoice19KHCT_detail[i].TotalMoney) + checkMoneycode(invoice19KHCT_detail[i].TotalMoney, VNDMark);
 
-                                ds.Tables[KhongMaDetail].Rows.Add(dr);
+                                ds.Tables[detailTableName].Rows.Add(dr);
                             }
 
                             drInvoice["Tax"] = (String)(invoice19KHCT.Tax == -1 ? "KCT" : invoice19KHCT.Tax + "%");
@@ -534,7 +534,7 @@ namespace BradaVio
                             #region case 8
                             for (int i = 0; i < invoice19KHCT_detail.Count; i++)
                             {
-                                DataRow dr = ds.Tables[KhongMaDetail].NewRow();
+                                DataRow dr = ds.Tables[detailTableName].NewRow();
                                 dr["STT"] = invoice19KHCT_detail[i].STT;
                                 dr["ProductName"] = invoice19KHCT_detail[i].ProductName;
                                 dr["Unit"] = invoice19KHCT_detail[i].Unit;
@@ -555,7 +555,7 @@ namespace BradaVio
 
                                 dr["TotalMoneyAfterTax"] = ToComaCover(totalamount) + checkMoneycode(totalamount, VNDMark);
 
-                                ds.Tables[KhongMaDetail].Rows.Add(dr);
+                                ds.Tables[detailTableName].Rows.Add(dr);
                             }
 
                             drInvoice["AmountNoTax"] = ToComaCover(invoice19KHCT.AmountNoTax) + checkMoneycode(invoice19KHCT.AmountNoTax, VNDMark);
@@ -619,7 +619,7 @@ namespace BradaVio
                             #region case 10
                             for (int i = 0; i < invoice19KHCT_detail.Count; i++)
                             {
-                                DataRow dr = ds.Tables[KhongMaDetail].NewRow();
+                                DataRow dr = ds.Tables[detailTableName].NewRow();
                                 dr["STT"] = invoice19KHCT_detail[i].STT;
                                 dr["ProductName"] = invoice19KHCT_detail[i].ProductName;
                                 dr["Unit"] = invoice19KHCT_detail[i].Unit;
@@ -632,7 +632,7 @@ namespace BradaVio
                                 dr["Solo"] = invoice19KHCT_detail[i].SoLo;
                                 dr["HanDung"] = invoice19KHCT_detail[i].HanDung;
 
-                                ds.Tables[KhongMaDetail].Rows.Add(dr);
+                                ds.Tables[detailTableName].Rows.Add(dr);
                             }
                             drInvoice["Tax"] = (String)(invoice19KHCT.Tax == -1 ? "KCT" : invoice19KHCT.Tax + "%");
                             #endregion
@@ -648,7 +648,7 @@ namespace BradaVio
             {
                 for (int i = 0; i < invoice19KHCT_detail.Count; i++)
                 {
-                    DataRow dr = ds.Tables[KhongMaDetail].NewRow();
+                    DataRow dr = ds.Tables[detailTableName].NewRow();
                     dr["STT"] = invoice19KHCT_detail[i].STT;
                     dr["ProductName"] = invoice19KHCT_detail[i].ProductName;
                     dr["Unit"] = invoice19KHCT_detail[i].Unit;
@@ -656,7 +656,7 @@ namespace BradaVio
                     dr["Price"] = ToComaCover(invoice19KHCT_detail[i].Price) + checkMoneycode(invoice19KHCT_detail[i].Price, VNDMark);
                     dr["TotalMoney"] = ToComaCover(invoice19KHCT_detail[i].TotalMoney) + checkMoneycode(invoice19KHCT_detail[i].TotalMoney, VNDMark);
 
-                    ds.Tables[KhongMaDetail].Rows.Add(dr);
+                    ds.Tables[detailTableName].Rows.Add(dr);
                 }
 
                 drInvoice["TotalAmount"] = ToComaCover(invoice19KHCT.TotalMoney) + checkMoneycode(invoice19KHCT.TotalMoney, VNDMark);
@@ -681,7 +681,7 @@ namespace BradaVio
 
                 for (int i = 0; i < invoice19KHCT_detail.Count; i++)
                 {
-                    DataRow dr = ds.Tables[KhongMaDetail].NewRow();
+                    DataRow dr = ds.Tables[detailTableName].NewRow();
                     dr["STT"] = invoice19KHCT_detail[i].STT;
                     dr["ProductName"] = invoice19KHCT_detail[i].ProductName;
                     dr["Unit"] = invoice19KHCT_detail[i].Unit;
@@ -691,7 +691,7 @@ namespace BradaVio
                     dr["ProductCode"] = invoice19KHCT_detail[i].ProductCode;
                     dr["QuantityImport"] = invoice19KHCT_detail[i].QuantityImport;
                     dr["QuantityExport"] = invoice19KHCT_detail[i].QuantityExport;
-                    ds.Tables[KhongMaDetail].Rows.Add(dr);
+                    ds.Tables[detailTableName].Rows.Add(dr);
                 }
             }
 
@@ -730,7 +730,7 @@ namespace BradaVio
 
             // Both rows are added only after every field is set. Each table ends with exactly one
             // row, which the layout reads as the header.
-            ds.Tables[KhongMa].Rows.Add(drInvoice);
+            ds.Tables[invoiceTableName].Rows.Add(drInvoice);
             ds.Tables["CusivoiceTempt"].Rows.Add(drCusivoiceTemptTable);
             return ds;
         }
