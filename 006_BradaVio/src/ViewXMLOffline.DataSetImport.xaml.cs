@@ -305,7 +305,7 @@ namespace BradaVio
                             // Invoice-level tax label: -1 prints "KCT", -2 prints "KKKNT", and any
                             // other value prints as a percentage. Only this layout maps -2; the
                             // other layouts would print "-2%".
-                            drInvoice["Tax"] = (String)(invoice19KHCT.Tax == -1 ? "KCT" : invoice19KHCT.Tax == -2 ? "KKKNT" : invoice19KHCT.Tax + "%");
+                            drInvoice["Tax"] = invoice19KHCT.Tax == -1 ? "KCT" : invoice19KHCT.Tax == -2 ? "KKKNT" : invoice19KHCT.Tax + "%";
 
                             // When a deduction rate and a positive tax rate are both present, this
                             // replaces the single-rate label with a product form, e.g. DeductTax
@@ -337,7 +337,7 @@ namespace BradaVio
                                 }
                                 else
                                 {
-                                    dr["Tax"] = (String)(invoice19KHCT_detail[i].Tax == -1 ? "KCT" : invoice19KHCT_detail[i].Tax + "%");
+                                    dr["Tax"] = invoice19KHCT_detail[i].Tax == -1 ? "KCT" : invoice19KHCT_detail[i].Tax + "%";
                                 }
                                 ds.Tables[detailTableName].Rows.Add(dr);
                             }
@@ -384,7 +384,7 @@ namespace BradaVio
 
                                 ds.Tables[detailTableName].Rows.Add(dr);
                             }
-                            drInvoice["Tax"] = (String)(invoice19KHCT.Tax == -1 ? "KCT" : invoice19KHCT.Tax + "%");
+                            drInvoice["Tax"] = invoice19KHCT.Tax == -1 ? "KCT" : invoice19KHCT.Tax + "%";
                             #endregion
                             break;
                         case 4:
@@ -401,7 +401,7 @@ namespace BradaVio
 
                                 ds.Tables[detailTableName].Rows.Add(dr);
                             }
-                            drInvoice["Tax"] = (String)(invoice19KHCT.Tax == -1 ? "KCT" : invoice19KHCT.Tax + "%");
+                            drInvoice["Tax"] = invoice19KHCT.Tax == -1 ? "KCT" : invoice19KHCT.Tax + "%";
 
                             // Layout 4 copies these service and other-charge amounts raw, without
                             // ToComaCover or the currency mark. They print in whatever default
@@ -412,7 +412,7 @@ namespace BradaVio
                             drInvoice["ServiceCharge"] = invoice19KHCT.ServiceCharge;
                             // Service tax uses the same convention as the main rate: -1 prints
                             // "KCT", and anything else prints as a percentage.
-                            drInvoice["ServiceTax"] = (String)(invoice19KHCT.ServiceTax == -1 ? "KCT" : invoice19KHCT.ServiceTax + "%");
+                            drInvoice["ServiceTax"] = invoice19KHCT.ServiceTax == -1 ? "KCT" : invoice19KHCT.ServiceTax + "%";
                             drInvoice["ServiceAmountTax"] = invoice19KHCT.ServiceAmountTax;
                             drInvoice["TotalServiceAmount"] = invoice19KHCT.TotalServiceAmount;
                             drInvoice["TotalAmount"] = invoice19KHCT.TotalAmount;
@@ -432,19 +432,19 @@ namespace BradaVio
 
                                 ds.Tables[detailTableName].Rows.Add(dr);
                             }
-                            drInvoice["Tax"] = (String)(invoice19KHCT.Tax == -1 ? "KCT" : invoice19KHCT.Tax + "%");
+                            drInvoice["Tax"] = invoice19KHCT.Tax == -1 ? "KCT" : invoice19KHCT.Tax + "%";
 
                             // Layout 5 repeats layout 4's service and other-charge fields and adds
                             // the surcharge block. As in layout 4, the amounts go in unformatted.
                             drInvoice["SurchargeFee"] = invoice19KHCT.SurchargeFee;
-                            drInvoice["SurchargeTax"] = (String)(invoice19KHCT.SurchargeTax == -1 ? "KCT" : invoice19KHCT.SurchargeTax + "%");
+                            drInvoice["SurchargeTax"] = invoice19KHCT.SurchargeTax == -1 ? "KCT" : invoice19KHCT.SurchargeTax + "%";
                             drInvoice["SurchargeAmountTax"] = invoice19KHCT.SurchargeAmountTax;
                             drInvoice["SurchargeTotal"] = invoice19KHCT.SurchargeTotal;
                             drInvoice["ServiceCharge"] = invoice19KHCT.ServiceCharge;
 
                             drInvoice["OtherTax"] = invoice19KHCT.OtherTax;
                             drInvoice["OtherCharges"] = invoice19KHCT.OtherCharges;
-                            drInvoice["ServiceTax"] = (String)(invoice19KHCT.ServiceTax == -1 ? "KCT" : invoice19KHCT.ServiceTax + "%");
+                            drInvoice["ServiceTax"] = invoice19KHCT.ServiceTax == -1 ? "KCT" : invoice19KHCT.ServiceTax + "%";
                             drInvoice["ServiceAmountTax"] = invoice19KHCT.ServiceAmountTax;
                             drInvoice["TotalServiceAmount"] = invoice19KHCT.TotalServiceAmount;
                             drInvoice["TotalAmount"] = invoice19KHCT.TotalAmount;
@@ -464,7 +464,7 @@ namespace BradaVio
                                 // The line label keeps "KCT" for -1, but the computation below
                                 // treats -1 as a 0% rate. A non-taxable line therefore shows a
                                 // zero VAT amount and a total equal to its pre-tax amount.
-                                dr["Tax"] = (String)(invoice19KHCT_detail[i].Tax == -1 ? "KCT" : invoice19KHCT_detail[i].Tax + "%");
+                                dr["Tax"] = invoice19KHCT_detail[i].Tax == -1 ? "KCT" : invoice19KHCT_detail[i].Tax + "%";
                                 decimal? tax = invoice19KHCT_detail[i].Tax == -1 ? 0 : invoice19KHCT_detail[i].Tax;
 
                                 // Per-line VAT is derived here rather than read from the model:
@@ -520,7 +520,7 @@ namespace BradaVio
                                 ds.Tables[detailTableName].Rows.Add(dr);
                             }
 
-                            drInvoice["Tax"] = (String)(invoice19KHCT.Tax == -1 ? "KCT" : invoice19KHCT.Tax + "%");
+                            drInvoice["Tax"] = invoice19KHCT.Tax == -1 ? "KCT" : invoice19KHCT.Tax + "%";
 
                             // The SecurityCharges column receives ServiceCharge, and
                             // AirportCharges is always blank in this layout.
@@ -542,7 +542,7 @@ namespace BradaVio
                                 dr["Price"] = ToComaCover(invoice19KHCT_detail[i].Price) + checkMoneycode(invoice19KHCT_detail[i].Price, VNDMark);
                                 dr["Amount"] = ToComaCover(invoice19KHCT_detail[i].TotalMoney) + checkMoneycode(invoice19KHCT_detail[i].TotalMoney, VNDMark);
 
-                                dr["Tax"] = (String)(invoice19KHCT_detail[i].Tax == -1 ? "KCT" : invoice19KHCT_detail[i].Tax + "%");
+                                dr["Tax"] = invoice19KHCT_detail[i].Tax == -1 ? "KCT" : invoice19KHCT_detail[i].Tax + "%";
                                 // Same per-line derivation as layout 6, but the results go to the
                                 // AmountTax and TotalMoneyAfterTax columns that this layout binds.
                                 decimal? tax = invoice19KHCT_detail[i].Tax == -1 ? 0 : invoice19KHCT_detail[i].Tax;
@@ -634,7 +634,7 @@ namespace BradaVio
 
                                 ds.Tables[detailTableName].Rows.Add(dr);
                             }
-                            drInvoice["Tax"] = (String)(invoice19KHCT.Tax == -1 ? "KCT" : invoice19KHCT.Tax + "%");
+                            drInvoice["Tax"] = invoice19KHCT.Tax == -1 ? "KCT" : invoice19KHCT.Tax + "%";
                             #endregion
                             break;
                         default:
