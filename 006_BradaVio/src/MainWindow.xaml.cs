@@ -487,18 +487,18 @@ namespace BradaVio
             cbMauSo.Items.Refresh();
             cbMauSo.SelectedIndex = 0;
 
-            List<string> temp = new List<string>();
+            List<string> statusNames = new List<string>();
 
             if (taihoadonchuaphathanh == "On")
             {
-                temp = new List<string>() { "-- Tất cả --", "Chưa phát hành", "Phát hành", "Điều chỉnh", "Thay thế", "Chuyển đổi", "Hủy" };
+                statusNames = new List<string>() { "-- Tất cả --", "Chưa phát hành", "Phát hành", "Điều chỉnh", "Thay thế", "Chuyển đổi", "Hủy" };
             }
             else
             {
-                temp = new List<string>() { "-- Tất cả --", "Phát hành", "Điều chỉnh", "Thay thế", "Chuyển đổi", "Hủy" };
+                statusNames = new List<string>() { "-- Tất cả --", "Phát hành", "Điều chỉnh", "Thay thế", "Chuyển đổi", "Hủy" };
             }
 
-            foreach (var item in temp)
+            foreach (var item in statusNames)
             {
                 Status.Add(item);
             }
