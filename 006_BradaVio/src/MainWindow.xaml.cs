@@ -443,13 +443,13 @@ namespace BradaVio
                         }
                         return;
                     }
-                    DataSet dt = new DataSet();
+                    DataSet dataSet = new DataSet();
                     XmlNodeList nodeListSignature = doc.GetElementsByTagName("Signature");
                     nodeListSignature[0].ParentNode.RemoveChild(nodeListSignature[0]);
                     StringReader theReader = new StringReader(doc.InnerXml);
 
-                    dt.ReadXml(theReader);
-                    ViewXMLOffline offline = new ViewXMLOffline(dt, daDieuChinh, x509);
+                    dataSet.ReadXml(theReader);
+                    ViewXMLOffline offline = new ViewXMLOffline(dataSet, daDieuChinh, x509);
                     offline.Show();
 
 
