@@ -14,7 +14,7 @@ namespace BradaVio
         {
             dataset = EncodeForHtml(dataset);
             #region Content
-            string belowTotal = dataset.Tables["Ivoice"].Rows[0]["AccBank"] + " " + dataset.Tables["Ivoice"].Rows[0]["Bank"];//Nơi thanh toán
+            string payment = dataset.Tables["Ivoice"].Rows[0]["AccBank"] + " " + dataset.Tables["Ivoice"].Rows[0]["Bank"];//Nơi thanh toán
             string _total = dataset.Tables["Ivoice"].Rows[0]["TotalMoneyNoTax"].ToString();//Tổng tiền trước thuế
             string _taxRate = dataset.Tables["Ivoice"].Rows[0]["Tax"].ToString();//Thuế suất
             string _taxMoney = dataset.Tables["Ivoice"].Rows[0]["MoneyTax"].ToString();//Tiền thuế
@@ -79,7 +79,7 @@ namespace BradaVio
                 dataset.Tables["Ivoice"].Rows[0]["CompanyName"],
                 dataset.Tables["Ivoice"].Rows[0]["CompanyTaxcode"],
                 dataset.Tables["Ivoice"].Rows[0]["CompanyAdd"],
-                belowTotal,
+                payment,
                 dataset.Tables["Ivoice"].Rows[0]["PaymentTerm"]
                 );
             #endregion
@@ -109,7 +109,7 @@ namespace BradaVio
         {
             dataset = EncodeForHtml(dataset);
             #region Content
-            string belowTotal = dataset.Tables["Ivoice"].Rows[0]["AccBank"] + " " + dataset.Tables["Ivoice"].Rows[0]["Bank"];//Nơi thanh toán
+            string payment = dataset.Tables["Ivoice"].Rows[0]["AccBank"] + " " + dataset.Tables["Ivoice"].Rows[0]["Bank"];//Nơi thanh toán
             ContainColumn("AccBank", dataset.Tables["CusivoiceTempt"]);
             string Exchange = dataset.Tables["Ivoice"].Rows[0]["Exchange"].ToString();// Tỷ giá
             string AmountNoTax = dataset.Tables["Ivoice"].Rows[0]["AmountNoTax"].ToString();
@@ -191,7 +191,7 @@ namespace BradaVio
                 dataset.Tables["Ivoice"].Rows[0]["CompanyName"],
                 dataset.Tables["Ivoice"].Rows[0]["CompanyTaxcode"],
                 dataset.Tables["Ivoice"].Rows[0]["CompanyAdd"],
-                belowTotal,
+                payment,
                 dataset.Tables["Ivoice"].Rows[0]["PaymentTerm"]
                 );
             #endregion
