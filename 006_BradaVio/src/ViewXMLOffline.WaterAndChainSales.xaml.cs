@@ -161,7 +161,7 @@ namespace BradaVio
             // Part 1 opens both the outer container and the single row of the outer table. The
             // cell it opens is closed at the end of this string, and the row and table are closed
             // only at the very end of the page.
-            string ihtml = body +
+            string html = body +
                 "<body style='font-family: Arial, Helvetica, sans-serif;'> " +
                     "<div style='width: 1421px;margin: 0 auto; border:1px solid black; padding-right: 18px;'> " +
                         "<table class='BuyerBody' > " +
@@ -260,7 +260,7 @@ namespace BradaVio
 
             // Part 2 is the buyer's copy. Its inner header table uses three columns, sized 35%,
             // 44% and 21%.
-            ihtml +=
+            html +=
             "<!-- Liên 2 --> " +
             "<td style='width: 56%;background-color: aliceblue;'> " +
             "<table class='BuyerBody'> " +
@@ -310,7 +310,7 @@ namespace BradaVio
             // The meter table has six columns. Every summary row must span 6 cells in total: 5+1
             // for a label and an amount, 4+1+1 for the VAT rate, VAT label and VAT amount, and 6
             // for the amount in words.
-            ihtml += "<!-- Details --> " +
+            html += "<!-- Details --> " +
                 "<table class='BuyerBody'> " +
                 "<thead> " +
                 "<tr> " +
@@ -389,7 +389,7 @@ namespace BradaVio
             // Signature table: the buyer sits on the left, a 30% spacer in the middle and the
             // seller on the right (35+30+35 = 100%). The seller box is always drawn; the buyer box
             // depends on the buyer flag.
-            ihtml += "<!-- Signal --> " +
+            html += "<!-- Signal --> " +
                 "<table style='width: 100%;margin-top:10px;'> " +
                 "<tr> " +
                 "<td style='width: 35%;'> " +
@@ -419,14 +419,14 @@ namespace BradaVio
 
             // The invoice code, status text and conversion flag are printed under the signatures
             // whatever their values. An empty value yields an empty centered paragraph.
-            ihtml += "<!-- Status Invoice  -->" +
+            html += "<!-- Status Invoice  -->" +
                     "<div style='text-align: center;'><p>" + IvoiceCode + "</p></div>" +
                     "<div style='text-align: center;'><p>" + StatusInvoice + "</p></div>" +
                     "<div style='text-align: center;'><p>" + IsConvert + "</p></div>";
 
             // The footer is appended after the part 2 content and before part 3, so its position
             // in the page follows this concatenation order.
-            ihtml += "<!-- footer --> " +
+            html += "<!-- footer --> " +
             "<div style='clear: both; font-size: 11px; font-style: italic; text-align: center; border-top: 1px dashed #000; width: 100%;'> " +
             "Cung cấp giải pháp hóa đơn điện tử: Công ty cổ phần Mẫu Hóa Đơn, MST:0000000000, website:https://einvoice.example, hotline: 1900000001 -1900000002" +
             "</div>";
@@ -434,7 +434,7 @@ namespace BradaVio
             // Part 3 is the payment notice. It repeats the readings and amounts of part 1 and
             // closes the outer row, table, container, body and html, so it must stay the last
             // piece appended.
-            ihtml += "<!-- Liên 3 -->" +
+            html += "<!-- Liên 3 -->" +
             "<td style='width: 22%;padding-left: 5px;'> " +
             "<div style='text-align: center;color: blue;'> " +
             "<p >" + CompanyName + "</p></div> " +
@@ -530,7 +530,7 @@ namespace BradaVio
             "</body> " +
             "</html>";
             // The returned page is only a string; nothing here checks that it is well formed.
-            return ihtml;
+            return html;
         }
         #endregion
 
@@ -628,7 +628,7 @@ namespace BradaVio
             // The table name "ivoice" here is lowercase. The DataSet table indexer falls back to a
             // case-insensitive match when there is no exact match, so it resolves to Ivoice as
             // long as only one table matches.
-            string ihtml = body +
+            string html = body +
                 "<body style='font-family: Arial, Helvetica, sans-serif;'>" +
                     "<div style='width: 827px;margin: 0 auto; border:1px solid black; padding-right: 18px;padding-top:20px;'>" +
                         "<table>" +
@@ -654,7 +654,7 @@ namespace BradaVio
             // {5} to {8} are buyer fields from Ivoice, {9} is the combined buyer account and {10}
             // is the payment term. Since every argument is encoded first, a brace inside the data
             // cannot disturb the format string.
-            ihtml += String.Format("<div style='margin-top: 80px; margin-left: 20px;'> " +
+            html += String.Format("<div style='margin-top: 80px; margin-left: 20px;'> " +
                     "<div> " +
                     "<p>Đơn vị bán hàng <i>(Seller's name)</i>: {0}</p> " +
                     "<p>Mã số thuế <i>(Tax code)</i>: {1}</p> " +
@@ -680,7 +680,7 @@ namespace BradaVio
             // The detail table has 8 columns. Every footer row must span 8: 5+2+1 for the
             // discount, total and payment rows, 2+3+2+1 for the VAT row, and 2+6 for the amount in
             // words. Adding a column means widening each of these spans.
-            ihtml += "<!-- Details --> " +
+            html += "<!-- Details --> " +
                 "<div> " +
                     "<table class='Details' style='border-collapse: collapse;'> " +
                         "<thead> " +
@@ -764,7 +764,7 @@ namespace BradaVio
             // In the signature table the buyer is on the left and the seller on the right. The
             // seller box is always drawn and shows the template's CompanySign together with
             // DateofInvoice as the signing date.
-            ihtml += "<!-- Signal --> " +
+            html += "<!-- Signal --> " +
                 "<table style='width: 100%;margin-top:30px;'>" +
                 "<tr>" +
                 "<td style='width: 35%;'>" +
@@ -787,20 +787,20 @@ namespace BradaVio
                 "</tr>" +
                 "</table>";
 
-            ihtml += "<!-- Status Invoice  -->" +
+            html += "<!-- Status Invoice  -->" +
                     "<div style='text-align: center;'><p>" + IvoiceCode + "</p></div>" +
                     "<div style='text-align: center;'><p>" + StatusInvoice + "</p></div>" +
                     "<div style='text-align: center;'><p>" + IsConvert + "</p></div>";
 
             // The footer's closing tags shut the remaining open divs together with body and html,
             // so this must be the last piece appended.
-            ihtml += "<!-- footer --> " +
+            html += "<!-- footer --> " +
             "<div style='clear: both; font-size: 11px; font-style: italic; text-align: center; border-top: 1px dashed #000; width: 100%;'>" +
                 "Cung cấp giải pháp hóa đơn điện tử: Công ty cổ phần Mẫu Hóa Đơn, MST:0000000000, website:https://einvoice.example, hotline: 1900000001 - 1900000001" +
             "</div></div></div> " +
             "</div></body></html>";
 
-            return ihtml;
+            return html;
         }
         #endregion
 
