@@ -74,9 +74,9 @@ namespace BradaVio
                 );
             }
 
-            string mulhtml;
+            string html;
 
-            mulhtml = "<!DOCTYPE html>" +
+            html = "<!DOCTYPE html>" +
                 "<html>" +
                     "<head>" +
                         "<meta charset='UTF-8'>" +
@@ -94,7 +94,7 @@ namespace BradaVio
                         ".bg_check{background-image: url(" + img_check + ");background-repeat: no-repeat;background-position: right center;}" +
                         "</style>" +
                     "</head>";
-            mulhtml = mulhtml + "<body style='font-family: Arial, Helvetica, sans-serif;'>" +
+            html = html + "<body style='font-family: Arial, Helvetica, sans-serif;'>" +
             "<div style='width: 1160px;margin: 0 auto;border:1px solid black; padding: 15px;'>" +
             "<table style='width: 100%;border-collapse: collapse;'> " +
                         "<tr>" +
@@ -120,7 +120,7 @@ namespace BradaVio
                             "</td>" +
                         "</tr>" +
                     "</table>";
-            mulhtml = mulhtml + "<!-- Body -->" +
+            html = html + "<!-- Body -->" +
                     "<table class='BuyerBody' style='margin-top: 40px;'>" +
                         "<tbody>" +
                             "<tr>" +
@@ -191,7 +191,7 @@ namespace BradaVio
             // The header uses two rows: "Số lượng" spans the export and import quantity columns,
             // and the other columns span both rows with rowspan. The total row uses colspan 7 plus
             // one amount cell, which fills all eight columns.
-            mulhtml = mulhtml + "<!-- Details -->" +
+            html = html + "<!-- Details -->" +
                     "<table class='Details' style='border-collapse: collapse;'  >" +
                         "<thead>" +
                             "<tr>" +
@@ -223,7 +223,7 @@ namespace BradaVio
 
             // There are four equal signature columns. Only the last one, for the person who
             // prepared the slip, carries the company signature box with the invoice date.
-            mulhtml = mulhtml + "<!-- Signal -->" +
+            html = html + "<!-- Signal -->" +
                     "<table style='width: 100%;margin-top:30px;'>" +
                         "<tr>" +
                             "<td style='width: 25%;'>" +
@@ -268,17 +268,17 @@ namespace BradaVio
                             "</td>" +
                         "</tr>" +
                     "</table>";
-            mulhtml = mulhtml + " <!-- Status Invoice  -->" +
+            html = html + " <!-- Status Invoice  -->" +
                     "<div style='text-align: center;'><p>" + ivoiceCode + "</p></div> " +
                     "<div style='text-align: center;'><p>" + statusInvoice + "</p></div> " +
                     "<div style='text-align: center;'><p>" + IsConvert + "</p></div>";
-            mulhtml = mulhtml +
+            html = html +
                      "<!-- footer -->" +
                     "<div style='clear: both; font-size: 11px; font-style: italic; text-align: center; border-top: 1px dashed #000; width: 100%;'>Cung cấp giải pháp hóa đơn điện tử: Công ty cổ phần Hóa Đơn Mẫu, MST:0000000000, website:https://einvoice.example, hotline: 1900 0000 - 1900 0000</div>" +
                 "</div>" +
             "</body>" +
             "</html>";
-            return mulhtml;
+            return html;
         }
         /// <summary>
         /// This builds the bilingual VAT invoice. Seller fields come from row 0 of
@@ -333,9 +333,9 @@ namespace BradaVio
                 sign = "<div class='bg_check' style = 'border: 1px solid red; padding: 5px;color: red;' ><p > ký bởi: " + signName + " </p ><p > " + signDate + " </p ></div >";
             }
 
-            string mulhtml;
+            string html;
 
-            mulhtml = "<!DOCTYPE html> " +
+            html = "<!DOCTYPE html> " +
                     "<html>" +
                         "<head>" +
                         "<meta charset='UTF-8'> " +
@@ -345,7 +345,7 @@ namespace BradaVio
                         ".bg_check{background-image: url(" + img_check + ");background-repeat: no-repeat;background-position: right center;}" +
                         "</style>" +
                     " </head>";
-            mulhtml = mulhtml + "<body style='font-family: Arial, Helvetica, sans-serif;'> <div style='width: 827px;margin: 0 auto; border:1px solid black; padding-right: 18px;padding-top:20px;'>" +
+            html = html + "<body style='font-family: Arial, Helvetica, sans-serif;'> <div style='width: 827px;margin: 0 auto; border:1px solid black; padding-right: 18px;padding-top:20px;'>" +
                         "<table> " +
                         "<tr> " +
                         "<td style='border: none;width: 20%;' > " +
@@ -374,7 +374,7 @@ namespace BradaVio
             // The placeholders {0} to {4} are seller fields and {5} to {10} are buyer fields, and
             // they must stay in step with the argument list below. Argument {9} is the bank text
             // already encoded above.
-            mulhtml = mulhtml +
+            html = html +
                         "<div style='margin-top: 80px; margin-left: 20px;'> <div>" +
                         string.Format("<p>Đơn vị bán hàng <i>(Seller's name)</i>: {0}</p><p>Mã số thuế <i>(Tax code)</i>: {1}</p><p>Địa chỉ <i>(Address)</i>: {2}</p><p>Điện thoại <i>(Tel) </i>: {3}</p><p>Số tài khoản <i>(A/c No.)</i>: {4}</p><hr></div> <div><p>Họ tên người mua hàng <i>(Buyer's name)</i>: {5}</p><p>Tên đơn vị <i>(Company)</i>: {6}</p><p>Mã số thuế <i>(Tax code)</i>: {7}</p><p>Địa chỉ <i>(Address) </i>: {8}</p><p>Số tài khoản <i>(A/c No.)</i>: {9}</p><p>Hình thức thanh toán <i>(Payment method)</i>: {10}</p></div>"
                         , HtmlText(dataset.Tables["CusivoiceTempt"].Rows[0]["CompanyName"])
@@ -393,7 +393,7 @@ namespace BradaVio
             // The exchange-rate row always appears after the items, even when the rate is blank,
             // and it keeps the six-cell layout. In the footer, colspan 5 plus one cell matches the
             // six columns.
-            mulhtml = mulhtml +
+            html = html +
                         "<!-- Details --><div >" +
                                 "<table class='Details' style='border-collapse: collapse;'  >" +
                                 "<thead>" +
@@ -449,7 +449,7 @@ namespace BradaVio
 
             // The seller box is always drawn with the company signature and invoice date. The
             // buyer cell shows only what was built in sign.
-            mulhtml = mulhtml +
+            html = html +
                 "<!-- Signal -->" +
                     "<table style='width: 100%;margin-top:30px;'>" +
                         "<tr>" +
@@ -473,17 +473,17 @@ namespace BradaVio
                             "</td>" +
                         "</tr>" +
                     "</table>";
-            mulhtml = mulhtml +
+            html = html +
                     " <!-- Status Invoice  -->" +
                     "<div style='text-align: center;'><p>" + ivoiceCode + "</p></div> " +
                     "<div style='text-align: center;'><p>" + statusInvoice + "</p></div> " +
                     "<div style='text-align: center;'><p>" + IsConvert + "</p></div>";
 
-            mulhtml = mulhtml +
+            html = html +
                      "<!-- footer -->" +
                     "<div style='clear: both; font-size: 10px; font-style: italic; text-align: center; border-top: 1px dashed #000; width: 100%;'>Cung cấp giải pháp hóa đơn điện tử: Công ty cổ phần Hóa Đơn Mẫu, MST:0000000000, website:https://einvoice.example, hotline: 1900 0000 - 1900 0000</div>" +
                 "</div></div> </div></body></html>";
-            return mulhtml;
+            return html;
         }
 
         /// <summary>
