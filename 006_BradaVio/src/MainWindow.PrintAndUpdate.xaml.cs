@@ -281,7 +281,7 @@ namespace BradaVio
         {
             if (exception != null)
             {
-                String strSourceName = exception.ToString();
+                String errorText = exception.ToString();
                 string logPath = "";
                 bool isLog = false;
                 try
@@ -301,7 +301,7 @@ namespace BradaVio
                     }
                     using (StreamWriter writer = new StreamWriter(logPath, true))
                     {
-                        writer.WriteLine(string.Format(@"Error occurred at {0}: {1}", DateTime.Now, strSourceName));
+                        writer.WriteLine(string.Format(@"Error occurred at {0}: {1}", DateTime.Now, errorText));
                         writer.WriteLine(@"--------------------------------------------------");
                     }
                 }
