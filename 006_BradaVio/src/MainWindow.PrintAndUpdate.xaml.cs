@@ -119,13 +119,13 @@ namespace BradaVio
                     dict["Symbol"] = invoice.Symbol;
                     dict["InvoiceNumber"] = invoice.InvoiceNumber;
                     dict["TaxCode"] = this.model.UserModel.Customer.Taxcode;
-                    var filestream = api.GetStream(this.Link + "api/Invoice/GetPDF", dict);
+                    var pdfStream = api.GetStream(this.Link + "api/Invoice/GetPDF", dict);
                     // Each PDF is named by its invoice number. Two selected invoices with the same
                     // number overwrite each other, and the merge in ShowResult relies on this name
                     // being numeric.
                     using (var fileStream = File.Create(path + "\\" + invoice.InvoiceNumber + ".pdf"))
                     {
-                        CopyStream(filestream, fileStream);
+                        CopyStream(pdfStream, fileStream);
                     }
                 }
             }
@@ -281,7 +281,7 @@ namespace BradaVio
         {
             if (exception != null)
             {
-                String strSourceName = exception.ToString();
+                String errorText = exception.ToString();
                 string logPath = "";
                 bool isLog = false;
                 try
@@ -301,7 +301,7 @@ namespace BradaVio
                     }
                     using (StreamWriter writer = new StreamWriter(logPath, true))
                     {
-                        writer.WriteLine(string.Format(@"Error occurred at {0}: {1}", DateTime.Now, strSourceName));
+                        writer.WriteLine(string.Format(@"Error occurred at {0}: {1}", DateTime.Now, errorText));
                         writer.WriteLine(@"--------------------------------------------------");
                     }
                 }

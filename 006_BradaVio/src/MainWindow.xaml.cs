@@ -208,10 +208,10 @@ namespace BradaVio
                             var response78 = api78.Get(api78link + "api/Invoice/GetInvoice", param78);
                             if (response78 != null)
                             {
-                                var i = JsonHelper.DeserializeObject<InvoiceModel>(response78.ToString());
-                                if (i != null)
+                                var invoice78 = JsonHelper.DeserializeObject<InvoiceModel>(response78.ToString());
+                                if (invoice78 != null)
                                 {
-                                    ViewXMLOnline online = new ViewXMLOnline(x509, null, i.IvoiceCode, i.SellerTaxCode, status);
+                                    ViewXMLOnline online = new ViewXMLOnline(x509, null, invoice78.IvoiceCode, invoice78.SellerTaxCode, status);
                                     online.Show();
                                 }
                                 else
@@ -388,8 +388,8 @@ namespace BradaVio
 
                             var ivdt = Map19Details(hdon.DLHDon.NDHDon.DSHHDVu.HHDVu);
 
-                            ViewXMLOffline online = new ViewXMLOffline("19KHCT", iv, ivdt, daDieuChinh, ngaydieuchinh, x509);
-                            online.Show();
+                            ViewXMLOffline offline = new ViewXMLOffline("19KHCT", iv, ivdt, daDieuChinh, ngaydieuchinh, x509);
+                            offline.Show();
                         }
                     }
                     catch (Exception)
@@ -409,8 +409,8 @@ namespace BradaVio
                             var iv = Map92toinvoice(hdon);
                             var ivdt = Map92Details(hdon.DLHDon.NDHDon.DSHHDVu.HHDVu);
 
-                            ViewXMLOffline online = new ViewXMLOffline("92TBTCT", iv, ivdt, daDieuChinh, ngaydieuchinh, x509);
-                            online.Show();
+                            ViewXMLOffline offline = new ViewXMLOffline("92TBTCT", iv, ivdt, daDieuChinh, ngaydieuchinh, x509);
+                            offline.Show();
                         }
                     }
                     catch (Exception)
@@ -433,8 +433,8 @@ namespace BradaVio
                                 var iv = Map78toinvoiceN(hdon);
                                 var ivdt = Map78DetailsN(hdon.DLHDon.NDHDon.DSHHDVu.HHDVu);
 
-                                ViewXMLOffline online = new ViewXMLOffline("XML78", iv, ivdt, daDieuChinh, ngaydieuchinh, x509);
-                                online.Show();
+                                ViewXMLOffline offline78 = new ViewXMLOffline("XML78", iv, ivdt, daDieuChinh, ngaydieuchinh, x509);
+                                offline78.Show();
                             }
                         }
                         catch (Exception ex)
@@ -443,13 +443,13 @@ namespace BradaVio
                         }
                         return;
                     }
-                    DataSet dt = new DataSet();
+                    DataSet dataSet = new DataSet();
                     XmlNodeList nodeListSignature = doc.GetElementsByTagName("Signature");
                     nodeListSignature[0].ParentNode.RemoveChild(nodeListSignature[0]);
                     StringReader theReader = new StringReader(doc.InnerXml);
 
-                    dt.ReadXml(theReader);
-                    ViewXMLOffline offline = new ViewXMLOffline(dt, daDieuChinh, x509);
+                    dataSet.ReadXml(theReader);
+                    ViewXMLOffline offline = new ViewXMLOffline(dataSet, daDieuChinh, x509);
                     offline.Show();
 
 
@@ -487,18 +487,18 @@ namespace BradaVio
             cbMauSo.Items.Refresh();
             cbMauSo.SelectedIndex = 0;
 
-            List<string> temp = new List<string>();
+            List<string> statusNames = new List<string>();
 
             if (taihoadonchuaphathanh == "On")
             {
-                temp = new List<string>() { "-- Tất cả --", "Chưa phát hành", "Phát hành", "Điều chỉnh", "Thay thế", "Chuyển đổi", "Hủy" };
+                statusNames = new List<string>() { "-- Tất cả --", "Chưa phát hành", "Phát hành", "Điều chỉnh", "Thay thế", "Chuyển đổi", "Hủy" };
             }
             else
             {
-                temp = new List<string>() { "-- Tất cả --", "Phát hành", "Điều chỉnh", "Thay thế", "Chuyển đổi", "Hủy" };
+                statusNames = new List<string>() { "-- Tất cả --", "Phát hành", "Điều chỉnh", "Thay thế", "Chuyển đổi", "Hủy" };
             }
 
-            foreach (var item in temp)
+            foreach (var item in statusNames)
             {
                 Status.Add(item);
             }
