@@ -73,10 +73,6 @@ namespace Einvoince.Service
                 // The check compares against each notice's own range. With notices 1-50 and
                 // 101-150, a new 60-90 passes because nothing covers 51-100. A new 140-200 is
                 // rejected with -1, because it partly overlaps.
-                int? fromT = query.Select(mn => mn.FromNumber).DefaultIfEmpty(fromNumber).Min();
-                int? toT = query.Select(mn => mn.ToNumber).DefaultIfEmpty(toNumber).Max();
-                fromT = fromT ?? 0;
-                toT = toT ?? 0;
                 fromNumber = model.FromNumber;
                 toNumber = model.ToNumber;
 
@@ -152,12 +148,6 @@ namespace Einvoince.Service
                     select personIncomeTax;
             if (query.Count() > 0)
             {
-                // The default -1 is never used, because this block only runs when the count is
-                // non-zero.
-                int? fromT = query.Select(mn => mn.FromNumber).DefaultIfEmpty(-1).Min();
-                int? toT = query.Select(mn => mn.ToNumber).DefaultIfEmpty(-1).Max();
-                fromT = fromT ?? 0;
-                toT = toT ?? 0;
                 fromNumber = model.FromNumber;
                 toNumber = model.ToNumber;
                 if (query.Any(mn => mn.FromNumber <= toNumber && fromNumber <= mn.ToNumber))
