@@ -135,32 +135,6 @@ namespace BradaVio {
             }
         }
 
-        /// <summary>
-        /// Each failure retries with fewer grants: all three, then "Users" and everyone, then
-        /// everyone alone. Errors are only logged, never thrown.
-        /// </summary>
-        private void SetPermission(string path) {
-            try {
-                Library.FileHelpers.IOStream.SetFullControlForFolder(path, "");
-                Library.FileHelpers.IOStream.SetFullControlForFolder(path, "Users");
-                Library.FileHelpers.IOStream.AddUserEveryOneForFolder(path);
-            }
-            catch (Exception ex) {
-                try {
-                    Library.FileHelpers.IOStream.SetFullControlForFolder(path, "Users");
-                    Library.FileHelpers.IOStream.AddUserEveryOneForFolder(path);
-                }
-                catch (Exception ex2) {
-                    try {
-                        Library.FileHelpers.IOStream.AddUserEveryOneForFolder(path);
-                    }
-                    catch (Exception ex3) { log.Info(Library.Ultility.TraceInformation(ex3)); }
-                    log.Info(Library.Ultility.TraceInformation(ex2));
-                }
-                log.Info(Library.Ultility.TraceInformation(ex));
-            }
-        }
-
         private void lblCer_Click(object sender, RoutedEventArgs e) {
             System.Security.Cryptography.X509Certificates.X509Certificate2UI.DisplayCertificate(_cert);
         }
