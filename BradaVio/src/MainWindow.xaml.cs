@@ -167,7 +167,7 @@ namespace BradaVio
                 {
                     try
                     {
-                        var invoice = new Einvoince.Domain.InvoiceModel();
+                        Einvoince.Domain.InvoiceModel invoice = null;
                         ApiHelper api = new ApiHelper();
                         Dictionary<string, object> param = new Dictionary<string, object>();
                         param["invoiceCode"] = invoiceCode;
@@ -265,7 +265,7 @@ namespace BradaVio
                                     number = itemnode.InnerText;
                                 }
                             }
-                            var invoice = new Einvoince.Domain.InvoiceModel();
+                            Einvoince.Domain.InvoiceModel invoice = null;
                             try
                             {
                                 ApiHelper api = new ApiHelper();
