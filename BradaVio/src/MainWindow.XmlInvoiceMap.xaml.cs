@@ -42,80 +42,80 @@ namespace BradaVio
                 //===========================Thông tin chung==========================
            
                 //Lấy loại hóa đơn
-                .ForMember(e => e.DLHDon.TTChung.THDon, invoiceModel => invoiceModel.MapFrom(
+                .ForPath(e => e.DLHDon.TTChung.THDon, invoiceModel => invoiceModel.MapFrom(
                     invoice => invoice.InvoiceType == 1 ? "Hóa đơn điện tử giá trị gia tăng" :
                     invoice.InvoiceType == 2 && invoice.InvoiceTypeType == 2 ? "Hóa đơn điện tử bán tài sản công" :
                     invoice.InvoiceType == 2 && invoice.InvoiceTypeType == 3 ? "Hóa đơn điện tử bán hàng dự trữ quốc gia" :
                     invoice.InvoiceType == 2 ? "Hóa đơn điện tử bán hàng" :
                     invoice.InvoiceType == 4 ? "Phiếu xuất kho kiêm vận chuyển nội bộ điện tử" :
                     invoice.InvoiceType == 6 ? "Phiếu xuất kho gửi đại lý" : "Hóa đơn điện tử khác"))
-                .ForMember(e => e.DLHDon.TTChung.KHMSHDon, invoiceModel => invoiceModel.MapFrom(invoice => invoice.TemptCode))
-                    .ForMember(e => e.DLHDon.TTChung.KHHDon, invoiceModel => invoiceModel.MapFrom(invoice => invoice.Symbol))
-                    .ForMember(e => e.DLHDon.TTChung.SHDon, invoiceModel => invoiceModel.MapFrom(invoice => invoice.InvoiceNumber))
+                .ForPath(e => e.DLHDon.TTChung.KHMSHDon, invoiceModel => invoiceModel.MapFrom(invoice => invoice.TemptCode))
+                    .ForPath(e => e.DLHDon.TTChung.KHHDon, invoiceModel => invoiceModel.MapFrom(invoice => invoice.Symbol))
+                    .ForPath(e => e.DLHDon.TTChung.SHDon, invoiceModel => invoiceModel.MapFrom(invoice => invoice.InvoiceNumber))
                 //Ngày lập(Ngày xuất hóa đơn)
-               .ForMember(e => e.DLHDon.TTChung.NLap, invoiceModel => invoiceModel.MapFrom(invoice => string.Format("{0:yyyy-MM-dd}", invoice.DateofInvoice)))
+               .ForPath(e => e.DLHDon.TTChung.NLap, invoiceModel => invoiceModel.MapFrom(invoice => string.Format("{0:yyyy-MM-dd}", invoice.DateofInvoice)))
 
                 //Tiền tệ
-                .ForMember(e => e.DLHDon.TTChung.DVTTe, invoiceModel => invoiceModel.MapFrom(invoice => invoice.MoneyCode))
+                .ForPath(e => e.DLHDon.TTChung.DVTTe, invoiceModel => invoiceModel.MapFrom(invoice => invoice.MoneyCode))
                 //Tỷ giá
-                .ForMember(e => e.DLHDon.TTChung.TGia, invoiceModel => invoiceModel.MapFrom(invoice => invoice.ExchangeRate.ToString("0.##")))
+                .ForPath(e => e.DLHDon.TTChung.TGia, invoiceModel => invoiceModel.MapFrom(invoice => invoice.ExchangeRate.ToString("0.##")))
                 //Hình thức thanh toán
-                .ForMember(e => e.DLHDon.TTChung.HTTToan, invoiceModel => invoiceModel.MapFrom(invoice => invoice.PaymentTerm == "TM1" || invoice.PaymentTerm == "TM" ? "Tiền mặt" :
+                .ForPath(e => e.DLHDon.TTChung.HTTToan, invoiceModel => invoiceModel.MapFrom(invoice => invoice.PaymentTerm == "TM1" || invoice.PaymentTerm == "TM" ? "Tiền mặt" :
                                                                                                      invoice.PaymentTerm == "CK1" || invoice.PaymentTerm == "CK" ? "Chuyển khoản" :
                                                                                                      invoice.PaymentTerm == "TM/CK1" || invoice.PaymentTerm == "TM/CK" ? "Tiền mặt/Chuyển khoản" :
                                                                                                      invoice.PaymentTerm == "KTT" ? "Không thanh toán" : "Khác"))
                 // mã số thuế người bán trung gian
-                .ForMember(e => e.DLHDon.TTChung.MSTTCGP, invoiceModel => invoiceModel.MapFrom(invoice => ConfigurationSettings.AppSettings["CompanyTaxcode"]))
+                .ForPath(e => e.DLHDon.TTChung.MSTTCGP, invoiceModel => invoiceModel.MapFrom(invoice => ConfigurationSettings.AppSettings["CompanyTaxcode"]))
                 // mã số chi cục thuế
                 .ForPath(e => e.DLHDon.TTChung.HDDCKPTQuan, invoiceModel => invoiceModel.MapFrom(invoice => ConfigurationSettings.AppSettings["CompanyTaxcodeNumber"]))
                 #region Tổng số
                 //Tổng tiền Thuế
-                .ForMember(e => e.DLHDon.NDHDon.TToan.TgTThue, invoiceModel => invoiceModel.MapFrom(invoice => invoice.MoneyTax.ToString("0.######")))
+                .ForPath(e => e.DLHDon.NDHDon.TToan.TgTThue, invoiceModel => invoiceModel.MapFrom(invoice => invoice.MoneyTax.ToString("0.######")))
                //Tổng tiền chưa thuế
-               .ForMember(e => e.DLHDon.NDHDon.TToan.TgTCThue, invoiceModel => invoiceModel.MapFrom(invoice => invoice.MoneyWithoutTax.ToString("0.######")))
+               .ForPath(e => e.DLHDon.NDHDon.TToan.TgTCThue, invoiceModel => invoiceModel.MapFrom(invoice => invoice.MoneyWithoutTax.ToString("0.######")))
                 //Tổng chiết khấu tiền mặt
-                .ForMember(e => e.DLHDon.NDHDon.TToan.TTCKTMai, invoiceModel => invoiceModel.MapFrom(invoice => invoice.Discount.ToString("0.######")))
+                .ForPath(e => e.DLHDon.NDHDon.TToan.TTCKTMai, invoiceModel => invoiceModel.MapFrom(invoice => invoice.Discount.ToString("0.######")))
                 //Tổng giá trị thanh toán bằng số
-                .ForMember(e => e.DLHDon.NDHDon.TToan.TgTTTBSo, invoiceModel => invoiceModel.MapFrom(invoice => invoice.TotalMoney.ToString("0.######")))
+                .ForPath(e => e.DLHDon.NDHDon.TToan.TgTTTBSo, invoiceModel => invoiceModel.MapFrom(invoice => invoice.TotalMoney.ToString("0.######")))
                 //Tổng giá trị thanh toán bằng chữ
-                .ForMember(e => e.DLHDon.NDHDon.TToan.TgTTTBChu, invoiceModel => invoiceModel.MapFrom(invoice => invoice.TextTotalMoney))
+                .ForPath(e => e.DLHDon.NDHDon.TToan.TgTTTBChu, invoiceModel => invoiceModel.MapFrom(invoice => invoice.TextTotalMoney))
                 #endregion
 
 
                 // Thông tin người bán
-                .ForMember(e => e.DLHDon.NDHDon.NBan.Ten, invoiceModel => invoiceModel.MapFrom(invoice => !string.IsNullOrWhiteSpace(invoice.SellerCompanyName) ? invoice.SellerCompanyName : invoice.SellerName))
-                .ForMember(e => e.DLHDon.NDHDon.NBan.MST, invoiceModel => invoiceModel.MapFrom(invoice => invoice.SellerTaxCode))
+                .ForPath(e => e.DLHDon.NDHDon.NBan.Ten, invoiceModel => invoiceModel.MapFrom(invoice => !string.IsNullOrWhiteSpace(invoice.SellerCompanyName) ? invoice.SellerCompanyName : invoice.SellerName))
+                .ForPath(e => e.DLHDon.NDHDon.NBan.MST, invoiceModel => invoiceModel.MapFrom(invoice => invoice.SellerTaxCode))
                 // công ty bán hàng thì xuất kho tại địa chỉ gì
-                .ForMember(e => e.DLHDon.NDHDon.NBan.DChi, invoiceModel => invoiceModel.MapFrom(invoice => invoice.InvoiceType == 4 && !string.IsNullOrWhiteSpace(invoice.PlaceofExport) ? invoice.PlaceofExport : invoice.SellerCompanyAddress))
-                .ForMember(e => e.DLHDon.NDHDon.NBan.SDThoai, invoiceModel => invoiceModel.Ignore())
-                .ForMember(e => e.DLHDon.NDHDon.NBan.DCTDTu, invoiceModel => invoiceModel.Ignore())
-                .ForMember(e => e.DLHDon.NDHDon.NBan.STKNHang, invoiceModel => invoiceModel.Ignore())
-                .ForMember(e => e.DLHDon.NDHDon.NBan.TNHang, invoiceModel => invoiceModel.Ignore())
-                .ForMember(e => e.DLHDon.NDHDon.NBan.Fax, invoiceModel => invoiceModel.Ignore())
-                .ForMember(e => e.DLHDon.NDHDon.NBan.Website, invoiceModel => invoiceModel.Ignore())
+                .ForPath(e => e.DLHDon.NDHDon.NBan.DChi, invoiceModel => invoiceModel.MapFrom(invoice => invoice.InvoiceType == 4 && !string.IsNullOrWhiteSpace(invoice.PlaceofExport) ? invoice.PlaceofExport : invoice.SellerCompanyAddress))
+                .ForPath(e => e.DLHDon.NDHDon.NBan.SDThoai, invoiceModel => invoiceModel.Ignore())
+                .ForPath(e => e.DLHDon.NDHDon.NBan.DCTDTu, invoiceModel => invoiceModel.Ignore())
+                .ForPath(e => e.DLHDon.NDHDon.NBan.STKNHang, invoiceModel => invoiceModel.Ignore())
+                .ForPath(e => e.DLHDon.NDHDon.NBan.TNHang, invoiceModel => invoiceModel.Ignore())
+                .ForPath(e => e.DLHDon.NDHDon.NBan.Fax, invoiceModel => invoiceModel.Ignore())
+                .ForPath(e => e.DLHDon.NDHDon.NBan.Website, invoiceModel => invoiceModel.Ignore())
                 //Lệnh điều động nội bộ
-                .ForMember(e => e.DLHDon.NDHDon.NBan.LDDNBo,
-                invoiceModel => { invoiceModel.Condition(s => s.InvoiceType == 4);
+                .ForPath(e => e.DLHDon.NDHDon.NBan.LDDNBo,
+                invoiceModel => { invoiceModel.Condition(s => s.Source.InvoiceType == 4);
                 invoiceModel.MapFrom(invoice => invoice.ManeuverCommandNo); })
                 //Phương tiện vận chuyển
-                .ForMember(e => e.DLHDon.NDHDon.NBan.PTVChuyen, invoiceModel => { invoiceModel.Condition(s => s.InvoiceType == 4);
+                .ForPath(e => e.DLHDon.NDHDon.NBan.PTVChuyen, invoiceModel => { invoiceModel.Condition(s => s.Source.InvoiceType == 4);
                 invoiceModel.MapFrom(invoice => invoice.ModesofTransport); })
 
 
                 // Thông tin người mua
-                .ForMember(e => e.DLHDon.NDHDon.NMua.Ten, invoiceModel => invoiceModel.MapFrom(invoice => invoice.CompanyName))
-                .ForMember(e => e.DLHDon.NDHDon.NMua.MST, invoiceModel => invoiceModel.MapFrom(invoice => invoice.CompanyTaxcode))
+                .ForPath(e => e.DLHDon.NDHDon.NMua.Ten, invoiceModel => invoiceModel.MapFrom(invoice => invoice.CompanyName))
+                .ForPath(e => e.DLHDon.NDHDon.NMua.MST, invoiceModel => invoiceModel.MapFrom(invoice => invoice.CompanyTaxcode))
                 // đối với invoiceType loại 4 cần có nơi xuất hàng, nơi nhập
-                .ForMember(e => e.DLHDon.NDHDon.NMua.DChi, invoiceModel => invoiceModel.MapFrom(invoice => invoice.InvoiceType == 4 && !string.IsNullOrWhiteSpace(invoice.PlaceofImport) ? invoice.PlaceofImport : invoice.CompanyAdd))
-                .ForMember(e => e.DLHDon.NDHDon.NMua.SDThoai, invoiceModel => invoiceModel.Ignore())
-                .ForMember(e => e.DLHDon.NDHDon.NMua.DCTDTu, invoiceModel => invoiceModel.Ignore())
-                .ForMember(e => e.DLHDon.NDHDon.NMua.STKNHang, invoiceModel => invoiceModel.Ignore())
-                .ForMember(e => e.DLHDon.NDHDon.NMua.TNHang, invoiceModel => invoiceModel.Ignore())
+                .ForPath(e => e.DLHDon.NDHDon.NMua.DChi, invoiceModel => invoiceModel.MapFrom(invoice => invoice.InvoiceType == 4 && !string.IsNullOrWhiteSpace(invoice.PlaceofImport) ? invoice.PlaceofImport : invoice.CompanyAdd))
+                .ForPath(e => e.DLHDon.NDHDon.NMua.SDThoai, invoiceModel => invoiceModel.Ignore())
+                .ForPath(e => e.DLHDon.NDHDon.NMua.DCTDTu, invoiceModel => invoiceModel.Ignore())
+                .ForPath(e => e.DLHDon.NDHDon.NMua.STKNHang, invoiceModel => invoiceModel.Ignore())
+                .ForPath(e => e.DLHDon.NDHDon.NMua.TNHang, invoiceModel => invoiceModel.Ignore())
                 // bắt buộc phải có tên người mua hàng vô
-                .ForMember(e => e.DLHDon.NDHDon.NMua.HVTNMHang, invoiceModel => invoiceModel.MapFrom(invoice => invoice.InvoiceType == 4 && !string.IsNullOrWhiteSpace(invoice.TransporterName) ? invoice.TransporterName : invoice.ContractName))
-                .ForMember(e => e.DLHDon.NDHDon.NMua.DCTDTu, invoiceModel => invoiceModel.Ignore())
-                .ForMember(e => e.DLHDon.NDHDon.NMua.CCCDan, invoiceModel => invoiceModel.MapFrom(invoice => invoice.InvoiceType == 1 || invoice.InvoiceType == 2 ? invoice.Passport : null))
-                .ForMember(e => e.DLHDon.NDHDon.NMua.CMND, invoiceModel => invoiceModel.MapFrom(invoice => invoice.InvoiceType == 22 || invoice.InvoiceType == 23 ? invoice.Passport : null))
+                .ForPath(e => e.DLHDon.NDHDon.NMua.HVTNMHang, invoiceModel => invoiceModel.MapFrom(invoice => invoice.InvoiceType == 4 && !string.IsNullOrWhiteSpace(invoice.TransporterName) ? invoice.TransporterName : invoice.ContractName))
+                .ForPath(e => e.DLHDon.NDHDon.NMua.DCTDTu, invoiceModel => invoiceModel.Ignore())
+                .ForPath(e => e.DLHDon.NDHDon.NMua.CCCDan, invoiceModel => invoiceModel.MapFrom(invoice => invoice.InvoiceType == 1 || invoice.InvoiceType == 2 ? invoice.Passport : null))
+                .ForPath(e => e.DLHDon.NDHDon.NMua.CMND, invoiceModel => invoiceModel.MapFrom(invoice => invoice.InvoiceType == 22 || invoice.InvoiceType == 23 ? invoice.Passport : null))
                 .ForAllOtherMembers(o => o.Ignore());
             });
 
