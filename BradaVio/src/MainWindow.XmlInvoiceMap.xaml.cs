@@ -116,6 +116,10 @@ namespace BradaVio
                 .ForPath(e => e.DLHDon.NDHDon.NMua.DCTDTu, invoiceModel => invoiceModel.Ignore())
                 .ForPath(e => e.DLHDon.NDHDon.NMua.CCCDan, invoiceModel => invoiceModel.MapFrom(invoice => invoice.InvoiceType == 1 || invoice.InvoiceType == 2 ? invoice.Passport : null))
                 .ForPath(e => e.DLHDon.NDHDon.NMua.CMND, invoiceModel => invoiceModel.MapFrom(invoice => invoice.InvoiceType == 22 || invoice.InvoiceType == 23 ? invoice.Passport : null))
+                // The map above runs from the invoice model to the TT78 file; this method reads the
+                // file, so the reverse map is the one used. It reads back the members mapped from a
+                // plain property (e.g. KHMSHDon to TemptCode); every other member stays unset.
+                .ReverseMap()
                 .ForAllOtherMembers(o => o.Ignore());
             });
 
