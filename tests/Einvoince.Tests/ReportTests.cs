@@ -240,6 +240,8 @@ namespace Einvoince.Tests
             Assert.Equal(s.Inv[2], adjusting.MHDSXLy);
             Assert.Equal("Tăng giá", adjusting.LDXLy);
             Assert.Single(request.HDon.Single(e => e.MHDon == s.Inv[0]).HHDVu);
+            // A line's ThTien is its amount before tax, as the invoice's TgTHang is.
+            Assert.Equal("100000.0000", request.HDon.Single(e => e.MHDon == s.Inv[0]).HHDVu.Single().ThTien);
             using (var db = new EinvoinceEntities(cs))
                 Assert.False(string.IsNullOrEmpty(db.tblIvoice.Find(s.Inv[0]).IvoiceCode));
         }

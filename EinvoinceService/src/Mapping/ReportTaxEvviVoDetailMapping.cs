@@ -40,7 +40,7 @@ namespace Einvoince.Service.Mapping
                 act.MapFrom(detail => detail.Type == 4 || detail.Tax == -1 ? "KCT" : detail.Tax.ToString());
             }).ForMember(e => e.ThTien, act =>
             {
-                act.MapFrom(detail => string.Format("{0:0.0000}", detail.TotalMoneyAfterTax));
+                act.MapFrom(detail => string.Format("{0:0.0000}", detail.TotalMoney));
             }).ForAllOtherMembers(e =>
             {
                 // Every other target member stays at its default value.
