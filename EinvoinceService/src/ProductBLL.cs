@@ -82,8 +82,11 @@ namespace Einvoince.Service
                 query = query.Where(e => e.CustomerId == customerId);
             }
             // FirstOrDefault returns null when no product with this id belongs to the customer,
-            // and the assignments after it assume a row was found.
+            // which is reported as not found.
             tblProduct product = query.FirstOrDefault(e => e.Id == model.Id);
+            if (product == null) {
+                throw new BusinessException("Không tìm thấy thông tin sản phẩm");
+            }
             product.ProductName = model.ProductName;
             product.Unit = model.Unit;
             product.Price = model.Price;

@@ -46,6 +46,7 @@ namespace Einvoince.Tests
             bll.UpdateCustomerProducts(ink, 2, 8);
             Assert.Equal(7, bll.GetProducts(2).Single().CreateBy);
             Assert.Throws<BusinessException>(() => bll.DeleteCustomerProducts(1, new[] { ink.Id }));
+            Assert.Throws<BusinessException>(() => bll.UpdateProduct(ink, 1));
             bll.DeleteProducts(paper.Select(e => e.Id).ToList(), 1);
             Assert.Single(bll.GetProducts(1));
         }
