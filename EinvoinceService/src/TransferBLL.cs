@@ -174,8 +174,8 @@ namespace Einvoince.Service
             if (hethong == 2)
             {
                 // Sums the remaining numbers of every open range: ToNumber 100 with CurrentNumber
-                // 40 leaves 61, counting the current number itself.
-                var dt = sql2.ExecuteDataset(false, $"select sum(ToNumber - CurrentNumber + 1) from [HDDT].[dbo].[tblNoticeissued] where status=2 and customerId = {oldCustomerId}").Tables[0];
+                // 40, the last number used, leaves 60.
+                var dt = sql2.ExecuteDataset(false, $"select sum(ToNumber - CurrentNumber) from [HDDT].[dbo].[tblNoticeissued] where status=2 and customerId = {oldCustomerId}").Tables[0];
                 if (dt.Rows.Count > 0)
                 {
                     int.TryParse(dt.Rows[0][0].ToString(), out result);
