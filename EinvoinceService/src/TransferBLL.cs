@@ -304,7 +304,7 @@ namespace Einvoince.Service
                                 DeclarationId = tokhai.Id,
                                 SendInvoiceType = tokhai.CDDu == 1 ? 1 : 2, //Phương thức truyền 01 hoặc 02
                                 OldNumber = CGlobal.ToInt(mauso[sample.Id + "_OldNumber"]),
-                                CMa = sample.Symbol.Substring(0, 1) != "C" && !string.IsNullOrEmpty(sample.Symbol) ? 0 : 1,//0 là không chứa mã, 1 là có chứa mã
+                                CMa = !string.IsNullOrEmpty(sample.Symbol) && sample.Symbol.Substring(0, 1) != "C" ? 0 : 1,//0 là không chứa mã, 1 là có chứa mã
                                 CancelReasons = string.Format("Chuyển {0} số từ TT32 sang TT78", docungap.Quantum ?? 0),
                                 CreateBy = usertaophieuthu?.Id ?? 48217,
                                 CreateDate = DateTime.Now
