@@ -36,9 +36,9 @@ namespace Einvoince.Service
                     throw new BusinessException("Vui lòng không xuất dữ liệu quá 3 tháng");
                 }
             }
-            // Only tax codes starting with "01" are matched, so any other code ends up as "not
-            // found" even when the customer exists.
-            var customer = this.customerDAL.GetAll().Where(e => e.Taxcode == Taxcode && e.Taxcode.StartsWith("01")).FirstOrDefault();
+            // The customer's area is checked below through its ProvinceId, the column that
+            // GetListTaxCodeForTaxReport selects the area's tax codes by.
+            var customer = this.customerDAL.GetAll().Where(e => e.Taxcode == Taxcode).FirstOrDefault();
             if (customer == null)
             {
                 throw new BusinessException(string.Format("Không tìm thấy khách hàng với mã số thuế {0}", Taxcode));

@@ -223,6 +223,14 @@ namespace Einvoince.Tests
                 db.SaveChanges();
             }
             Assert.Equal(3, bll.ReportTaxMaster(Mar, Apr, "0101234567", "01").Count);
+            // The area is the customer's ProvinceId, whatever its tax code begins with.
+            using (var db = new EinvoinceEntities(cs))
+            {
+                db.tblCustomer.Find(s.Customer).Taxcode = "0501234567";
+                db.SaveChanges();
+            }
+            Assert.Equal(new[] { "0501234567" }, bll.GetListTaxCodeForTaxReport(Mar, Apr, "01", true));
+            Assert.Equal(3, bll.ReportTaxMaster(Mar, Apr, "0501234567", "01").Count);
         }
 
         [Fact]
