@@ -209,7 +209,7 @@ namespace Einvoince.Service
                 int currentNumber = item.CurrentNumber + 1;
                 // The "transfer78 is NULL" filter makes a second run skip ranges already cancelled
                 // here, so the cancel point is never overwritten.
-                sql.ExecuteNonQuery(false, $"update [dbo].tblNoticeissued set Status = 4, NumberDelete = {currentNumber}, ModifiedBy = {userid}, ModifiedDate='{string.Format("{0: yyyy-MM-dd hh:mm:ss}", DateTime.Now)}', transfer78=1 where CustomerId = {oldCustomerId} and id = {item.Id} and transfer78 is NULL");
+                sql.ExecuteNonQuery(false, $"update [dbo].tblNoticeissued set Status = 4, NumberDelete = {currentNumber}, ModifiedBy = {userid}, ModifiedDate='{string.Format("{0: yyyy-MM-dd HH:mm:ss}", DateTime.Now)}', transfer78=1 where CustomerId = {oldCustomerId} and id = {item.Id} and transfer78 is NULL");
             }
         }
 
