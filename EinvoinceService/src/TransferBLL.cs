@@ -174,8 +174,8 @@ namespace Einvoince.Service
             if (hethong == 2)
             {
                 // Sums the remaining numbers of every open range: ToNumber 100 with CurrentNumber
-                // 40 leaves 61, counting the current number itself.
-                var dt = sql2.ExecuteDataset(false, $"select sum(ToNumber - CurrentNumber + 1) from [HDDT].[dbo].[tblNoticeissued] where status=2 and customerId = {oldCustomerId}").Tables[0];
+                // 40, the last number used, leaves 60.
+                var dt = sql2.ExecuteDataset(false, $"select sum(ToNumber - CurrentNumber) from [HDDT].[dbo].[tblNoticeissued] where status=2 and customerId = {oldCustomerId}").Tables[0];
                 if (dt.Rows.Count > 0)
                 {
                     int.TryParse(dt.Rows[0][0].ToString(), out result);
@@ -209,7 +209,7 @@ namespace Einvoince.Service
                 int currentNumber = item.CurrentNumber + 1;
                 // The "transfer78 is NULL" filter makes a second run skip ranges already cancelled
                 // here, so the cancel point is never overwritten.
-                sql.ExecuteNonQuery(false, $"update [dbo].tblNoticeissued set Status = 4, NumberDelete = {currentNumber}, ModifiedBy = {userid}, ModifiedDate='{string.Format("{0: yyyy-MM-dd hh:mm:ss}", DateTime.Now)}', transfer78=1 where CustomerId = {oldCustomerId} and id = {item.Id} and transfer78 is NULL");
+                sql.ExecuteNonQuery(false, $"update [dbo].tblNoticeissued set Status = 4, NumberDelete = {currentNumber}, ModifiedBy = {userid}, ModifiedDate='{string.Format("{0: yyyy-MM-dd HH:mm:ss}", DateTime.Now)}', transfer78=1 where CustomerId = {oldCustomerId} and id = {item.Id} and transfer78 is NULL");
             }
         }
 
@@ -304,7 +304,7 @@ namespace Einvoince.Service
                                 DeclarationId = tokhai.Id,
                                 SendInvoiceType = tokhai.CDDu == 1 ? 1 : 2, //Phương thức truyền 01 hoặc 02
                                 OldNumber = CGlobal.ToInt(mauso[sample.Id + "_OldNumber"]),
-                                CMa = sample.Symbol.Substring(0, 1) != "C" && !string.IsNullOrEmpty(sample.Symbol) ? 0 : 1,//0 là không chứa mã, 1 là có chứa mã
+                                CMa = !string.IsNullOrEmpty(sample.Symbol) && sample.Symbol.Substring(0, 1) != "C" ? 0 : 1,//0 là không chứa mã, 1 là có chứa mã
                                 CancelReasons = string.Format("Chuyển {0} số từ TT32 sang TT78", docungap.Quantum ?? 0),
                                 CreateBy = usertaophieuthu?.Id ?? 48217,
                                 CreateDate = DateTime.Now

@@ -223,6 +223,14 @@ namespace Einvoince.Tests
                 db.SaveChanges();
             }
             Assert.Equal(3, bll.ReportTaxMaster(Mar, Apr, "0101234567", "01").Count);
+            // The area is the customer's ProvinceId, whatever its tax code begins with.
+            using (var db = new EinvoinceEntities(cs))
+            {
+                db.tblCustomer.Find(s.Customer).Taxcode = "0501234567";
+                db.SaveChanges();
+            }
+            Assert.Equal(new[] { "0501234567" }, bll.GetListTaxCodeForTaxReport(Mar, Apr, "01", true));
+            Assert.Equal(3, bll.ReportTaxMaster(Mar, Apr, "0501234567", "01").Count);
         }
 
         [Fact]
@@ -240,6 +248,8 @@ namespace Einvoince.Tests
             Assert.Equal(s.Inv[2], adjusting.MHDSXLy);
             Assert.Equal("Tăng giá", adjusting.LDXLy);
             Assert.Single(request.HDon.Single(e => e.MHDon == s.Inv[0]).HHDVu);
+            // A line's ThTien is its amount before tax, as the invoice's TgTHang is.
+            Assert.Equal("100000.0000", request.HDon.Single(e => e.MHDon == s.Inv[0]).HHDVu.Single().ThTien);
             using (var db = new EinvoinceEntities(cs))
                 Assert.False(string.IsNullOrEmpty(db.tblIvoice.Find(s.Inv[0]).IvoiceCode));
         }
