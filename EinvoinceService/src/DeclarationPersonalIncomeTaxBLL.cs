@@ -411,6 +411,10 @@ namespace Einvoince.Service
                     i++;
                 }
             }
+            else
+            {
+                throw new BusinessException(declareINdb == null ? "Không tìm thấy thông tin tờ khai" : "Không thể cập nhật tờ khai!");
+            }
 
 
             using (var sw = new UTF8StringWriter())

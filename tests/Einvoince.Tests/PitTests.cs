@@ -321,6 +321,9 @@ namespace Einvoince.Tests
             bll.UpdateDeclaration(id, xml.ToString());
             Assert.Equal(2, bll.GetDeclarationPersonIncomeTaxById(id, cid).Status);
             Assert.Throws<BusinessException>(() => bll.DeleteDeclaration(id, cid));
+            // A signed or missing declaration has no XML to make: refused, not a null reference.
+            Assert.Throws<BusinessException>(() => bll.GenerateDeclarationXML(id, cid));
+            Assert.Throws<BusinessException>(() => bll.GenerateDeclarationXML(id + 100, cid));
             // The tax authority accepts it (103, case 1).
             Assert.Equal("non-error", bll.UpdateDeclarationStatus(103, id.ToString(), "1"));
             Assert.Equal(4, bll.GetDeclarationPersonIncomeTaxById(id, cid).Status);
