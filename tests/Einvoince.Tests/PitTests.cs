@@ -333,6 +333,14 @@ namespace Einvoince.Tests
             int second = bll.InsertDeclaration(model, 1);
             bll.DeleteDeclaration(second, cid);
             Assert.Null(bll.GetDeclarationPersonIncomeTaxById(second, cid));
+
+            // Signed (status 2), then not received by the tax authority (102, case 2): status 3.
+            model.MST = "0109106";
+            int third = bll.InsertDeclaration(model, 1);
+            bll.UpdateDeclaration(third, bll.GenerateDeclarationXML(third, cid));
+            Assert.Equal(2, bll.GetDeclarationPersonIncomeTaxById(third, cid).Status);
+            Assert.Equal("non-error", bll.UpdateDeclarationStatus(102, third.ToString(), "2", "loi"));
+            Assert.Equal(3, bll.GetDeclarationPersonIncomeTaxById(third, cid).Status);
         }
 
         [Fact]
