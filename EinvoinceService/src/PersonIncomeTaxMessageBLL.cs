@@ -76,12 +76,9 @@ namespace Einvoince.Service
             message.XML = xml;
             message.DateStatusHD = Now;
             message.MTLoi = MTLoi;
-            // Only status 3 deletes the existing row first; any other status only adds a new row
-            // with the given Id.
-            if (Status == 3)
-            {
-                personalIncomeTaxMessageDAL.Delete(e => e.Id == Id);
-            }
+            // The record is replaced, whatever the status: delete by Id, then add the new row in
+            // one SaveChanges.
+            personalIncomeTaxMessageDAL.Delete(e => e.Id == Id);
             personalIncomeTaxMessageDAL.Add(message);
             SaveChanges();
         }

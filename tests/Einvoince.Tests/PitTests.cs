@@ -289,6 +289,14 @@ namespace Einvoince.Tests
                 Assert.Equal("loi", db.PersonalIncomeTaxMessage.Single(e => e.XML == "<TDiep>3</TDiep>").MTLoi);
                 Assert.Equal(3, db.PersonalIncomeTaxMessage.Single(e => e.XML == "<TDiep>2</TDiep>").StatusHD);
             }
+            // A status other than 3 replaces the record too, instead of adding a second row.
+            long other = messages.InsertMessage(new PersonIncomeTaxMsgModel { StatusHD = 1, XML = "<TDiep>4</TDiep>" });
+            messages.UpdateStatusAndMoTaLoi((int)other, "", 2, "<TDiep>5</TDiep>");
+            using (var db = new EinvoinceEntities(cs))
+            {
+                Assert.False(db.PersonalIncomeTaxMessage.Any(e => e.XML == "<TDiep>4</TDiep>"));
+                Assert.Equal(2, db.PersonalIncomeTaxMessage.Single(e => e.XML == "<TDiep>5</TDiep>").StatusHD);
+            }
 
             var contracts = new ContractIncomeTaxBLL();
             var contract = new ContractIncomeTaxModel { CustomerId = 9107, EContractId = 7, ContractId = 8 };
