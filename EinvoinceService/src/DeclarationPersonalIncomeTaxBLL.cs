@@ -411,6 +411,10 @@ namespace Einvoince.Service
                     i++;
                 }
             }
+            else
+            {
+                throw new BusinessException(declareINdb == null ? "Không tìm thấy thông tin tờ khai" : "Không thể cập nhật tờ khai!");
+            }
 
 
             using (var sw = new UTF8StringWriter())
@@ -822,7 +826,7 @@ namespace Einvoince.Service
                 throw new BusinessException("Không tìm thấy tờ khai");
             }
 
-            if ((Code == 102 && declare.Status < 2) || (Code == 103 && declare.Status < 4))
+            if ((Code == 102 && declare.Status < 4) || (Code == 103 && declare.Status < 4))
             {
                 declare.Status = THop;
                 declare.DateStatusDK = TGNhan;

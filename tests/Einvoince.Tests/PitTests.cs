@@ -289,6 +289,14 @@ namespace Einvoince.Tests
                 Assert.Equal("loi", db.PersonalIncomeTaxMessage.Single(e => e.XML == "<TDiep>3</TDiep>").MTLoi);
                 Assert.Equal(3, db.PersonalIncomeTaxMessage.Single(e => e.XML == "<TDiep>2</TDiep>").StatusHD);
             }
+            // A status other than 3 replaces the record too, instead of adding a second row.
+            long other = messages.InsertMessage(new PersonIncomeTaxMsgModel { StatusHD = 1, XML = "<TDiep>4</TDiep>" });
+            messages.UpdateStatusAndMoTaLoi((int)other, "", 2, "<TDiep>5</TDiep>");
+            using (var db = new EinvoinceEntities(cs))
+            {
+                Assert.False(db.PersonalIncomeTaxMessage.Any(e => e.XML == "<TDiep>4</TDiep>"));
+                Assert.Equal(2, db.PersonalIncomeTaxMessage.Single(e => e.XML == "<TDiep>5</TDiep>").StatusHD);
+            }
 
             var contracts = new ContractIncomeTaxBLL();
             var contract = new ContractIncomeTaxModel { CustomerId = 9107, EContractId = 7, ContractId = 8 };
@@ -321,6 +329,9 @@ namespace Einvoince.Tests
             bll.UpdateDeclaration(id, xml.ToString());
             Assert.Equal(2, bll.GetDeclarationPersonIncomeTaxById(id, cid).Status);
             Assert.Throws<BusinessException>(() => bll.DeleteDeclaration(id, cid));
+            // A signed or missing declaration has no XML to make: refused, not a null reference.
+            Assert.Throws<BusinessException>(() => bll.GenerateDeclarationXML(id, cid));
+            Assert.Throws<BusinessException>(() => bll.GenerateDeclarationXML(id + 100, cid));
             // The tax authority accepts it (103, case 1).
             Assert.Equal("non-error", bll.UpdateDeclarationStatus(103, id.ToString(), "1"));
             Assert.Equal(4, bll.GetDeclarationPersonIncomeTaxById(id, cid).Status);
@@ -330,6 +341,14 @@ namespace Einvoince.Tests
             int second = bll.InsertDeclaration(model, 1);
             bll.DeleteDeclaration(second, cid);
             Assert.Null(bll.GetDeclarationPersonIncomeTaxById(second, cid));
+
+            // Signed (status 2), then not received by the tax authority (102, case 2): status 3.
+            model.MST = "0109106";
+            int third = bll.InsertDeclaration(model, 1);
+            bll.UpdateDeclaration(third, bll.GenerateDeclarationXML(third, cid));
+            Assert.Equal(2, bll.GetDeclarationPersonIncomeTaxById(third, cid).Status);
+            Assert.Equal("non-error", bll.UpdateDeclarationStatus(102, third.ToString(), "2", "loi"));
+            Assert.Equal(3, bll.GetDeclarationPersonIncomeTaxById(third, cid).Status);
         }
 
         [Fact]
