@@ -38,7 +38,7 @@ namespace Einvoince.Service
             // invoices reach 120 and drafts hold 121 to 125, those five are reset to 0 and
             // CurrentNumber becomes 120.
             tblIvoice[] invoiceEntities = invoiceDAL.GetAll()
-                .Where(e => e.NoticeissuedId == noticeissuedId && e.Status == (int)TypeStatusInvoice.New && e.InvoiceNumber > maxInvoiceNumber).ToArray();
+                .Where(e => e.CustomerID == customerId && e.NoticeissuedId == noticeissuedId && e.Status == (int)TypeStatusInvoice.New && e.InvoiceNumber > maxInvoiceNumber).ToArray();
             // An empty selection is reported as an error, so a successful call always resets at
             // least one draft.
             if (invoiceEntities.Count() < 1)

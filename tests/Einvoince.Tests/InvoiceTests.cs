@@ -246,6 +246,17 @@ namespace Einvoince.Tests
         }
 
         [Fact]
+        public void ClearNumbersKeepsToTheCallersDrafts()
+        {
+            var s = Seed();
+            var bll = new InvoiceBLL(cs);
+            long id = Issue(bll, s);
+            // Another customer naming this seller's notice has no drafts on it to reset.
+            Assert.Throws<BusinessException>(() => bll.ClearInvoiceNumberForUnsignInvoice(s.Notice, s.Customer + 1));
+            Assert.Equal(1, Get(id, s.Customer).InvoiceNumber);
+        }
+
+        [Fact]
         public void GetOneInvoice()
         {
             var s = Seed();
