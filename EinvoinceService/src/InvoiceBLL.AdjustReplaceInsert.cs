@@ -86,6 +86,12 @@ namespace Einvoince.Service
 
                 //Cập nhật lại trạng thái cho quy trình EXTERNAL_INVOICE_RELATED_PROCESS
                 var process = externalInvoiceRelatedProcessDAL.GetAll().Where(e => e.CustomerID == customerId && e.Id == processId).FirstOrDefault();
+                // A process that is not the customer's stops the call before anything is saved,
+                // as in AddExternalInvoiceRelatedProcessDoc.
+                if (process == null)
+                {
+                    throw new BusinessException("Không tìm thấy quy trình hóa đơn từ NCC khác");
+                }
 
                 if (process != null)
                 {
@@ -94,8 +100,6 @@ namespace Einvoince.Service
                     process.ModifiedDate = modifiedDate;
 
                 }
-                // Runs even when no process matched customerId and processId, so process may be
-                // null here; the null check above only guards the field assignments.
                 externalInvoiceRelatedProcessDAL.Update(process);
 
                 // One save inside the scope writes the retired rows, the new document and the

@@ -334,6 +334,9 @@ namespace Einvoince.Tests
             Assert.Equal(2, bll.GetExternalInvoiceRelatedProcessDocs((int)process.Id, 0, -1, s.cus).Count());
             Assert.DoesNotContain(0L, bll.GetExternalInvoiceRelatedProcessDocs((int)process.Id, 0, -1, s.cus).Select(e => e.Id));
             Assert.Empty(bll.GetExternalInvoiceRelatedProcessDocs((int)process.Id, 0, -1, s.cus + 1));
+            doc.Title = "Biên bản khác"; // under another customer: refused, nothing saved
+            Assert.Throws<BusinessException>(() => new InvoiceBLL(cs).UpdateExternalInvoiceRelatedProcessDoc(doc, (int)process.Id, s.cus + 1));
+            Assert.Equal("Biên bản sửa", new InvoiceBLL(cs).GetUsingExternalInvoiceRelatedProcessDoc((int)process.Id, 0, s.cus).Title);
         }
 
         [Fact]
