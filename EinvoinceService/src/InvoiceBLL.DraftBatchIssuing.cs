@@ -18,6 +18,8 @@ namespace Einvoince.Service
         /// </summary>
         public string IssueListInvoiceNumber(out int finished, List<long> draftIds, int customerId, int branchId, int userId, bool isServiceCheck = false, int noticeid = 0, int ivoiceTemptId = 0, int cusinvoiceTemptId = 0)
         {
+            lock (invoiceNumberLock)
+            {
             // Counts drafts issued and committed; a draft whose processing throws is not counted,
             // so the caller can compare this with draftIds.Count.
             finished = 0;
@@ -292,6 +294,7 @@ namespace Einvoince.Service
             // This text is added with no separator after the collected errors.
             if (notice.Status == 5) message += "Đã hết số lượng kích hoạt, vui lòng gia hạn để tiếp tục sử dụng";
             return message;
+            }
         }
     }
 }

@@ -25,6 +25,8 @@ namespace Einvoince.Service
         /// <param name="noticeid"></param>
         public void IssueInvoiceNumber(long draftId, int customerId, int branchId, int userId, bool isServiceCheck = false, int noticeid = 0)
         {
+            lock (invoiceNumberLock)
+            {
             var entity = this.InvoiceDraftDAL.GetAll().Where(e => e.Id == draftId).Include(e => e.InvoiceDetailDraft).FirstOrDefault();
 
             if (entity == null)
@@ -281,6 +283,7 @@ namespace Einvoince.Service
             this.InvoiceDraftDAL.Delete(e => e.Id == draftId);
             this.InvoiceDetailDraftDAL.Delete(e => e.InvoiceDraftId == draftId);
             this.SaveChanges();
+            }
         }
 	}
 }

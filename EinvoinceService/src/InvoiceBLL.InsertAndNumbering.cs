@@ -12,12 +12,19 @@ namespace Einvoince.Service
 {
     public partial class InvoiceBLL : BLLBase
     {
+        // Held from reading the highest number on a notice to saving the numbered invoice, by
+        // every method here and in DraftIssuing/DraftBatchIssuing that numbers that way, so two
+        // calls in this process do not read the same maximum.
+        private static readonly object invoiceNumberLock = new object();
+
         /// <summary>
         /// Assigns the next number from the invoice's issuance notice and saves the invoice and the
         /// notice together. Nothing happens if no invoice of this company has the given id.
         /// </summary>
         public void SetInvoiceNumber(long invoiceId, int companyId)
         {            
+            lock (invoiceNumberLock)
+            {
             var dbInvoice = invoiceDAL.GetAll().FirstOrDefault(e => e.Id == invoiceId && e.CustomerID == companyId);
             if (dbInvoice != null)
             {
@@ -77,6 +84,7 @@ namespace Einvoince.Service
                 SaveChanges();
 
             }
+            }
         }
 
         /// <summary>
@@ -85,6 +93,8 @@ namespace Einvoince.Service
         /// </summary>
         public void SetInvoiceNumber(InvoiceModel invoice)
         {           
+            lock (invoiceNumberLock)
+            {
             var dbInvoice = invoiceDAL.GetAll().FirstOrDefault(e => e.Id == invoice.Id && e.CustomerID == invoice.CustomerID);
             if (dbInvoice != null)
             {
@@ -131,6 +141,7 @@ namespace Einvoince.Service
 
 
             }
+            }
         }
 
         /// <summary>
@@ -164,6 +175,8 @@ namespace Einvoince.Service
         public long InsertInvoice(InvoiceModel model, int companyId, int userId, List<InvoiceDetailModel> details = null, bool IsServiceCheck = false,
             bool CreateIvoiceCode = false)
         {
+            lock (invoiceNumberLock)
+            {
             var user = userDAL.GetById(userId);
             if (user == null)
             {
@@ -414,6 +427,7 @@ namespace Einvoince.Service
             SaveChanges();
             
             return data.Id;
+            }
         }
 
         /// <summary>

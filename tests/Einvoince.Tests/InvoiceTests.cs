@@ -246,6 +246,26 @@ namespace Einvoince.Tests
         }
 
         [Fact]
+        public void ConcurrentNumberingGivesDistinctNumbers()
+        {
+            var s = Seed();
+            var ids = Enumerable.Range(0, 8).Select(i => new InvoiceBLL(cs).InsertInvoice(Draft(s), s.Customer, s.User, Lines())).ToList();
+            var start = new System.Threading.Barrier(ids.Count);
+            var errors = new System.Collections.Concurrent.ConcurrentQueue<Exception>();
+            var threads = ids.Select(id => new System.Threading.Thread(() =>
+            {
+                var own = new InvoiceBLL(cs); // one request each, on its own context
+                own.GetInvoice(id, s.Customer);
+                start.SignalAndWait();
+                try { own.SetInvoiceNumber(id, s.Customer); } catch (Exception e) { errors.Enqueue(e); }
+            })).ToList();
+            threads.ForEach(t => t.Start());
+            threads.ForEach(t => t.Join());
+            Assert.Empty(errors);
+            Assert.Equal(Enumerable.Range(1, 8), ids.Select(id => Get(id, s.Customer).InvoiceNumber).OrderBy(n => n));
+        }
+
+        [Fact]
         public void ClearNumbersKeepsToTheCallersDrafts()
         {
             var s = Seed();
