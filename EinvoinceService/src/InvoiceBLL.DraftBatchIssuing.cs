@@ -278,7 +278,14 @@ namespace Einvoince.Service
                 catch (Exception ex)
                 {
                     // Each draft's exception is caught, so one bad draft does not stop the others.
-                    // The exception message is collected in place of the error.
+                    // The exception message is collected in place of the error. What the failed
+                    // draft left pending in the shared context (its invoice, the notice counter,
+                    // the draft deletions) is undone, so the next draft's save does not retry it.
+                    foreach (var entry in DatabaseFactory.Get().ChangeTracker.Entries().Where(e => e.State != EntityState.Unchanged).ToList())
+                    {
+                        if (entry.State == EntityState.Modified) entry.CurrentValues.SetValues(entry.OriginalValues);
+                        entry.State = entry.State == EntityState.Added ? EntityState.Detached : EntityState.Unchanged;
+                    }
                     if (isFirstError)
                     {
                         message += ex.Message;
