@@ -18,6 +18,8 @@ namespace Einvoince.Service
         /// </summary>
         public string IssueListInvoiceNumber(out int finished, List<long> draftIds, int customerId, int branchId, int userId, bool isServiceCheck = false, int noticeid = 0, int ivoiceTemptId = 0, int cusinvoiceTemptId = 0)
         {
+            lock (invoiceNumberLock)
+            {
             // Counts drafts issued and committed; a draft whose processing throws is not counted,
             // so the caller can compare this with draftIds.Count.
             finished = 0;
@@ -276,7 +278,14 @@ namespace Einvoince.Service
                 catch (Exception ex)
                 {
                     // Each draft's exception is caught, so one bad draft does not stop the others.
-                    // The exception message is collected in place of the error.
+                    // The exception message is collected in place of the error. What the failed
+                    // draft left pending in the shared context (its invoice, the notice counter,
+                    // the draft deletions) is undone, so the next draft's save does not retry it.
+                    foreach (var entry in DatabaseFactory.Get().ChangeTracker.Entries().Where(e => e.State != EntityState.Unchanged).ToList())
+                    {
+                        if (entry.State == EntityState.Modified) entry.CurrentValues.SetValues(entry.OriginalValues);
+                        entry.State = entry.State == EntityState.Added ? EntityState.Detached : EntityState.Unchanged;
+                    }
                     if (isFirstError)
                     {
                         message += ex.Message;
@@ -292,6 +301,7 @@ namespace Einvoince.Service
             // This text is added with no separator after the collected errors.
             if (notice.Status == 5) message += "Đã hết số lượng kích hoạt, vui lòng gia hạn để tiếp tục sử dụng";
             return message;
+            }
         }
     }
 }
