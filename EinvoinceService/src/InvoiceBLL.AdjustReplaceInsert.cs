@@ -92,14 +92,9 @@ namespace Einvoince.Service
                 {
                     throw new BusinessException("Không tìm thấy quy trình hóa đơn từ NCC khác");
                 }
-
-                if (process != null)
-                {
-                    process.Status = doc.Status;
-                    process.ModifiedBy = modifiedBy;
-                    process.ModifiedDate = modifiedDate;
-
-                }
+                process.Status = doc.Status;
+                process.ModifiedBy = modifiedBy;
+                process.ModifiedDate = modifiedDate;
                 externalInvoiceRelatedProcessDAL.Update(process);
 
                 // One save inside the scope writes the retired rows, the new document and the
