@@ -826,7 +826,7 @@ namespace Einvoince.Service
                 throw new BusinessException("Không tìm thấy tờ khai");
             }
 
-            if ((Code == 102 && declare.Status < 4) || (Code == 103 && declare.Status < 4))
+            if ((Code == 102 || Code == 103) && declare.Status < 4)
             {
                 declare.Status = THop;
                 declare.DateStatusDK = TGNhan;
