@@ -38,9 +38,6 @@ namespace Einvoince.Service.Mapping
                 // Type 4 or a tax value of -1 is written as the tax-exempt marker "KCT". Any other
                 // rate is written with its default ToString output.
                 act.MapFrom(detail => detail.Type == 4 || detail.Tax == -1 ? "KCT" : detail.Tax.ToString());
-            }).ForMember(e => e.ThTien, act =>
-            {
-                act.MapFrom(detail => string.Format("{0:0.0000}", detail.TotalMoney));
             }).ForAllOtherMembers(e =>
             {
                 // Every other target member stays at its default value.
